@@ -10,7 +10,7 @@ public class BuyBulletsInteraction : BuyInteraction
         base.Start();
 
         // Empty and NumberOfAmmoTypes bound the valid range and are never treated as real types.
-        if (ammoType > BulletManager.AmmoType.Empty && ammoType < BulletManager.AmmoType.NumberOfAmmoTypes && BulletManager.IsAmmoTypeUnlocked(ammoType))
+        if (ammoType > BulletManager.AmmoType.UnfiredTypes && ammoType < BulletManager.AmmoType.FiredTypes && BulletManager.IsAmmoTypeUnlocked(ammoType))
         {
             hasBeenPickedUp = true;
         }
@@ -20,7 +20,7 @@ public class BuyBulletsInteraction : BuyInteraction
     {
         string retVal = base.GetInteractionName() + " ";
 
-        if (ammoType > BulletManager.AmmoType.Empty && ammoType < BulletManager.AmmoType.NumberOfAmmoTypes)
+        if (ammoType > BulletManager.AmmoType.UnfiredTypes && ammoType < BulletManager.AmmoType.FiredTypes)
         {
             retVal += BulletManager.GetAmmoTypeName(ammoType);
         }
@@ -32,7 +32,7 @@ public class BuyBulletsInteraction : BuyInteraction
     {
         base.DoBuy(activatorObj);
 
-        if (ammoType > BulletManager.AmmoType.Empty && ammoType < BulletManager.AmmoType.NumberOfAmmoTypes)
+        if (ammoType > BulletManager.AmmoType.UnfiredTypes && ammoType < BulletManager.AmmoType.FiredTypes)
         {
             BulletManager.UnlockAmmoType(ammoType);
         }

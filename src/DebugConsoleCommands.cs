@@ -89,10 +89,10 @@ public class DebugConsoleCommands : MonoBehaviour
 				// or below zero leave newUpgrade Invalid and fall through to the unknown item
 				// reply.
 				--pieceIndex;
-				newUpgrade = ConstantsManager.UpgradeTypes.HealthUpgrade1 + pieceIndex;
+				newUpgrade = ConstantsManager.UpgradeTypes.PetalPiece1 + pieceIndex;
 				// Indexes past the last upgrade are mapped back to Invalid, so they report an
 				// unknown item rather than unlocking a later enum entry.
-				if( newUpgrade >= ConstantsManager.UpgradeTypes.MaxUpgrades )
+				if( newUpgrade >= ConstantsManager.UpgradeTypes.NumPetalPieces )
 				{
 					newUpgrade = ConstantsManager.UpgradeTypes.Invalid;
 				}
@@ -339,7 +339,7 @@ public class DebugConsoleCommands : MonoBehaviour
 			// only the real states, assuming MaxStates sorts after them.
 			foreach( PersistenceManager.DebugState enumVal in Enum.GetValues(typeof(PersistenceManager.DebugState)) )
 			{
-				if( enumVal >= PersistenceManager.DebugState.MaxStates )
+				if( enumVal >= PersistenceManager.DebugState.NumStates )
 				{
 					break;
 				}
@@ -376,7 +376,7 @@ public class DebugConsoleCommands : MonoBehaviour
 			
 		foreach( PersistenceManager.DebugState enumVal in Enum.GetValues(typeof(PersistenceManager.DebugState)) )
 		{
-			if( enumVal >= PersistenceManager.DebugState.MaxStates )
+			if( enumVal >= PersistenceManager.DebugState.NumStates )
 			{
 				break;
 			}

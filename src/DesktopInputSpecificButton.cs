@@ -12,7 +12,7 @@ public class DesktopInputSpecificButton : MonoBehaviour
 			this.buttonVisRef.SetInput(this.generalButton);
 			this.curGeneralButton = this.generalButton;
 		}
-		else if (this.gamepadButton != InputManager.InputBindingButtonTypes.None)
+		else if (this.gamepadButton != InputManager.InputBindingButtonTypes.Invalid)
 		{
 			this.buttonVisRef.SetSpecificButtonInput(this.gamepadButton);
 			this.curGamepadButton = this.gamepadButton;
@@ -34,7 +34,7 @@ public class DesktopInputSpecificButton : MonoBehaviour
 		}
 		// A change of gamepad type also redraws, so icons switch between pad families without
 		// updateConstantly.
-		if ((this.updateConstantly || this.curGamepadButton != this.gamepadButton || this.curGamepadType != InputManager.GamepadType) && this.gamepadButton != InputManager.InputBindingButtonTypes.None)
+		if ((this.updateConstantly || this.curGamepadButton != this.gamepadButton || this.curGamepadType != InputManager.GamepadType) && this.gamepadButton != InputManager.InputBindingButtonTypes.Invalid)
 		{
 			this.buttonVisRef.SetSpecificButtonInput(this.gamepadButton);
 			this.curGamepadButton = this.gamepadButton;

@@ -161,7 +161,7 @@ public class DialogInteraction : BaseInteraction
 		}
 		if (talkerTo != null)
 		{
-			DialogManager.AddQuestioner(talkerTo);
+			DialogManager.AddQuestioner(talkerTo, Vector3.zero);
 		}
 		DialogManager.StartDialog(dialogID, cantGetGift, overrideDialogOffset, quesFacingOverride, respFacingOverride);
 	}

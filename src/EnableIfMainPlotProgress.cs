@@ -22,7 +22,7 @@ public class EnableIfMainPlotProgress : EnableIf
 		int afterProgress = 0;
 
 		// Empty and Max are bounds, not real ammo types, so they leave the default.
-		if (isAfter > BulletManager.AmmoType.Empty && isAfter < BulletManager.AmmoType.Max)
+		if (isAfter > BulletManager.AmmoType.UnfiredTypes && isAfter < BulletManager.AmmoType.FiredTypes)
 		{
 			afterProgress = PersistenceManager.AmmoTypeToPlotProgress(isAfter);
 		}
@@ -30,7 +30,7 @@ public class EnableIfMainPlotProgress : EnableIf
 		// Open upper bound when isBefore is unset.
 		int beforeProgress = 65535;
 
-		if (isBefore > BulletManager.AmmoType.Empty && isBefore < BulletManager.AmmoType.Max)
+		if (isBefore > BulletManager.AmmoType.UnfiredTypes && isBefore < BulletManager.AmmoType.FiredTypes)
 		{
 			beforeProgress = PersistenceManager.AmmoTypeToPlotProgress(isBefore);
 		}

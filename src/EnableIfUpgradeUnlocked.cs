@@ -13,7 +13,7 @@ public class EnableIfUpgradeUnlocked : EnableIf
 		}
 		
 		// Empty means no upgrade was chosen, so the target stays off.
-		if (upgradeType == ConstantsManager.UpgradeTypes.Empty)
+		if (upgradeType == ConstantsManager.UpgradeTypes.Invalid)
 		{
 			return false;
 		}

@@ -8,8 +8,8 @@ public class PickupBulletsInteraction : PickupInteraction {
 		base.Start();
 		
 		// A type already unlocked counts as collected, so the pickup hides itself on load.
-		if (ammoType > BulletManager.AmmoType.Empty &&
-			ammoType < BulletManager.AmmoType.Max &&
+		if (ammoType > BulletManager.AmmoType.UnfiredTypes &&
+			ammoType < BulletManager.AmmoType.FiredTypes &&
 			BulletManager.IsAmmoTypeUnlocked(ammoType))
 		{
 			hasBeenPickedUp = true;
@@ -22,8 +22,8 @@ public class PickupBulletsInteraction : PickupInteraction {
 		if (ammoType == BulletManager.AmmoType.Thud) {
 			ret += "Revolver";
 		}
-		else if (ammoType > BulletManager.AmmoType.Empty &&
-			ammoType < BulletManager.AmmoType.Max)
+		else if (ammoType > BulletManager.AmmoType.UnfiredTypes &&
+			ammoType < BulletManager.AmmoType.FiredTypes)
 		{
 			ret += BulletManager.GetAmmoTypeName(ammoType);
 		}
@@ -35,8 +35,8 @@ public class PickupBulletsInteraction : PickupInteraction {
 		base.DoInteraction(activatorObj);
 		
 		// Empty and Max are range markers; only types strictly between them unlock.
-		if (ammoType > BulletManager.AmmoType.Empty &&
-			ammoType < BulletManager.AmmoType.Max)
+		if (ammoType > BulletManager.AmmoType.UnfiredTypes &&
+			ammoType < BulletManager.AmmoType.FiredTypes)
 		{
 			BulletManager.UnlockAmmoType(ammoType);
 		}

@@ -2,13 +2,13 @@ using UnityEngine;
 
 [AddComponentMenu("Interactions/Pickup Upgrade")]
 public class PickupUpgradeInteraction : PickupInteraction {
-	public ConstantsManager.UpgradeTypes upgradeType = ConstantsManager.UpgradeTypes.Undefined;
+	public ConstantsManager.UpgradeTypes upgradeType = ConstantsManager.UpgradeTypes.Invalid;
 	
 	public override void Start () {
 		base.Start();
 		
 		// An already unlocked upgrade counts as collected and hides on load.
-		if (upgradeType != ConstantsManager.UpgradeTypes.Undefined &&
+		if (upgradeType != ConstantsManager.UpgradeTypes.Invalid &&
 			ConstantsManager.IsUpgradeUnlocked(upgradeType))
 		{
 			hasBeenPickedUp = true;
@@ -17,7 +17,7 @@ public class PickupUpgradeInteraction : PickupInteraction {
 	
 	public override string GetInteractionName () {
 		string ret = base.GetInteractionName() + " ";
-		if (upgradeType != ConstantsManager.UpgradeTypes.Undefined) {
+		if (upgradeType != ConstantsManager.UpgradeTypes.Invalid) {
 			ret += ConstantsManager.GetUpgradeTypeName(upgradeType);
 		}
 		
@@ -27,7 +27,7 @@ public class PickupUpgradeInteraction : PickupInteraction {
 	protected override void DoInteraction (GameObject activatorObj) {
 		// Unlock comes before the base call, which sets hasBeenPickedUp and starts effects and
 		// dialog.
-		if (upgradeType != ConstantsManager.UpgradeTypes.Undefined) {
+		if (upgradeType != ConstantsManager.UpgradeTypes.Invalid) {
 			ConstantsManager.UnlockUpgrade(upgradeType);
 		}
 		

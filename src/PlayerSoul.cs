@@ -164,7 +164,7 @@ public class PlayerSoul : WalkSoul
 		bool justReachedThreshold = false;
 		int numPiecesFound = 0;
 		
-		for(ConstantsManager.UpgradeTypes i = ConstantsManager.UpgradeTypes.PetalPiece1; i < ConstantsManager.UpgradeTypes.NumPetals; i++)
+		for(ConstantsManager.UpgradeTypes i = ConstantsManager.UpgradeTypes.PetalPiece1; i < ConstantsManager.UpgradeTypes.NumPetalPieces; i++)
 		{
 			if(ConstantsManager.IsUpgradeUnlocked(i) == true)
 			{

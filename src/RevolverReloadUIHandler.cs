@@ -61,12 +61,12 @@ public class RevolverReloadUIHandler : MonoBehaviour
 	public void OnSpawned()
 	{
 		// The ammo type in hand persists through a global flag; values outside the range above
-		// Empty and below FiredTypes fall back to Thud.
+		// UnfiredTypes and below FiredTypes fall back to Thud.
 		int curType = PersistenceManager.GetGlobalFlag("BulletTypeInHand");
 		if (curType != (int)BulletManager.AmmoType.Empty)
 		{
 			bulletInHandType = (BulletManager.AmmoType)curType;
-			if (bulletInHandType >= BulletManager.AmmoType.FiredTypes || bulletInHandType <= BulletManager.AmmoType.Empty)
+			if (bulletInHandType >= BulletManager.AmmoType.FiredTypes || bulletInHandType <= BulletManager.AmmoType.UnfiredTypes)
 			{
 				bulletInHandType = BulletManager.AmmoType.Thud;
 			}
@@ -525,9 +525,9 @@ public class RevolverReloadUIHandler : MonoBehaviour
 		}
 
 		bulletInHandType--;
-		// Going down from Thud lands on Empty, which wraps to Catnip as the highest type to
+		// Going down from Thud lands on UnfiredTypes, which wraps to Catnip as the highest type to
 		// choose.
-		if (bulletInHandType == BulletManager.AmmoType.Empty)
+		if (bulletInHandType == BulletManager.AmmoType.UnfiredTypes)
 		{
 			bulletInHandType = BulletManager.AmmoType.Catnip;
 		}		
@@ -535,7 +535,7 @@ public class RevolverReloadUIHandler : MonoBehaviour
 		while (!BulletManager.IsAmmoTypeUnlocked(bulletInHandType) && bulletInHandType != BulletManager.AmmoType.Thud)
 		{
 			bulletInHandType--;
-			if (bulletInHandType == BulletManager.AmmoType.Empty)
+			if (bulletInHandType == BulletManager.AmmoType.UnfiredTypes)
 			{
 				bulletInHandType = BulletManager.AmmoType.Catnip;
 			}

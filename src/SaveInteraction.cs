@@ -6,7 +6,6 @@ public class SaveInteraction : BaseInteraction {
 
 	protected override void DoInteraction (GameObject activatorObj) {
 		base.DoInteraction(activatorObj);
-		// isQuickSave is not read here; every interaction does a full save.
-		PersistenceManager.Save();
+		PersistenceManager.Save(isQuickSave);
 	}
 }

@@ -8,7 +8,7 @@ public class ScheduleAffectedAI : MonoBehaviour {
 	void Update() {
 		// Polls until the time of day is known and a state is found. After that it never
 		// re-evaluates.
-		if (ConstantsManager.CurBoxianTime != ConstantsManager.TimeOfDay.Invalid && curScheduledState == null) {
+		if (ConstantsManager.CurBoxianTime != ConstantsManager.BoxianQuarters.None && curScheduledState == null) {
 			UpdateScheduledAI();
 		}
 	}

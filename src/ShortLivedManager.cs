@@ -89,7 +89,7 @@ public class ShortLivedManager : MonoBehaviour {
 		return spawnedObj.gameObject;
 	}
 	
-	public static TeleportTarget SpawnTemporaryTeleportTarget(Vector3 pos, Quaternion rot, TeleportTarget.TeleportType type, float time, TeleportTarget prevTarget = null, float jumpStrength = 1.0f, string uniqueType = null) {
+	public static TeleportTarget SpawnTemporaryTeleportTarget(Vector3 pos, Quaternion rot, TeleportTarget.TeleportType type, float time = 1.0f, TeleportTarget prevTarget = null, float jumpStrength = 1.0f, string uniqueType = null) {
 		if(singleton == null) {
 			return null;
 		}

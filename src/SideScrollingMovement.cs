@@ -589,9 +589,9 @@ public class SideScrollingMovement : MonoBehaviour
         Vector3 ogMove = move;
         if (curTeleportTarget)
         {
-            if (curTeleportTarget.teleportType == TeleportTarget.TeleportType.PureOffset)
+            if (curTeleportTarget.teleportType == TeleportTarget.TeleportType.Hard)
             {
-                // PureOffset snaps at once and hands over to the next target in the same step.
+                // Hard snaps at once and hands over to the next target in the same step.
                 transform.position = curTeleportTarget.transform.position;
                 ogMove = Vector3.zero;
 

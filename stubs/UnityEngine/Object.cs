@@ -1,0 +1,430 @@
+// Stand-in for the Unity engine (the game's host): the object model. Objects, game objects and
+// components, the transform hierarchy, messages and the life-cycle calls made by Engine.Frame.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum Space { World, Self }
+	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+
+	public class UnityException : Exception
+	{
+		public UnityException(string message) : base(message) { }
+	}
+
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException(string message) : base(message) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public class RequireComponent : Attribute
+	{
+		public Type type;
+		public RequireComponent(Type type) { this.type = type; }
+	}
+	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { }
+
+	public class Object
+	{
+		static int nextId = 1;
+		readonly int id = nextId++;
+		internal bool destroyed;
+		string objName = "";
+		public virtual string name { get { return objName; } set { objName = value; } }
+		public HideFlags hideFlags { get; set; }
+		public int GetInstanceID() { return id; }
+
+		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
+		public static bool operator ==(Object a, Object b)
+		{
+			bool an = IsNull(a), bn = IsNull(b);
+			if (an || bn) return an && bn;
+			return ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) { return !(a == b); }
+		public static implicit operator bool(Object o) { return !IsNull(o); }
+		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && destroyed; }
+		public override int GetHashCode() { return id; }
+		public override string ToString() { return name + " (" + GetType().Name + ")"; }
+
+		public static void Destroy(Object obj) { Destroy(obj, 0f); }
+		public static void Destroy(Object obj, float t)
+		{
+			if (IsNull(obj)) return;
+			Engine.ScheduleDestroy(obj, Time.time + t);
+		}
+		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
+		public static void DontDestroyOnLoad(Object obj)
+		{
+			GameObject go = obj as GameObject ?? (obj is Component ? ((Component)obj).gameObject : null);
+			if (go != null) go.transform.root.gameObject.dontDestroyOnLoad = true;
+		}
+
+		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null); }
+
+		public static Object FindObjectOfType(Type type) { return Engine.FindObjects(type).FirstOrDefault(); }
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> found = Engine.FindObjects(type).ToList();
+			Array typed = Array.CreateInstance(type, found.Count);
+			for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+			return (Object[])typed;
+		}
+		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
+	}
+
+	public class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool activeSelfFlag = true;
+		internal bool dontDestroyOnLoad;
+		int layerValue;
+		string tagValue = "Untagged";
+		public Transform transform { get; private set; }
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name, params Type[] componentTypes)
+		{
+			this.name = name;
+			Engine.objects.Add(this);
+			transform = new Transform();
+			transform.gameObjectRef = this;
+			components.Add(transform);
+			foreach (Type t in componentTypes) AddComponent(t);
+		}
+
+		public GameObject gameObject { get { return this; } }
+		public int layer { get { return layerValue; } set { layerValue = value; } }
+		public string tag
+		{
+			get { return tagValue; }
+			set
+			{
+				if (value == null) value = "Untagged";
+				if (value != "Untagged" && Array.IndexOf(ProjectSettings.Tags, value) < 0) throw new UnityException("Tag: " + value + " is not defined.");
+				tagValue = value;
+			}
+		}
+		public bool CompareTag(string t) { return tagValue == t; }
+		public bool activeSelf { get { return activeSelfFlag; } }
+		public bool activeInHierarchy
+		{
+			get { return !destroyed && activeSelfFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+		}
+		public bool isStatic { get; set; }
+
+		public void SetActive(bool value)
+		{
+			if (activeSelfFlag == value) return;
+			bool wasActive = activeInHierarchy;
+			activeSelfFlag = value;
+			if (activeInHierarchy != wasActive) Engine.ActivationChanged(this, !wasActive);
+		}
+
+		public Component AddComponent(Type type)
+		{
+			Component c = (Component)Activator.CreateInstance(type);
+			c.gameObjectRef = this;
+			components.Add(c);
+			if (!Engine.building)
+				foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+					if (GetComponent(rc.type) == null) AddComponent(rc.type);
+			if (activeInHierarchy && !Engine.building) Engine.Awaken(c, true);
+			return c;
+		}
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+		public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
+		public T GetComponent<T>() where T : class { return GetComponent(typeof(T)) as T; }
+		public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
+		public Component[] GetComponents(Type type) { return Typed<Component>(components.Where(c => !c.destroyed && type.IsInstanceOfType(c)), type); }
+		public T[] GetComponents<T>() where T : class { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
+		public Component GetComponentInChildren(Type type) { return transform.SelfAndDescendants(false).Select(t => t.gameObject.GetComponent(type)).FirstOrDefault(c => c != null); }
+		public T GetComponentInChildren<T>() where T : class { return GetComponentInChildren(typeof(T)) as T; }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		{
+			return Typed<Component>(transform.SelfAndDescendants(includeInactive).SelectMany(t => t.gameObject.GetComponents(type)), type);
+		}
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class
+		{
+			return transform.SelfAndDescendants(includeInactive).SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
+		}
+		public T GetComponentInParent<T>() where T : class
+		{
+			for (Transform t = transform; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
+			return null;
+		}
+		internal static T[] Typed<T>(IEnumerable<Component> items, Type type) where T : class
+		{
+			List<Component> list = items.ToList();
+			Array typed = Array.CreateInstance(type, list.Count);
+			for (int i = 0; i < list.Count; i++) typed.SetValue(list[i], i);
+			return (T[])(object)typed;
+		}
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			bool received = false;
+			foreach (Component c in components.ToArray())
+				if (c is MonoBehaviour && !c.destroyed) received |= Engine.Call(c, methodName, value);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
+		{
+			bool received = false;
+			foreach (Transform t in transform.SelfAndDescendants(false).ToList())
+				foreach (Component c in t.gameObject.components.ToArray())
+					if (c is MonoBehaviour && !c.destroyed) received |= Engine.Call(c, methodName, value);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+		}
+		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			for (Transform t = transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+		}
+
+		public static GameObject Find(string name)
+		{
+			if (name.Contains("/"))
+			{
+				string[] parts = name.TrimStart('/').Split('/');
+				foreach (GameObject root in Engine.objects.Where(o => !o.destroyed && o.transform.parent == null && o.name == parts[0] && o.activeInHierarchy).ToList())
+				{
+					Transform t = root.transform.Find(string.Join("/", parts.Skip(1)));
+					if (parts.Length == 1) return root;
+					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+				}
+				return null;
+			}
+			return Engine.objects.FirstOrDefault(o => !o.destroyed && o.name == name && o.activeInHierarchy);
+		}
+		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			if (Array.IndexOf(ProjectSettings.Tags, tag) < 0) throw new UnityException("Tag: " + tag + " is not defined.");
+			return Engine.objects.Where(o => !o.destroyed && o.tagValue == tag && o.activeInHierarchy).ToArray();
+		}
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			GameObject go = new GameObject(type.ToString());
+			go.AddComponent<MeshRenderer>();
+			go.AddComponent<BoxCollider>();
+			return go;
+		}
+	}
+
+	public class Component : Object
+	{
+		internal GameObject gameObjectRef;
+		public GameObject gameObject { get { return gameObjectRef; } }
+		/// <summary>Called when the engine enables a built-in component (play on awake and such).</summary>
+		internal virtual void EngineEnabled() { }
+		public Transform transform { get { return gameObjectRef.transform; } }
+		public override string name { get { return gameObjectRef != null ? gameObjectRef.name : base.name; } set { if (gameObjectRef != null) gameObjectRef.name = value; else base.name = value; } }
+		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public bool CompareTag(string t) { return gameObject.CompareTag(t); }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Light light { get { return GetComponent<Light>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+
+		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
+		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
+		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
+		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
+		public T[] GetComponents<T>() where T : class { return gameObject.GetComponents<T>(); }
+		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
+		public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return gameObject.GetComponentsInChildren(type, includeInactive); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+		public T GetComponentInParent<T>() where T : class { return gameObject.GetComponentInParent<T>(); }
+		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
+		public void BroadcastMessage(string methodName) { gameObject.BroadcastMessage(methodName); }
+		public void BroadcastMessage(string methodName, object value) { gameObject.BroadcastMessage(methodName, value); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, options); }
+		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, value, options); }
+	}
+
+	public class Behaviour : Component
+	{
+		bool enabledFlag = true;
+		public bool enabled
+		{
+			get { return enabledFlag; }
+			set
+			{
+				if (enabledFlag == value) return;
+				enabledFlag = value;
+				if (gameObject != null && gameObject.activeInHierarchy && !destroyed)
+				{
+					if (value) Engine.Awaken(this, true);
+					else Engine.Call(this, "OnDisable", null);
+				}
+			}
+		}
+		public bool isActiveAndEnabled { get { return enabledFlag && gameObject.activeInHierarchy; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool awoken, started;
+		public static void print(object message) { Debug.Log(message); }
+		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.PendingInvoke { target = this, method = methodName, time = Time.time + time, repeat = -1 }); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.PendingInvoke { target = this, method = methodName, time = Time.time + time, repeat = repeatRate }); }
+		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.target == (object)this); }
+		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName); }
+		public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.target == (object)this && i.method == methodName); }
+		public bool useGUILayout { get; set; }
+	}
+
+	public class Transform : Component, IEnumerable
+	{
+		Vector3 localPos = Vector3.zero;
+		Quaternion localRot = Quaternion.identity;
+		Vector3 localScl = Vector3.one;
+		Transform parentRef;
+		internal readonly List<Transform> children = new List<Transform>();
+
+		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
+		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
+		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
+		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
+		public Vector3 position
+		{
+			get { return parentRef == null ? localPos : parentRef.TransformPoint(localPos); }
+			set { localPos = parentRef == null ? value : parentRef.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return parentRef == null ? localRot : parentRef.rotation * localRot; }
+			set { localRot = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value; }
+		}
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 lossyScale { get { return parentRef == null ? localScl : Vector3.Scale(parentRef.lossyScale, localScl); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.LookRotation(Vector3.Cross(right, value), value); } }
+		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.LookRotation(Vector3.Cross(value, Vector3.up), Vector3.Cross(forward, value).sqrMagnitude > 0 ? up : Vector3.up); } }
+		public Matrix4x4 localToWorldMatrix { get { return parentRef == null ? Matrix4x4.TRS(localPos, localRot, localScl) : parentRef.localToWorldMatrix * Matrix4x4.TRS(localPos, localRot, localScl); } }
+
+		public Transform parent
+		{
+			get { return parentRef; }
+			set { SetParent(value, true); }
+		}
+		public void SetParent(Transform newParent) { SetParent(newParent, true); }
+		public void SetParent(Transform newParent, bool worldPositionStays)
+		{
+			if ((object)newParent != null && newParent.destroyed) newParent = null;
+			if (parentRef == newParent) return;
+			Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
+			bool wasActive = gameObject.activeInHierarchy;
+			if (parentRef != null) parentRef.children.Remove(this);
+			parentRef = newParent;
+			if (newParent != null) newParent.children.Add(this);
+			if (worldPositionStays)
+			{
+				position = pos; rotation = rot;
+				Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
+				localScale = new Vector3(ps.x != 0 ? scale.x / ps.x : scale.x, ps.y != 0 ? scale.y / ps.y : scale.y, ps.z != 0 ? scale.z / ps.z : scale.z);
+			}
+			if (gameObject.activeInHierarchy != wasActive) Engine.ActivationChanged(gameObject, !wasActive);
+		}
+		public Transform root { get { Transform t = this; while (t.parentRef != null) t = t.parentRef; return t; } }
+		public int childCount { get { return children.Count; } }
+		public Transform GetChild(int i) { return children[i]; }
+		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+		public Transform Find(string path)
+		{
+			Transform t = this;
+			foreach (string part in path.Split('/'))
+			{
+				t = t.children.FirstOrDefault(c => !c.destroyed && c.gameObject.name == part);
+				if (t == null) return null;
+			}
+			return t;
+		}
+		public Transform FindChild(string name) { return Find(name); }
+		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentRef) if (t == p) return true; return false; }
+		public void DetachChildren() { foreach (Transform c in children.ToList()) c.parent = null; }
+		internal IEnumerable<Transform> SelfAndDescendants(bool includeInactive)
+		{
+			if (destroyed || (!includeInactive && !gameObject.activeInHierarchy)) yield break;
+			yield return this;
+			foreach (Transform c in children.ToList())
+				foreach (Transform d in c.SelfAndDescendants(includeInactive)) yield return d;
+		}
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 local = localPos + localRot * Vector3.Scale(localScl, p);
+			return parentRef == null ? local : parentRef.TransformPoint(local);
+		}
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			Vector3 inParent = parentRef == null ? p : parentRef.InverseTransformPoint(p);
+			Vector3 v = Quaternion.Inverse(localRot) * (inParent - localPos);
+			return new Vector3(localScl.x != 0 ? v.x / localScl.x : 0, localScl.y != 0 ? v.y / localScl.y : 0, localScl.z != 0 ? v.z / localScl.z : 0);
+		}
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+		public void Translate(Vector3 v) { Translate(v, Space.Self); }
+		public void Translate(Vector3 v, Space space) { position += space == Space.Self ? rotation * v : v; }
+		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
+		public void Rotate(Vector3 euler, Space space)
+		{
+			Quaternion q = Quaternion.Euler(euler);
+			if (space == Space.Self) localRot = localRot * q;
+			else rotation = q * rotation;
+		}
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
+		public void Rotate(Vector3 axis, float angle, Space space)
+		{
+			if (space == Space.Self) localRot = localRot * Quaternion.AngleAxis(angle, axis);
+			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+		}
+		public void RotateAround(Vector3 point, Vector3 axis, float angle)
+		{
+			Quaternion q = Quaternion.AngleAxis(angle, axis);
+			position = point + q * (position - point);
+			rotation = q * rotation;
+		}
+		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
+		public void LookAt(Vector3 target, Vector3 worldUp) { if ((target - position).sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(target - position, worldUp); }
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from a clean engine with its own PlayerPrefs folder; exceptions that
+/// game code threw inside engine calls fail the test.</summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string prefsDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+	protected GameTest()
+	{
+		Engine.Reset();
+		Application.persistentDataPath = prefsDir;
+	}
+
+	public virtual void Dispose()
+	{
+		Assert.Empty(Engine.exceptions);
+		Engine.Reset();
+		if (Directory.Exists(prefsDir)) Directory.Delete(prefsDir, true);
+	}
+
+	protected static T Make<T>(string name, Vector3 position = default(Vector3), Transform parent = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent;
+		go.transform.position = position;
+		return go.AddComponent<T>();
+	}
+
+	protected static void Frames(int count) { for (int i = 0; i < count; i++) Engine.Frame(); }
+}

@@ -32,5 +32,13 @@ public abstract class GameTest : IDisposable
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>Loads the example's starting scene (managers, UI, pools, Emma, Franky, a floor) and runs its first frames.</summary>
+	protected static void StartingScene()
+	{
+		global::StartingScene.Register();
+		Application.LoadLevel(ConstantsManager.StartingSceneName);
+		Frames(2);
+	}
+
 	protected static void Frames(int count) { for (int i = 0; i < count; i++) Engine.Frame(); }
 }

@@ -17,12 +17,13 @@ namespace UnityEngine
 		static string pendingLevel;
 		static bool inFrame;
 		internal static bool building;
+		/// <summary>While a scene builder runs: Awake and OnEnable wait until the whole scene stands, as in a scene load.</summary>
+		internal static bool loading;
 		static float fixedTime;
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 
 		/// <summary>Exceptions thrown by game code during calls the engine made; logged as Unity does.</summary>
 		public static readonly List<Exception> exceptions = new List<Exception>();
-		internal static Action frameEnd;
 		internal static Action resetHooks;
 
 		internal class PendingInvoke
@@ -80,7 +81,6 @@ namespace UnityEngine
 				Broadcast("LateUpdate");
 				GUILayout.drawn.Clear();
 				Broadcast("OnGUI");
-				if (frameEnd != null) frameEnd();
 				if (pendingLevel != null) { string level = pendingLevel; pendingLevel = null; DoLoadLevel(level); }
 				RunDestroys();
 			}
@@ -90,6 +90,13 @@ namespace UnityEngine
 				Input.EndFrame();
 				inFrame = false;
 			}
+		}
+
+		/// <summary>The application quits: OnApplicationQuit to every behaviour, then the prefs are written.</summary>
+		public static void Quit()
+		{
+			foreach (MonoBehaviour mb in LiveBehaviours()) Call(mb, "OnApplicationQuit", null);
+			PlayerPrefs.Save();
 		}
 
 		/// <summary>Runs frames until the game time has advanced by seconds.</summary>
@@ -191,6 +198,7 @@ namespace UnityEngine
 		/// <summary>Awake once on the first activation, then OnEnable when the behaviour is enabled.</summary>
 		internal static void Awaken(Component c, bool enable)
 		{
+			if (loading) return;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null) { if (!c.destroyed && (!(c is Behaviour) || ((Behaviour)c).enabled)) c.EngineEnabled(); return; }
 			if (mb.destroyed) return;
@@ -204,6 +212,7 @@ namespace UnityEngine
 
 		internal static void ActivationChanged(GameObject go, bool nowActive)
 		{
+			if (loading) return;
 			List<Transform> subtree = new List<Transform>();
 			Collect(go.transform, subtree);
 			foreach (Transform t in subtree)
@@ -285,7 +294,12 @@ namespace UnityEngine
 			Application.loadedLevelName = name;
 			Application.loadedLevel = scenes.Keys.ToList().IndexOf(name);
 			Time.timeSinceLevelLoadStart = Time.time;
-			scenes[name]();
+			HashSet<GameObject> before = new HashSet<GameObject>(objects);
+			loading = true;
+			try { scenes[name](); }
+			finally { loading = false; }
+			foreach (GameObject go in objects.ToList())
+				if (!before.Contains(go) && go.transform.parent == null && go.activeInHierarchy) ActivationChanged(go, true);
 			foreach (MonoBehaviour mb in LiveBehaviours()) Call(mb, "OnLevelWasLoaded", Application.loadedLevel);
 		}
 

@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using PathologicalGames;
+using UnityEngine;
+
+/// <summary>
+/// The host's part of a scene: what a scene of the game holds at start, built in code. The
+/// managers, the NGUI camera with its groups, the pools with their prefabs (plain objects carrying
+/// the game's own components), the player "Emma" with her revolver, Franky and a floor.
+/// </summary>
+public static class StartingScene
+{
+	static readonly string[] UIPrefabs = {
+		"Fade To Black", "Fade From Black", "Fade To Zone", "Fade To Load", "Saving Indicator", "Chat Bubble",
+		"Chat Keyword Bubble", "Up Arrow", "Down Arrow", "Revolver Reload UI", "Notebook UI", "Health Flower UI",
+		"Gamepad Binding UI", "Bitfold UI", "Polaroid Popup UI", "Watch UI", "Interaction UI", "Confirm UI",
+		"Health Flower Petal UI", "Health Flower Petal Piece UI",
+	};
+	static readonly Type[] UIHandlers = {
+		typeof(FadeScreenHandler), typeof(FadeScreenHandler), typeof(FadeScreenHandler), typeof(FadeScreenHandler), typeof(SavingIndicatorHandler), typeof(ChatBubbleHandler),
+		typeof(ChatBubbleHandler), typeof(ChatBubbleArrowUIHandler), typeof(ChatBubbleArrowUIHandler), typeof(RevolverReloadUIHandler), typeof(NotebookUIHandler), typeof(HealthFlowerUIHandler),
+		typeof(GamepadBindPromptUIHandler), typeof(BitfoldUIHandler), typeof(PolaroidPopupUIHandler), typeof(WatchUIHandler), typeof(InteractionUIHandler), typeof(ConfirmUIHandler),
+		typeof(HealthFlowerPetalUIHandler), typeof(HealthFlowerPetalUIHandler),
+	};
+
+	public static void Register() { Engine.RegisterScene(ConstantsManager.StartingSceneName, Build); }
+
+	public static void Build()
+	{
+		Managers();
+		UI();
+		Pools();
+		GameObject floor = new GameObject("Floor");
+		floor.transform.position = new Vector3(0f, -0.5f, 0f);
+		floor.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 20f);
+		Player(Vector3.zero);
+		Franky(new Vector3(-2f, 0f, 0f));
+	}
+
+	public static void Managers()
+	{
+		GameObject managers = new GameObject("Managers");
+		Add<ConstantsManager>(managers);
+		Add<PersistenceManager>(managers);
+		Add<InputManager>(managers);
+		GameObject sound = new GameObject("Sound Manager");
+		sound.transform.parent = managers.transform;
+		SoundManager soundManager = sound.AddComponent<SoundManager>();
+		soundManager.audioSourceComp = sound.AddComponent<AudioSource>();
+		soundManager.genericSoundPoolName = "Sounds";
+		soundManager.genericSoundPrefabName = "Generic Sound";
+		Add<ShortLivedManager>(managers);
+		Add<BulletManager>(managers);
+		Add<CameraManager>(managers);
+		Add<ClueManager>(managers);
+		Add<DialogManager>(managers);
+		Add<ScheduleManager>(managers);
+		Add<ZoneChunkManager>(managers);
+		Add<PerformanceManager>(managers);
+		Add<DebugConsoleCommands>(managers);
+		Add<GUIManager>(managers);
+	}
+
+	static T Add<T>(GameObject parent) where T : Component
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>The NGUI camera with its Fullscreen, Special and Assorted groups, and the UI pool.</summary>
+	public static void UI()
+	{
+		GameObject uiRoot = new GameObject("UI Root");
+		uiRoot.layer = LayerMask.NameToLayer("NGUI");
+		Camera uiCamera = uiRoot.AddComponent<Camera>();
+		uiCamera.cullingMask = 1 << uiRoot.layer;
+		uiCamera.orthographic = true;
+		uiCamera.depth = 1;
+		uiRoot.AddComponent<UICamera>();
+		foreach (string group in new[] { "Fullscreen", "Special", "Assorted" })
+		{
+			GameObject g = new GameObject(group);
+			g.transform.parent = uiRoot.transform;
+			g.layer = uiRoot.layer;
+		}
+		SpawnPool ui = Pool("UI");
+		for (int i = 0; i < UIPrefabs.Length; i++) Prefab(ui, UIPrefabs[i], UIHandlers[i]);
+	}
+
+	public static void Pools()
+	{
+		Prefab(Pool("Sounds"), "Generic Sound", typeof(AudioSource), typeof(AutoDespawnAudioSource));
+		SpawnPool shortLived = Pool("Short Lived");
+		Prefab(shortLived, "Bit", typeof(BoxCollider), typeof(Bit));
+		Prefab(shortLived, "Health Flower", typeof(BoxCollider), typeof(HealthFlower));
+		Prefab(shortLived, "Temporary Teleport Target", typeof(TemporaryTeleportTarget));
+		SpawnPool cameras = Pool("Cameras");
+		GameObject cam = Prefab(cameras, CameraManager.SideScrollingCameraName, typeof(Camera), typeof(SideScrollingWalkCamera));
+		cam.tag = "MainCamera";
+		Prefab(cameras, CameraManager.TemporaryCinematicCameraName, typeof(Camera), typeof(CinematicCamera));
+		Prefab(cameras, CameraManager.RevealCinematicCameraName, typeof(Camera), typeof(CinematicCamera));
+		Prefab(Pool("Tools"), "Wobbly MK23", typeof(RevolverTool));
+		SpawnPool outfits = Pool("Outfits Gendered");
+		Prefab(outfits, "belted_white_top_female");
+		Prefab(outfits, "coat_open_female");
+		SpawnPool nongendered = Pool("Outfits Nongendered");
+		Prefab(nongendered, "eye");
+		Prefab(nongendered, "hat_fedora_brown");
+		Pool("Bullets");
+		Pool("Tool Effects");
+		Pool("Generic Lights");
+		Pool("Environment Effects");
+		Pool("Trails");
+	}
+
+	public static SpawnPool Pool(string name)
+	{
+		GameObject go = new GameObject(name + " Pool");
+		SpawnPool pool = go.AddComponent<SpawnPool>();
+		pool.poolName = name;
+		return pool;
+	}
+
+	/// <summary>An inactive prefab carrying the given components, its widget fields filled with children.</summary>
+	public static GameObject Prefab(SpawnPool pool, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		foreach (Type t in components) Wire(go.AddComponent(t));
+		pool.AddPrefab(go);
+		return go;
+	}
+
+	static readonly Type[] WidgetTypes = { typeof(GameObject), typeof(Transform), typeof(UILabel), typeof(UISprite), typeof(UIPanel), typeof(UIButton), typeof(UITweener), typeof(TweenScale), typeof(TweenPosition) };
+
+	/// <summary>Fills a component's empty public widget fields (labels, sprites, panels, tweens, child
+	/// objects, and the game's own UI handlers) with children named after the fields.</summary>
+	public static void Wire(Component c)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+			bool handler = typeof(MonoBehaviour).IsAssignableFrom(t) && t.Assembly == typeof(GUIManager).Assembly && t.Name.EndsWith("UIHandler");
+			if (Array.IndexOf(WidgetTypes, t) < 0 && !handler) continue;
+			if (f.FieldType.IsArray)
+			{
+				Array a = (Array)f.GetValue(c);
+				if (a == null || a.Length == 0) { a = Array.CreateInstance(t, t == typeof(PolaroidUIHandler) ? 6 : 4); f.SetValue(c, a); }
+				for (int i = 0; i < a.Length; i++)
+					if (a.GetValue(i) == null || !(UnityEngine.Object)a.GetValue(i)) a.SetValue(Child(c, f.Name + i, t), i);
+			}
+			else if (f.GetValue(c) == null || !(UnityEngine.Object)f.GetValue(c)) f.SetValue(c, Child(c, f.Name, t));
+		}
+	}
+
+	static object Child(Component parent, string name, Type t)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		if (t == typeof(GameObject)) return go;
+		if (t == typeof(Transform)) return go.transform;
+		if (t == typeof(UITweener)) t = typeof(TweenScale);
+		Component c = go.AddComponent(t);
+		if (c is UITweener) ((UITweener)c).enabled = false;
+		if (c is MonoBehaviour && !(c is UITweener)) Wire(c);
+		return c;
+	}
+
+	static Animator Animator(GameObject go)
+	{
+		Animator anim = go.AddComponent<Animator>();
+		anim.AddLayer("Base Layer");
+		anim.AddLayer("Blink");
+		foreach (string state in new[] { "Idle", "Run", "Jump", "Fall", "Land", "Surprised", "Dying", "Dead", "DeadEnd" })
+			anim.AddState("Base Layer." + state, state == "Idle" ? "Idle" : "", 1f);
+		return anim;
+	}
+
+	/// <summary>The player, Emma: a walking soul on a character controller, her animation and aiming hand,
+	/// the interaction listener and the crumb trail Franky follows; the revolver comes from the Tools pool.</summary>
+	public static GameObject Player(Vector3 position)
+	{
+		GameObject go = new GameObject("Emma");
+		go.SetActive(false);
+		go.transform.position = position;
+		go.layer = LayerMask.NameToLayer("Characters");
+		CharacterController controller = go.AddComponent<CharacterController>();
+		controller.center = new Vector3(0f, 1f, 0f);
+		SideScrollingWalkMovement movement = go.AddComponent<SideScrollingWalkMovement>();
+		PlayerSoul soul = go.AddComponent<PlayerSoul>();
+		soul.Gender = Soul.GenderType.Female;
+		SideScrollingPlayerAI ai = go.AddComponent<SideScrollingPlayerAI>();
+		SideScrollingWalkAimingHandAnimation hand = go.AddComponent<SideScrollingWalkAimingHandAnimation>();
+		SideScrollingPlayerAnimation anim = go.AddComponent<SideScrollingPlayerAnimation>();
+		InteractionListener listener = go.AddComponent<InteractionListener>();
+		go.AddComponent<BreadCrumbTrail>();
+		go.AddComponent<MoveSpeedAffectingRegionListener>();
+		movement.controllerComp = controller;
+		movement.sideScrollSoulComp = soul;
+		soul.movementComp = movement;
+		soul.aiComp = ai;
+		soul.handComp = hand;
+		ai.soulComp = soul;
+		ai.movementComp = movement;
+		ai.interactionListenerComp = listener;
+		hand.moveComp = movement;
+		hand.aiComp = ai;
+		hand.activeHandObj = new GameObject("Hand");
+		hand.activeHandObj.transform.parent = go.transform;
+		anim.soulComp = soul;
+		anim.animatorObj = Animator(go);
+		anim.toolSpawnPoolName = "Tools";
+		anim.outfitGenderedSpawnPoolName = "Outfits Gendered";
+		anim.outfitNongenderedSpawnPoolName = "Outfits Nongendered";
+		foreach (string mount in new[] { "bodyMountPoint", "leftEyeMountPoint", "rightEyeMountPoint", "hatMountPoint", "decorationMountPoint", "toolMountPoint" })
+			typeof(SideScrollingPlayerAnimation).GetField(mount).SetValue(anim, Child(anim, mount, typeof(Transform)));
+		go.SetActive(true);
+		return go;
+	}
+
+	/// <summary>Franky: a walking soul that follows the player's crumbs and listens for catnip and bubbles.</summary>
+	public static GameObject Franky(Vector3 position)
+	{
+		GameObject go = new GameObject("Franky");
+		go.SetActive(false);
+		go.transform.position = position;
+		go.layer = LayerMask.NameToLayer("Characters");
+		CharacterController controller = go.AddComponent<CharacterController>();
+		controller.center = new Vector3(0f, 0.5f, 0f);
+		controller.height = 1f;
+		SideScrollingWalkMovement movement = go.AddComponent<SideScrollingWalkMovement>();
+		FrankySoul soul = go.AddComponent<FrankySoul>();
+		SideScrollingFrankyAI ai = go.AddComponent<SideScrollingFrankyAI>();
+		SideScrollingWalkAnimation anim = go.AddComponent<SideScrollingWalkAnimation>();
+		FrankyInteractionListener listener = go.AddComponent<FrankyInteractionListener>();
+		go.AddComponent<BreadCrumbFollower>();
+		movement.controllerComp = controller;
+		movement.sideScrollSoulComp = soul;
+		soul.movementComp = movement;
+		soul.aiComp = ai;
+		soul.animationComp = anim;
+		ai.soulComp = soul;
+		ai.movementComp = movement;
+		ai.interactionListenerComp = listener;
+		anim.soulComp = soul;
+		anim.animatorObj = Animator(go);
+		go.SetActive(true);
+		return go;
+	}
+}

@@ -145,7 +145,7 @@ public class BreadCrumbTrail : MonoBehaviour {
 		while (follModifierIt.MoveNext()) {
 			FollowingObject followObject = follModifierIt.Current;
 			// Followers whose object was destroyed stay in the list but are skipped.
-			if (followObject.followingObject != null && followObject.followOffsetInIndices>=0 && followObject.offsetInIndicesValid) {
+			if (followObject.followingObject != null && followObject.offsetInIndicesValid) {
 				int crumbIndex = crumbHistoryToroidalZero + followObject.followOffsetInIndices;
 				
 				if (crumbIndex < 0) {

@@ -11,6 +11,9 @@ public class CameraFacing : MonoBehaviour
 	//Updates
 	void Update()
 	{
+		if (GUIManager.MainWorldCamera == null)
+			return;
+		
 		Transform camTransform = GUIManager.MainWorldCamera.transform;
 		
 		transform.rotation = camTransform.rotation * rotationOffset;

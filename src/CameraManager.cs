@@ -209,13 +209,13 @@ public class CameraManager : MonoBehaviour {
 		}
 		GameObject cameraObj = null;
 		singleton.sharedCameras.TryGetValue(cameraName, out cameraObj);
-		// A shared camera that was destroyed compares equal to null, so this branch respawns it;
-		// Add would then throw because the key still exists.
+		// A shared camera that was destroyed compares equal to null, so this branch respawns it
+		// and replaces the stale entry.
 		if (cameraObj == null) {
 			cameraObj = SpawnCamera(cameraName, Vector3.zero, Quaternion.identity);
 			if (cameraObj != null) {
 				cameraObj.name = cameraName;
-				singleton.sharedCameras.Add(cameraName, cameraObj);
+				singleton.sharedCameras[cameraName] = cameraObj;
 			}
 		}
 		

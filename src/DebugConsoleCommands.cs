@@ -254,9 +254,9 @@ public class DebugConsoleCommands : MonoBehaviour
 			{
 				string checkName = startPositionObjectNames[i];
 				checkName = checkName.ToLower();
-				// Each start name is lowercased before comparing. On a match, requestName takes
+				// Both names are lowercased before comparing. On a match, requestName takes
 				// the stored casing, which GetStartPos is then given.
-				if( checkName == requestName )
+				if( checkName == requestName.ToLower() )
 				{
 					requestName = startPositionObjectNames[i];
 					break;

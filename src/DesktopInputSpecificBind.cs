@@ -54,12 +54,12 @@ public class DesktopInputSpecificBind : MonoBehaviour
 		}
 		else if (newBind == DesktopInputSpecificBind.Binds.Move)
 		{
-			// All four trailing flags are passed false for both Move and Aim.
-			this.buttonVisRef.SetInput(InputManager.GetMovementBinding(this.forceGamepad, this.forceKBM, false, false, false, false));
+			// Move and Aim show their left binding.
+			this.buttonVisRef.SetInput(InputManager.GetMovementBinding(true, false, false, false, this.forceGamepad, this.forceKBM));
 		}
 		else if (newBind == DesktopInputSpecificBind.Binds.Aim)
 		{
-			this.buttonVisRef.SetInput(InputManager.GetAimBinding(this.forceGamepad, this.forceKBM, false, false, false, false));
+			this.buttonVisRef.SetInput(InputManager.GetAimBinding(true, false, false, false, this.forceGamepad, this.forceKBM));
 		}
 		this.curBindShowing = newBind;
 	}

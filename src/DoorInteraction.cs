@@ -92,6 +92,7 @@ public class DoorInteraction : BaseInteraction
 
 	public override void Update()
 	{
+		base.Update();
 		float num = Time.deltaTime * ConstantsManager.WorldTimeScale;
 		// doorLerpTime counts down the swing; while it is above zero the door ignores open and
 		// close requests.

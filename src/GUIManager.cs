@@ -1206,6 +1206,7 @@ public class GUIManager : MonoBehaviour
         {
             return;
         }
+        singleton.curConfirmUIComp.HideFinished();
         singleton.DespawnConfirmUI();
     }
 

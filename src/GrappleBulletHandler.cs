@@ -24,16 +24,16 @@ public class GrappleBulletHandler : BulletHandler
 		GameObject outBullet = BulletManager.SpawnBullet(OurAmmoType,ammoIntensity,shooterObj,shotPos,quatToBullet);
 		// The bullet is given the shooter's walker and the gun. The gun's aim is locked while the
 		// grapple is out.
-		lastFiredBullet = outBullet.GetComponent<GrappleBulletAI>();
+		lastFiredBullet = (outBullet != null) ? outBullet.GetComponent<GrappleBulletAI>() : null;
+		Vector3 shotCenterPos = shotPos;
 		if (lastFiredBullet != null) {
 			lastFiredBullet.shooterWalkerComp = shooterObj.GetComponent<SideScrollingWalkMovement>();
-		}
-		Vector3 shotCenterPos = shotPos;
-		lastFiredBullet.shootingRevolverComp = gunObj.GetComponent<RevolverTool>();
-		if (lastFiredBullet.shootingRevolverComp != null) {
-			shotCenterPos = lastFiredBullet.shootingRevolverComp.ActualToolPos;
-			// This handler never unlocks the aim.
-			lastFiredBullet.shootingRevolverComp.IsAimDirLocked = true;
+			lastFiredBullet.shootingRevolverComp = gunObj.GetComponent<RevolverTool>();
+			if (lastFiredBullet.shootingRevolverComp != null) {
+				shotCenterPos = lastFiredBullet.shootingRevolverComp.ActualToolPos;
+				// This handler never unlocks the aim.
+				lastFiredBullet.shootingRevolverComp.IsAimDirLocked = true;
+			}
 		}
 		BulletManager.SpawnMuzzleFlash(shotCenterPos,shotVec);
 		BulletManager.SpawnMuzzleExhaust(OurAmmoType,shotCenterPos,shotVec);

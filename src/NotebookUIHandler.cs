@@ -200,6 +200,7 @@ public class NotebookUIHandler : MonoBehaviour {
 	public void SwitchToOptionsPage(){
 		optionsLeftPage.gameObject.SetActive(true);
 		optionsRightPage.gameObject.SetActive(true);
+		saveSlotsRightPage.gameObject.SetActive(false);
 		
 		cluesLeftPage.gameObject.SetActive(false);
 		cluesRightPage.gameObject.SetActive(false);
@@ -238,6 +239,7 @@ public class NotebookUIHandler : MonoBehaviour {
 	public void SwitchToCluesPage(){
 		optionsLeftPage.gameObject.SetActive(false);
 		optionsRightPage.gameObject.SetActive(false);
+		saveSlotsRightPage.gameObject.SetActive(false);
 		
 		cluesLeftPage.gameObject.SetActive(true);
 		cluesRightPage.gameObject.SetActive(true);
@@ -564,9 +566,9 @@ public class NotebookUIHandler : MonoBehaviour {
 		}
 		
 		int numClues = ClueManager.GetNumActiveClues();
-		// There is always at least one page. With 6 polaroids, 0 clues gives 1 page and 7 clues
-		// give 2 pages.
-		int numPages = numClues / cluePolaroids.Length + 1;
+		// There is always at least one page. With 6 polaroids, 0 or 6 clues give 1 page and 7
+		// clues give 2 pages.
+		int numPages = Mathf.Max(1, (numClues + cluePolaroids.Length - 1) / cluePolaroids.Length);
 		curCluePageLabel.text = "" + (curCluePage + 1) + "/" + numPages;
 		if( curCluePage > 0 ){
 			prevCluePageButton.gameObject.SetActive(true);
@@ -675,7 +677,7 @@ public class NotebookUIHandler : MonoBehaviour {
 	
 	public void NextCluePageClicked(){
 		int numClues = ClueManager.GetNumActiveClues();
-		int numPages = numClues / cluePolaroids.Length + 1;
+		int numPages = Mathf.Max(1, (numClues + cluePolaroids.Length - 1) / cluePolaroids.Length);
 	
 		if( curCluePage >= ( numPages - 1 ) ){
 			return;
@@ -845,6 +847,7 @@ public class NotebookUIHandler : MonoBehaviour {
 		// Applies exactly what is displayed. Clearing the flags hides Apply and Cancel on the next
 		// Update.
 		QualitySettings.SetQualityLevel(curDisplayedQualityIndex);
+		PerformanceManager.UpdateForQualitySetting();
 		Resolution resolution = Screen.resolutions[curDisplayedResolutionIndex];
 		Screen.SetResolution(resolution.width, resolution.height, ! curDisplayedWindowState );
 		

@@ -397,6 +397,7 @@ public class PersistenceManager : MonoBehaviour {
 		SaveData loadedData = singleton.LoadSlot(singleton.curSaveSlot);
 		if (loadedData != null) {
 			singleton.curSaveData = loadedData;
+			singleton.shouldReplaceQuickSaveSlot = 0;
 			if (shouldSceneChange) {
 				GUIManager.SpawnFadeToLoad();
 			}
@@ -546,7 +547,8 @@ public class PersistenceManager : MonoBehaviour {
 		}
 		
 		// loadedData is never null at this point, so every quick-save load schedules a rewrite in
-		// Update.
+		// Update. Load cancels it: the next scene's manager rewrites it, while a rewrite here would
+		// store this scene's live values over the loaded ones.
 		if (isQuickSave && loadedData != null) {
 			shouldReplaceQuickSaveSlot = saveSlot;
 		}

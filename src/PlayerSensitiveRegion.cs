@@ -109,7 +109,7 @@ public class PlayerSensitiveRegion : MonoBehaviour
 	public void OnTriggerEnter( Collider other )
 	{
 		// Colliders that are direct children of this region are ignored.
-		if ( !gameObject.activeInHierarchy || !other.gameObject.activeInHierarchy || other.gameObject.transform.parent == gameObject)
+		if ( !gameObject.activeInHierarchy || !other.gameObject.activeInHierarchy || other.gameObject.transform.parent == transform)
 		{
 			return;
 		}
@@ -126,7 +126,7 @@ public class PlayerSensitiveRegion : MonoBehaviour
 	
 	public void OnTriggerExit( Collider other )
 	{
-		if ( !gameObject.activeInHierarchy || !other.gameObject.activeInHierarchy || other.gameObject.transform.parent == gameObject)
+		if ( !gameObject.activeInHierarchy || !other.gameObject.activeInHierarchy || other.gameObject.transform.parent == transform)
 		{
 			return;
 		}

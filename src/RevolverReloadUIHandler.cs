@@ -596,9 +596,9 @@ public class RevolverReloadUIHandler : MonoBehaviour
 			return;
 		}
 		
-		if (unloadChamberSound != null)
+		if (loadChamberSound != null)
 		{
-			AudioSourceEx.PlayClipAtPointModulated(unloadChamberSound, revolverBeingReloaded.transform.position, 
+			AudioSourceEx.PlayClipAtPointModulated(loadChamberSound, revolverBeingReloaded.transform.position, 
 				0.95f, 1f, 0.95f, 1f,
 				10, 500, false);
 		}

@@ -203,7 +203,7 @@ public class SideScrollingMovement : MonoBehaviour
 
         Vector2 vel;
         vel.y = newVel.y;
-        vel.x = Vector3.Dot(newVel, curSideScrollingRight)*newVel.magnitude;
+        vel.x = Vector3.Dot(newVel, curSideScrollingRight);
 
         this.curSideVelocity = vel; 
     }

@@ -329,7 +329,7 @@ public class SideScrollingPlayerAI : SideScrollingWalkAI
 				axisAiming.Normalize();
 				
 				//Default to the default aim direction if it's zero
-				if (axisAiming.magnitude < DeadZoneForAiming)
+				if (axisAiming.magnitude < DeadZoneForAiming && toolInHand != null)
 					axisAiming = toolInHand.DefaultAimDir;
 					
 				//Now set the aim direction for this AI.
@@ -363,7 +363,7 @@ public class SideScrollingPlayerAI : SideScrollingWalkAI
 							toolSpecialHoldTime += deltaTime;
 							if (toolSpecialHoldTime >= HoldTimeForToolSpecial)
 							{
-								RevolverTool curRevolver = ToolInHand.GetComponent<RevolverTool>();
+								RevolverTool curRevolver = ToolInHand != null ? ToolInHand.GetComponent<RevolverTool>() : null;
 								if (curRevolver != null)
 								{
 									EquipTool();

@@ -27,8 +27,10 @@ public class TorchBulletHandler : BulletHandler
 			if (lastTorchFired == null || !lastTorchFired.activeInHierarchy) {
 				triggerIsDown = false;
 				lastTorchFired = null;
-				ourShooterRevolverComp.isTorchAttachedToBarrel = false;
-			} else {
+				if (ourShooterRevolverComp != null) {
+					ourShooterRevolverComp.isTorchAttachedToBarrel = false;
+				}
+			} else if (ourShooterRevolverComp != null) {
 				// Set every frame, overriding the torch's own movement while it is held.
 				lastTorchFired.transform.position = ourShooterRevolverComp.ActualEndOfToolPos;
 			}
@@ -50,7 +52,9 @@ public class TorchBulletHandler : BulletHandler
 		BulletManager.SpawnMuzzleExhaust(OurAmmoType,shotCenterPos,shotVec);
 		Quaternion quatToBullet = Quaternion.LookRotation(shotVec);
 		lastTorchFired = BulletManager.SpawnBullet(OurAmmoType,ammoIntensity,shooterObj,shotCenterPos,quatToBullet);
-		ourShooterRevolverComp.isTorchAttachedToBarrel = true;
+		if (ourShooterRevolverComp != null) {
+			ourShooterRevolverComp.isTorchAttachedToBarrel = true;
+		}
 		return lastTorchFired;
 	}
 
@@ -64,7 +68,9 @@ public class TorchBulletHandler : BulletHandler
 			lastTorchFired.SendMessage("TriggerWasReleased");
 		}
 		lastTorchFired = null;
-		ourShooterRevolverComp.isTorchAttachedToBarrel = false;
+		if (ourShooterRevolverComp != null) {
+			ourShooterRevolverComp.isTorchAttachedToBarrel = false;
+		}
 		ourShooterRevolverComp = null;
 		triggerIsDown = false;
 		lastTorchFired = null;

@@ -90,7 +90,7 @@ public class UIDotDotDot : MonoBehaviour
 				if (labelForDotting.text != lastUpdatedString)
 				{
 					origString = labelForDotting.text;
-					StripDotDotDot(ref lastUpdatedString);
+					StripDotDotDot(ref origString);
 				}
 
 				lastUpdatedString = origString;

@@ -165,7 +165,7 @@ public class ZoneChunkManager : MonoBehaviour {
 		// If we're still in any chunk activator
 		if (singleton.activatedChunks.Count > 0) {
 			// Retrigger the last one activated
-			ActivateChunk(activator, singleton.activatedChunks.First.Value.chunk, skipBlend);
+			ActivateChunk(singleton.activatedChunks.First.Value.activator, singleton.activatedChunks.First.Value.chunk, skipBlend);
 		}
 		
 		return true;

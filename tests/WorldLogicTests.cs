@@ -1,3 +1,5 @@
+using System;
+using PathologicalGames;
 using UnityEngine;
 using Xunit;
 
@@ -6,15 +8,234 @@ public class WorldLogicTests : GameTest
 	[Fact]
 	public void J26_SwitchesAndGates()
 	{
-		Switch a = Make<Switch>("A"), b = Make<Switch>("B");
-		SwitchAndGate and = Make<SwitchAndGate>("And");
-		and.parentSwitches = new[] { a, b };
-		Frames(2);
-		a.SwitchState = true;
-		Frames(2);
-		Assert.False(and.SwitchState);
-		b.SwitchState = true;
-		Frames(2);
+		Scene(() =>
+		{
+			FloorSwitch plate = Plate(5f);
+			Switch lever = Make<Switch>("Lever");
+			lever.stateIsSaved = true;
+			Make<SwitchAndGate>("And").parentSwitches = new Switch[] { plate, lever };
+			Make<SwitchNotGate>("Not").parentSwitch = plate;
+		});
+		Switch and = Find<Switch>("And"), not = Find<Switch>("Not");
+		Find<Switch>("Lever").SwitchState = true;
+		Walk(5f);
 		Assert.True(and.SwitchState);
+		Assert.False(not.SwitchState);
+		Walk(0f);
+		Assert.False(and.SwitchState);
+		Assert.True(not.SwitchState);
+
+		Assert.True(PersistenceManager.Save(false));
+		Find<Switch>("Lever").SwitchState = false;
+		Frames(2);
+		Assert.True(PersistenceManager.Load());
+		Engine.Run(3f);
+		Assert.True(Find<Switch>("Lever").SwitchState);
+	}
+
+	[Fact]
+	public void J27_Logic()
+	{
+		SlidingDoorLogic door = null;
+		Switch[] lights = null;
+		Scene(() =>
+		{
+			FloorSwitch plate = Plate(5f);
+			door = Make<SlidingDoorLogic>("Door", new Vector3(10f, 0f, 0f));
+			door.parentSwitch = plate;
+			door.doorMeshObj = Make<BoxCollider>("Door Mesh", new Vector3(10f, 0f, 0f), door.transform).gameObject;
+			door.doorBlockerObj = Make<BoxCollider>("Door Blocker", new Vector3(10f, 0f, 0f), door.transform).gameObject;
+			SequenceLogic sequence = Make<SequenceLogic>("Sequence");
+			sequence.parentSwitch = plate;
+			sequence.switchLoopTime = 3f;
+			lights = new[] { Make<Switch>("Light 1"), Make<Switch>("Light 2"), Make<Switch>("Light 3") };
+			sequence.switchSet = lights;
+		});
+		Frames(40);
+		Assert.False(door.IsOpen);
+		Assert.True(door.doorBlockerObj.activeSelf);
+		Assert.DoesNotContain(lights, s => s.SwitchState);
+
+		Walk(5f);
+		Engine.Run(0.6f);
+		Assert.True(door.IsOpen);
+		Assert.False(door.doorBlockerObj.activeSelf);
+		Assert.Equal(9.5f, door.doorMeshObj.transform.localPosition.y, 3);
+		int[] lit = new int[3];
+		for (int i = 0; i < lit.Length; i++)
+		{
+			Assert.Single(lights, s => s.SwitchState);
+			lit[i] = Array.FindIndex(lights, s => s.SwitchState);
+			Engine.Run(1f);
+		}
+		Assert.Equal(3, new System.Collections.Generic.HashSet<int>(lit).Count);
+	}
+
+	[Fact]
+	public void J28_ConditionalEnabling()
+	{
+		GameObject bridge = null;
+		Scene(() =>
+		{
+			EnableIfGlobalFlag enableIf = Make<EnableIfGlobalFlag>("Bridge Check");
+			enableIf.targetObj = bridge = new GameObject("Bridge");
+			enableIf.flagNames = new[] { "bridgeLowered" };
+			enableIf.flagValues = new[] { 1 };
+		});
+		Engine.Run(0.6f);
+		Assert.False(bridge.activeSelf);
+		PersistenceManager.SetGlobalFlag("bridgeLowered", 1);
+		Engine.Run(0.6f);
+		Assert.True(bridge.activeSelf);
+		PersistenceManager.SetGlobalFlag("bridgeLowered", 0);
+		Engine.Run(0.6f);
+		Assert.False(bridge.activeSelf);
+	}
+
+	[Fact]
+	public void J29_PlayerRegions()
+	{
+		ActivateOnPlayerEnter region = null;
+		Scene(() => region = Region(5f, true));
+		Walk(5f);
+		Assert.True(region.activationTarget.activeSelf);
+		Walk(0f);
+		Assert.False(region.activationTarget.activeSelf);
+		Assert.False(region.gameObject.activeSelf);
+		Walk(5f);
+		Assert.False(region.activationTarget.activeSelf);
+	}
+
+	[Fact]
+	public void PlayerRegion_IgnoresPlayerParentedUnderIt()
+	{
+		ActivateOnPlayerEnter region = null;
+		Scene(() => region = Region(5f, false));
+		GameObject.Find("Emma").transform.parent = region.transform;
+		Walk(5f);
+		Assert.False(region.activationTarget.activeSelf);
+	}
+
+	[Fact]
+	public void J30_SpawnedHelpers()
+	{
+		SpawnPool pool = null;
+		Scene(() =>
+		{
+			pool = global::StartingScene.Pool("Effects");
+			AutoDespawnTimed timed = global::StartingScene.Prefab(pool, "Puff", typeof(AutoDespawnTimed)).GetComponent<AutoDespawnTimed>();
+			timed.timeToDespawn = 1f;
+			timed.spawnPoolName = "Effects";
+			SpawnLogic spawner = Make<SpawnLogic>("Puff Spawner");
+			spawner.spawnPool = "Effects";
+			spawner.spawnPrefabName = "Puff";
+			spawner.maxPerSecond = 0.2f;
+		});
+		Transform puff = GameObject.Find("Puff001").transform;
+		Assert.True(pool.IsSpawned(puff));
+		Engine.Run(1.1f);
+		Assert.False(pool.IsSpawned(puff));
+		Assert.False(puff.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void J31_ZoneChunks()
+	{
+		Make<ZoneChunkManager>("Zone Chunk Manager");
+		GameObject a = Chunk("a", 0f, 8f), b = Chunk("b", 4f, 4f);
+		Transform cam = ChunkCamera();
+		Frames(2);
+		Assert.False(a.activeSelf || b.activeSelf);
+		MoveTo(cam, 0f);
+		Assert.True(a.activeSelf);
+		MoveTo(cam, 3f);
+		Assert.True(b.activeSelf);
+		Assert.False(a.activeSelf);
+		MoveTo(cam, 0f);
+		Assert.True(a.activeSelf);
+		Assert.False(b.activeSelf);
+	}
+
+	[Fact]
+	public void ZoneChunks_LeavingEveryActivatorLeavesNoActiveChunk()
+	{
+		Make<ZoneChunkManager>("Zone Chunk Manager");
+		Chunk("a", 0f, 8f);
+		Chunk("b", 4f, 4f);
+		Transform cam = ChunkCamera();
+		MoveTo(cam, 0f);
+		MoveTo(cam, 3f);
+		MoveTo(cam, -20f);
+		Assert.Null(ZoneChunkManager.GetActiveChunk());
+	}
+
+	/// <summary>Loads the starting scene with the test's own pieces built into it.</summary>
+	static void Scene(Action build)
+	{
+		Engine.RegisterScene(ConstantsManager.StartingSceneName, () => { global::StartingScene.Build(); build(); });
+		Application.LoadLevel(ConstantsManager.StartingSceneName);
+		Frames(2);
+	}
+
+	static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+
+	/// <summary>Places Emma on the floor at x and lets the triggers and switches settle.</summary>
+	static void Walk(float x)
+	{
+		GameObject.Find("Emma").transform.position = new Vector3(x, 0f, 0f);
+		Frames(5);
+	}
+
+	static void MoveTo(Transform t, float x)
+	{
+		t.position = new Vector3(x, 1f, 0f);
+		Frames(3);
+	}
+
+	/// <summary>A trigger box standing on the floor at x, on the Default layer.</summary>
+	static T Trigger<T>(string name, float x, float width = 2f) where T : Component
+	{
+		BoxCollider box = Make<BoxCollider>(name, new Vector3(x, 1f, 0f));
+		box.isTrigger = true;
+		box.size = new Vector3(width, 2f, 4f);
+		return box.gameObject.AddComponent<T>();
+	}
+
+	static FloorSwitch Plate(float x)
+	{
+		FloorSwitch plate = Make<FloorSwitch>("Plate", new Vector3(x, 0f, 0f));
+		plate.switchMeshObj = new GameObject("Plate Mesh");
+		plate.switchMeshObj.transform.parent = plate.transform;
+		plate.buttonListener = Trigger<StuffSensitiveRegion>("Plate Sensor", x);
+		return plate;
+	}
+
+	static ActivateOnPlayerEnter Region(float x, bool oneShot)
+	{
+		ActivateOnPlayerEnter region = Trigger<ActivateOnPlayerEnter>("Region", x);
+		region.oneShot = oneShot;
+		region.activationTarget = new GameObject("Target");
+		region.activationTarget.SetActive(false);
+		return region;
+	}
+
+	/// <summary>A chunk activator over [x - width/2, x + width/2] and a room whose one RenderableOnly mesh belongs to the chunk.</summary>
+	static GameObject Chunk(string chunk, float x, float width)
+	{
+		Trigger<ZoneChunkActivatorRegion>("Activator " + chunk, x, width).chunkToActivate = chunk;
+		ZoneChunkRoot room = Make<ZoneChunkRoot>("Room " + chunk);
+		room.chunkNames = new[] { chunk };
+		GameObject mesh = new GameObject("Mesh " + chunk);
+		mesh.tag = "RenderableOnly";
+		mesh.transform.parent = room.transform;
+		return mesh;
+	}
+
+	/// <summary>The camera's trigger box that chunk activators answer to.</summary>
+	static Transform ChunkCamera()
+	{
+		CameraController cam = Trigger<CameraController>("Chunk Camera", -20f, 1f);
+		cam.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		return cam.transform;
 	}
 }

@@ -298,8 +298,12 @@ namespace UnityEngine
 			loading = true;
 			try { scenes[name](); }
 			finally { loading = false; }
+			// The scene's components wake in the project's script execution order (then scene order).
+			List<Transform> woken = new List<Transform>();
 			foreach (GameObject go in objects.ToList())
-				if (!before.Contains(go) && go.transform.parent == null && go.activeInHierarchy) ActivationChanged(go, true);
+				if (!before.Contains(go) && go.transform.parent == null && go.activeInHierarchy) Collect(go.transform, woken);
+			foreach (Component c in woken.SelectMany(t => t.gameObject.components.ToArray()).OrderBy(c => ProjectSettings.ExecutionOrder(c.GetType())).ToList())
+				if (!c.destroyed) Awaken(c, true);
 			foreach (MonoBehaviour mb in LiveBehaviours()) Call(mb, "OnLevelWasLoaded", Application.loadedLevel);
 		}
 

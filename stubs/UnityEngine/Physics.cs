@@ -279,6 +279,8 @@ namespace UnityEngine
 			foreach (Collider c in Colliders())
 			{
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				// As in Unity, a ray that starts inside a collider does not detect it.
+				if (Overlap(new Bounds(ray.origin, Vector3.zero), c.bounds, -1)) continue;
 				float d;
 				if (c.bounds.IntersectRay(ray, out d) && d <= distance) hits.Add(MakeHit(c, ray, d));
 			}

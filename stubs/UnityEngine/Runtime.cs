@@ -298,6 +298,9 @@ namespace UnityEngine
 		public static string[] Layers = new string[32];
 		public static string[] Tags = new string[0];
 		internal static bool[,] ignored = new bool[32, 32];
+		static Dictionary<string, int> executionOrder = new Dictionary<string, int>();
+		/// <summary>The script execution order of a component type (0 unless the settings give one).</summary>
+		internal static int ExecutionOrder(Type type) { int o; return executionOrder.TryGetValue(type.Name, out o) ? o : 0; }
 		static ProjectSettings()
 		{
 			string file = Path.Combine(AppContext.BaseDirectory, "ProjectSettings.txt");
@@ -311,6 +314,7 @@ namespace UnityEngine
 					string key = kv[0].Trim(), value = kv.Length > 1 ? kv[1].Trim() : "";
 					if (key.StartsWith("layer ")) Layers[int.Parse(key.Substring(6))] = value;
 					else if (key == "tag") { if (!tags.Contains(value)) tags.Add(value); }
+					else if (key.StartsWith("order ")) executionOrder[key.Substring(6).Trim()] = int.Parse(value);
 					else if (key == "ignore")
 					{
 						string[] pair = value.Split(',');

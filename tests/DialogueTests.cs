@@ -1,0 +1,176 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class DialogueTests : GameTest
+{
+	const string Talk = "dialogue|7\n"
+		+ "0|text|Jones||Hello there.||Ask->1|Leave->end\n"
+		+ "1|message|SetGlobalFlag|metjones=1|2\n"
+		+ "2|text|Jones||Pleased to meet you.||end\n";
+
+	static string[] Bubbles()
+	{
+		return Object.FindObjectsOfType<ChatBubbleHandler>().Select(b => b.textLabel.text).ToArray();
+	}
+
+	/// <summary>Runs the game, giving each scene the world camera it lacks (InputManager and the bubbles read GUIManager.MainWorldCamera).</summary>
+	static void Run(float seconds)
+	{
+		for (int i = 0; i < Mathf.RoundToInt(seconds * 60f); i++)
+		{
+			if (GUIManager.MainWorldCamera == null)
+			{
+				GUIManager.MainWorldCamera = Make<Camera>("World Camera", new Vector3(0f, 2f, -30f));
+			}
+			Engine.Frame();
+		}
+	}
+
+	static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Run(1f / 60f);
+		Input.SetKey(key, false);
+		Run(1f / 60f);
+	}
+
+	[Fact]
+	public void J22_Conversations()
+	{
+		StartingScene();
+		Dialoguer.LoadDialogues(Talk);
+		DialogInteraction jones = Make<DialogInteraction>("Jones", new Vector3(4f, 0f, 0f));
+		jones.dialogID = (DialoguerDialogues)7;
+		BoxCollider box = jones.gameObject.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(8f, 4f, 4f);
+		Run(2f / 60f);
+		Press(KeyCode.E);
+		Assert.True(DialogManager.IsDialogActive());
+		Assert.Contains("Hello there.", Bubbles());
+		Run(1f);
+		Assert.Contains("Ask", Bubbles());
+		Assert.Contains("Leave", Bubbles());
+		Press(KeyCode.E);
+		Run(1f);
+		Assert.Equal(1, PersistenceManager.GetGlobalFlag("metjones"));
+		Assert.Contains("Pleased to meet you.", Bubbles());
+		Run(1f);
+		Press(KeyCode.E);
+		Assert.False(DialogManager.IsDialogActive());
+	}
+
+	static NotebookUIHandler Notebook() { return Object.FindObjectOfType<NotebookUIHandler>(); }
+
+	[Fact]
+	public void J23_Clues()
+	{
+		StartingScene();
+		DebugConsole.Execute("findclue wobblymk23");
+		Assert.Equal(1, PersistenceManager.GetGlobalFlag("clue_wobblymk23_found"));
+		Assert.True(GUIManager.IsPolaroidPopupUIActive());
+		Assert.Equal("wobblymk23", Object.FindObjectOfType<PolaroidPopupUIHandler>().nameLabel.text);
+		Press(KeyCode.Escape);
+		NotebookUIHandler notebook = Notebook();
+		Assert.True(notebook.IsCluesPageActive());
+		Assert.Equal("wobblymk23", notebook.selectedCluePolaroid.nameLabel.text);
+		Assert.Equal("wobblymk23", notebook.selectedClueDetails.text);
+	}
+
+	[Fact]
+	public void J24_Notebook()
+	{
+		StartingScene();
+		PersistenceManager.SetSaveSlot(2);
+		ConstantsManager.NumOwnedBits = 42;
+		PersistenceManager.Save(false);
+		PersistenceManager.SetSaveSlot(1);
+		ConstantsManager.NumOwnedBits = 7;
+		Press(KeyCode.Escape);
+		NotebookUIHandler notebook = Notebook();
+		Assert.True(notebook.IsOptionsPageActive());
+		notebook.PrevMusicVolume();
+		Run(1f / 60f);
+		Assert.Equal("9", notebook.curMusicVolumeLabel.text);
+		Assert.Equal(0.9f, PlayerPrefs.GetFloat("MusicVolume"), 3);
+		notebook.LoadSaveSlot2();
+		Run(5f);
+		Assert.Equal(2, PersistenceManager.CurSaveSlot);
+		Assert.Equal(42, ConstantsManager.NumOwnedBits);
+		Press(KeyCode.Escape);
+		Notebook().ClearSaveSlot2();
+		Assert.True(GUIManager.IsConfirmUIActive());
+		Object.FindObjectOfType<ConfirmUIHandler>().Confirm();
+		Assert.False(PlayerPrefs.HasKey("SaveSlot2"));
+	}
+
+	/// <summary>A scene with Vincent's morning start position, the starting scene's contents and Vincent, who keeps his schedule.</summary>
+	static GameObject[] VincentScene(string scene)
+	{
+		GameObject[] vincent = new GameObject[1];
+		Engine.RegisterScene(scene, () => {
+			Make<CharacterStartPosition>("Vincent_Morning", new Vector3(5f, 0f, 0f));
+			global::StartingScene.Build();
+			vincent[0] = Make<ScheduleAffectedAI>("Vincent", new Vector3(40f, 0f, 0f)).gameObject;
+			vincent[0].GetComponent<ScheduleAffectedAI>().scheduleName = "Vincent";
+		});
+		Application.LoadLevel(scene);
+		Frames(2);
+		return vincent;
+	}
+
+	[Fact]
+	public void J25_DayClockAndSchedules()
+	{
+		GameObject vincent = VincentScene("Start")[0];
+		Assert.Equal(ConstantsManager.BoxianQuarters.Morning, ConstantsManager.CurBoxianTime);
+		Assert.True(vincent.activeSelf);
+		Assert.Equal(new Vector3(5f, 1f, 0f), vincent.transform.position);
+		vincent = VincentScene("Elsewhere")[0];
+		Assert.False(vincent.activeSelf);
+	}
+
+	[Fact]
+	public void DotDotDot_NewTextWithDotsKeepsOnlyTheCycledDots()
+	{
+		UILabel label = Make<UILabel>("Saving Label");
+		label.text = "Saving";
+		label.gameObject.AddComponent<UIDotDotDot>();
+		Engine.Run(0.5f);
+		label.text = "Loading...";
+		for (int i = 0; i < 60; i++)
+		{
+			Engine.Frame();
+			Assert.DoesNotContain("....", label.text);
+			Assert.StartsWith("Loading", label.text);
+		}
+	}
+
+	[Fact]
+	public void CluePages_SixCluesMakeOnePage()
+	{
+		StartingScene();
+		foreach (string clue in new[] { "wobblymk23", "bubblerounds", "grapplerounds", "torchrounds", "knockbackrounds", "gumrounds" })
+		{
+			ClueManager.FindClue(clue);
+		}
+		GUIManager.ShowNotebookCluesUI(null);
+		NotebookUIHandler notebook = Notebook();
+		Assert.Equal("1/1", notebook.curCluePageLabel.text);
+		Assert.False(notebook.nextCluePageButton.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void SaveSlotsPage_HiddenOnSwitchToOptionsOrClues()
+	{
+		StartingScene();
+		GUIManager.ShowNotebookSaveSlotsUI();
+		NotebookUIHandler notebook = Notebook();
+		GUIManager.ShowNotebookOptionsUI();
+		Assert.False(notebook.saveSlotsRightPage.gameObject.activeSelf);
+		GUIManager.ShowNotebookSaveSlotsUI();
+		GUIManager.ShowNotebookCluesUI(null);
+		Assert.False(notebook.saveSlotsRightPage.gameObject.activeSelf);
+	}
+}

@@ -1,0 +1,352 @@
+using System;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+using Ammo = BulletManager.AmmoType;
+using Object = UnityEngine.Object;
+
+public class RevolverTests : GameTest
+{
+	static readonly string[] Names = { "Thud", "Knockback", "Grapple", "Gum", "Bubble", "Torch", "Catnip" };
+
+	[Fact]
+	public void J13_Revolver()
+	{
+		RevolverTool revolver = Scene();
+		GameObject mook = global::StartingScene.Franky(new Vector3(0f, 0f, 5f));
+		mook.name = "Mook";
+		DebugConsole.Execute("gangstah");
+		Press(KeyCode.Mouse0);
+		Assert.True(Emma().IsAiming);
+		Assert.Equal(90f, revolver.transform.localRotation.eulerAngles.z, 1);
+		for (int i = 0; i < 4; i++)
+		{
+			Press(KeyCode.Mouse0);
+			Assert.Equal(Ammo.FiredThud, revolver.GetChamberContents(i));
+			Assert.Equal((i + 1) % 4, revolver.CurFunction);
+			Assert.Equal(i == 3, GUIManager.IsCurInteraction(false, true, false));
+		}
+		Assert.Equal(4, Object.FindObjectsOfType<ThudBulletAI>().Length);
+		Input.SetKey(KeyCode.R, true);
+		Engine.Run(0.5f);
+		Input.SetKey(KeyCode.R, false);
+		Frames(2);
+		Assert.Equal(Ammo.Thud, revolver.GetChamberContents(0));
+		Assert.False(GUIManager.IsCurInteraction(false, true, false));
+		Assert.True(mook.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Base Layer.Surprised"));
+		DebugConsole.Execute("unlimitedammo");
+		Press(KeyCode.Mouse0);
+		Assert.Equal(Ammo.Thud, revolver.GetChamberContents(0));
+	}
+
+	[Fact]
+	public void J14_ReloadUI()
+	{
+		PlayerPrefs.SetInt("HasBoundGamepadButtons", 1);
+		RevolverTool revolver = Scene();
+		BulletManager.UnlockAmmoType(Ammo.Gum);
+		Press(KeyCode.Joystick1Button3);
+		Assert.True(GUIManager.IsRevolverReloadUIActive());
+		Stick("Joy1 Axis 5", 1f);
+		Assert.Equal(Ammo.Empty, revolver.GetChamberContents(0));
+		Stick("Joy1 Axis 4", 1f);
+		Assert.Equal((int)Ammo.Gum, PersistenceManager.GetGlobalFlag("BulletTypeInHand"));
+		Stick("Joy1 Axis 5", -1f);
+		Assert.Equal(Ammo.Gum, revolver.GetChamberContents(0));
+		Stick("Joy1 Axis 1", -1f);
+		Assert.Equal(1, revolver.CurFunction);
+		Press(KeyCode.Escape);
+		Engine.Run(1f);
+		Assert.False(GUIManager.IsRevolverReloadUIActive());
+		Press(KeyCode.Joystick1Button3);
+		Assert.NotNull(GameObject.Find("Gum Bullet Box For UI001"));
+	}
+
+	[Fact]
+	public void J15_AmmoTypes()
+	{
+		RevolverTool revolver = Scene();
+		SideScrollingPlayerAI emma = Emma();
+		Press(KeyCode.Mouse0);
+		GameObject hit = Reaction(Wall(10f));
+		Fire(revolver, Ammo.Thud);
+		Frames(10);
+		Assert.True(hit.activeSelf);
+		Assert.Null(Live<ThudBulletAI>());
+		ClearWalls();
+
+		Wall(10f, false);
+		float wall = emma.transform.position.z + 9.5f;
+		Input.SetKey(KeyCode.Mouse0, true);
+		revolver.LoadChamber(revolver.CurFunction, Ammo.Grapple);
+		Frames(20);
+		Assert.Equal(wall, Live<GrappleBulletAI>().transform.position.z, 1);
+		Assert.Equal(wall, emma.transform.position.z, 1);
+		Input.SetKey(KeyCode.Mouse0, false);
+		Frames(2);
+		Assert.Null(Live<GrappleBulletAI>());
+		ClearWalls();
+
+		Wall(10f, false);
+		Fire(revolver, Ammo.Gum);
+		Frames(20);
+		GumBulletAI gum = Live<GumBulletAI>();
+		Vector3 stuck = gum.transform.position;
+		Frames(20);
+		Assert.Equal(stuck, gum.transform.position);
+		Assert.True(gum.slowZonesGroup.activeSelf);
+		Engine.Run(5f);
+		Assert.False(gum.gameObject.activeSelf);
+		ClearWalls();
+
+		revolver.LoadChamber(revolver.CurFunction, Ammo.Bubble);
+		Input.SetKey(KeyCode.Mouse0, true);
+		Frames(30);
+		Input.SetKey(KeyCode.Mouse0, false);
+		Frames(1);
+		Engine.Run(1f);
+		BubbleBulletAI[] bubbles = Object.FindObjectsOfType<BubbleBulletAI>();
+		Assert.True(bubbles.Length > 3);
+		Assert.All(bubbles, b => Assert.True(b.transform.position.y > 4f));
+
+		Wall(10f, false);
+		Fire(revolver, Ammo.Catnip);
+		Frames(20);
+		CatnipBulletAI catnip = Live<CatnipBulletAI>();
+		stuck = catnip.transform.position;
+		Frames(20);
+		Assert.Equal(stuck, catnip.transform.position);
+		ClearWalls();
+
+		IgniteWhenShot candle = Wall(10f).gameObject.AddComponent<IgniteWhenShot>();
+		candle.igniteSound = Clip("ignite");
+		candle.GetComponent<GunTarget>().whenShotBehaviors = new WhenShot[] { candle };
+		Frames(1);
+		candle.IsIgnited = false;
+		revolver.LoadChamber(revolver.CurFunction, Ammo.Torch);
+		Input.SetKey(KeyCode.Mouse0, true);
+		Frames(5);
+		Assert.True(revolver.isTorchAttachedToBarrel);
+		Input.SetKey(KeyCode.Mouse0, false);
+		Frames(20);
+		Assert.False(revolver.isTorchAttachedToBarrel);
+		Assert.True(candle.IsIgnited);
+		ClearWalls();
+
+		hit = Reaction(Wall(9f));
+		float before = emma.transform.position.z;
+		Fire(revolver, Ammo.Knockback);
+		Assert.True(hit.activeSelf);
+		Frames(10);
+		Assert.True(emma.transform.position.z < before - 1f);
+
+		ShootLogic acid = Make<ShootLogic>("Acid Turret", new Vector3(30f, 10f, 0f));
+		acid.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		acid.ammoType = Ammo.Acid;
+		acid.isNormalBullet = false;
+		GunTarget below = Make<GunTarget>("Below", new Vector3(30f, 2f, 0f));
+		below.gameObject.AddComponent<BoxCollider>();
+		hit = Reaction(below);
+		ShootLogic turret = Make<ShootLogic>("Explosive Turret", new Vector3(40f, 2f, 0f));
+		turret.ammoType = Ammo.Explosive;
+		GunTarget near = Make<GunTarget>("Near", new Vector3(41f, 2f, 6f));
+		near.gameObject.AddComponent<BoxCollider>();
+		GameObject blown = Reaction(near);
+		Frames(30);
+		Assert.True(hit.activeSelf);
+		Assert.True(blown.activeSelf);
+	}
+
+	[Fact]
+	public void J16_ShotReactions()
+	{
+		RevolverTool revolver = Scene();
+		Press(KeyCode.Mouse0);
+		StoneTarget stone = Wall(10f, true, typeof(StoneTarget)) as StoneTarget;
+		BreakWhenShot breaks = stone.gameObject.AddComponent<BreakWhenShot>();
+		breaks.breakSound = Clip("break");
+		breaks.brokenObjects = new[] { new GameObject("Broken") };
+		DisappearWhenShot disappear = stone.gameObject.AddComponent<DisappearWhenShot>();
+		disappear.objectsToHide = new[] { new GameObject("Jar") };
+		stone.whenShotBehaviors = new WhenShot[] { breaks, disappear };
+		ShootableSwitch lever = Make<ShootableSwitch>("Shootable Switch");
+		lever.shootableObj = breaks;
+		Frames(2);
+		Assert.True(lever.SwitchState);
+		Assert.False(breaks.brokenObjects[0].activeSelf);
+		Fire(revolver, Ammo.Grapple);
+		Frames(10);
+		Assert.True(lever.SwitchState);
+		Fire(revolver, Ammo.Thud);
+		Frames(10);
+		Assert.True(breaks.brokenObjects[0].activeSelf);
+		Assert.False(lever.SwitchState);
+		Assert.False(disappear.objectsToHide[0].activeSelf);
+		Engine.Run(6f);
+		Assert.True(disappear.objectsToHide[0].activeSelf);
+	}
+
+	[Fact]
+	public void LoadingAChamberPlaysTheLoadSound()
+	{
+		RevolverTool revolver = Scene();
+		RevolverReloadUIHandler prefab = PoolManager.Pools["UI"].prefabs["Revolver Reload UI"].GetComponent<RevolverReloadUIHandler>();
+		prefab.loadChamberSound = Clip("load");
+		prefab.unloadChamberSound = Clip("unload");
+		revolver.LoadChamber(0, Ammo.Empty);
+		GUIManager.ShowRevolverReloadUI(revolver);
+		GUIManager.RevolverReload_LoadChamber();
+		Assert.Equal(Ammo.Thud, revolver.GetChamberContents(0));
+		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.clip != null && a.clip.name == "load");
+	}
+
+	[Fact]
+	public void GrappleWithNoBulletToSpawnFiresNothing()
+	{
+		RevolverTool revolver = Scene(false);
+		Press(KeyCode.Mouse0);
+		Fire(revolver, Ammo.Grapple);
+		Assert.Equal(Ammo.FiredGrapple, revolver.GetChamberContents(0));
+		Assert.Null(Live<GrappleBulletAI>());
+	}
+
+	[Fact]
+	public void TurretFiresTorchWhileEmmaHoldsOne()
+	{
+		RevolverTool revolver = Scene();
+		Press(KeyCode.Mouse0);
+		revolver.LoadChamber(0, Ammo.Torch);
+		Input.SetKey(KeyCode.Mouse0, true);
+		Frames(2);
+		ShootLogic turret = Make<ShootLogic>("Torch Turret", new Vector3(30f, 2f, 0f));
+		turret.ammoType = Ammo.Torch;
+		Frames(5);
+		Input.SetKey(KeyCode.Mouse0, false);
+		Frames(5);
+		Assert.Equal(2, Object.FindObjectsOfType<TorchBulletAI>().Length);
+	}
+
+	/// <summary>The starting scene with what a level holds for the revolver: a handler per ammo type
+	/// on BulletManager, the bullet prefabs (the game's bullet AIs) and their UI icons; Thud unlocked.</summary>
+	RevolverTool Scene(bool grappleBullet = true)
+	{
+		Engine.RegisterScene(ConstantsManager.StartingSceneName, () => { global::StartingScene.Build(); Bullets(grappleBullet); Floor(); });
+		Application.LoadLevel(ConstantsManager.StartingSceneName);
+		BulletManager.UnlockAmmoType(Ammo.Thud);
+		Frames(2);
+		GUIManager.MainWorldCamera = Make<Camera>("World Camera", new Vector3(30f, 5f, 0f));
+		GUIManager.MainWorldCamera.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
+		Aim(new Vector3(0f, 2f, 10f));
+		return (RevolverTool)Emma().ToolInHand;
+	}
+
+	static void Bullets(bool grappleBullet)
+	{
+		BulletManager manager = GameObject.Find("BulletManager").GetComponent<BulletManager>();
+		Type[] handlers = { typeof(ThudBulletHandler), typeof(KnockbackBulletHandler), typeof(GrappleBulletHandler), typeof(GumBulletHandler),
+			typeof(BubbleBulletHandler), typeof(TorchBulletHandler), typeof(CatnipBulletHandler) };
+		Type[] ais = { typeof(ThudBulletAI), null, typeof(GrappleBulletAI), typeof(GumBulletAI), typeof(BubbleBulletAI), typeof(TorchBulletAI), typeof(CatnipBulletAI) };
+		SpawnPool bullets = GameObject.Find("Bullets Pool").GetComponent<SpawnPool>(), ui = GameObject.Find("UI Pool").GetComponent<SpawnPool>();
+		for (int i = 0; i < (int)Ammo.NumTypes; i++)
+			manager.BulletHandlers[i] = (BulletHandler)manager.gameObject.AddComponent(i >= (int)Ammo.Thud && i <= (int)Ammo.Catnip ? handlers[i - 1] : i == (int)Ammo.Explosive ? typeof(ExplosiveHandler) : typeof(EmptyBulletHandler));
+		for (int i = 0; i < Names.Length; i++)
+		{
+			global::StartingScene.Prefab(ui, Names[i] + " Bullet For UI");
+			global::StartingScene.Prefab(ui, Names[i] + " Bullet Box For UI");
+			if (ais[i] != null && (grappleBullet || ais[i] != typeof(GrappleBulletAI))) Bullet(bullets, manager, (Ammo)(i + 1), Names[i] + " Bullet", ais[i]);
+		}
+		Bullet(bullets, manager, Ammo.Acid, "Acid Drop", typeof(AcidDropAI));
+		Bullet(bullets, manager, Ammo.Explosive, "Explosive", typeof(ExplosiveAI));
+	}
+
+	/// <summary>Ground along Emma's walking line (her forward, world z, with no side-scrolling region).</summary>
+	static void Floor()
+	{
+		GameObject floor = new GameObject("Long Floor");
+		floor.transform.position = new Vector3(0f, -0.5f, 0f);
+		floor.AddComponent<BoxCollider>().size = new Vector3(20f, 1f, 200f);
+	}
+
+	static void Bullet(SpawnPool pool, BulletManager manager, Ammo type, string name, Type ai)
+	{
+		GameObject go = global::StartingScene.Prefab(pool, name, typeof(Rigidbody), typeof(MoveSpeedAffectingRegionListener), ai);
+		BaseBulletAI bullet = go.GetComponent<BaseBulletAI>();
+		bullet.spawnPoolName = "Bullets";
+		bullet.moveSpeedRegions = go.GetComponent<MoveSpeedAffectingRegionListener>();
+		go.GetComponent<Rigidbody>().isKinematic = true;
+		if (bullet is GumBulletAI) ((GumBulletAI)bullet).rigidBody = go.GetComponent<Rigidbody>();
+		if (bullet is CatnipBulletAI) ((CatnipBulletAI)bullet).rigidBody = go.GetComponent<Rigidbody>();
+		if (bullet is GrappleBulletAI)
+		{
+			GameObject target = new GameObject("Grapple Teleport Target");
+			target.transform.parent = go.transform;
+			((GrappleBulletAI)bullet).grappleTeleportTarget = target.AddComponent<TeleportTarget>();
+		}
+		manager.bulletPrefabNames[(int)type] = name;
+	}
+
+	static SideScrollingPlayerAI Emma() { return GameObject.Find("Emma").GetComponent<SideScrollingPlayerAI>(); }
+
+	/// <summary>Puts the mouse over the world point at this offset from Emma.</summary>
+	static void Aim(Vector3 offset)
+	{
+		Input.mousePosition = GUIManager.MainWorldCamera.WorldToScreenPoint(Emma().transform.position + offset);
+	}
+
+	/// <summary>Removes the walls.</summary>
+	static void ClearWalls()
+	{
+		foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>()) if (box.name == "Wall") Object.Destroy(box.gameObject);
+		Frames(1);
+	}
+
+	/// <summary>A box this far ahead of Emma at the barrel's height, the mouse aiming at it; a gun target unless plain.</summary>
+	static GunTarget Wall(float distance, bool target = true, Type type = null)
+	{
+		Aim(new Vector3(0f, 2f, distance));
+		Frames(1);
+		GameObject wall = new GameObject("Wall");
+		wall.transform.position = Emma().transform.position + new Vector3(0f, 2f, distance);
+		wall.AddComponent<BoxCollider>().size = new Vector3(8f, 12f, 1f);
+		return target ? (GunTarget)wall.AddComponent(type ?? typeof(GunTarget)) : null;
+	}
+
+	/// <summary>An EnableWhenShot on the target that shows a hidden object.</summary>
+	static GameObject Reaction(GunTarget target)
+	{
+		EnableWhenShot enable = target.gameObject.AddComponent<EnableWhenShot>();
+		GameObject shown = new GameObject("Shown");
+		shown.SetActive(false);
+		enable.affectedObjects = new[] { shown };
+		target.whenShotBehaviors = new WhenShot[] { enable };
+		return shown;
+	}
+
+	/// <summary>Loads the current chamber with the ammo and clicks.</summary>
+	static void Fire(RevolverTool revolver, Ammo type)
+	{
+		revolver.LoadChamber(revolver.CurFunction, type);
+		Press(KeyCode.Mouse0);
+	}
+
+	/// <summary>Pushes a gamepad axis fully for a frame and lets it go.</summary>
+	static void Stick(string axis, float value)
+	{
+		Input.SetAxis(axis, value);
+		Frames(1);
+		Input.SetAxis(axis, 0f);
+		Frames(1);
+	}
+
+	static AudioClip Clip(string name) { return AudioClip.Create(name, 44100, 1, 44100, false, false); }
+
+	static T Live<T>() where T : Component { return Object.FindObjectOfType<T>(); }
+
+	static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Frames(1);
+		Input.SetKey(key, false);
+		Frames(1);
+	}
+}

@@ -1,0 +1,268 @@
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+public class WorldActorTests : GameTest
+{
+	static T Region<T>(string name, Vector3 position, Vector3 size) where T : Component
+	{
+		BoxCollider box = Make<BoxCollider>(name, position);
+		box.isTrigger = true;
+		box.size = size;
+		return box.gameObject.AddComponent<T>();
+	}
+
+	/// <summary>The starting scene with what a zone adds before its first frame: a side-scrolling path
+	/// along +x, a walk camera region over it, Emma's camera controller and Franky on her crumb trail.</summary>
+	static GameObject Zone()
+	{
+		global::StartingScene.Register();
+		Application.LoadLevel(ConstantsManager.StartingSceneName);
+		// The starting scene wakes its managers before its pools, so CameraManager.Awake found no "Cameras" pool,
+		// and tags its walk camera prefab MainCamera, so the first spawned camera counted as current already.
+		GameObject managers = Object.FindObjectOfType<CameraManager>().gameObject;
+		Object.DestroyImmediate(managers.GetComponent<CameraManager>());
+		managers.AddComponent<CameraManager>();
+		PoolManager.Pools["Cameras"].prefabs[CameraManager.SideScrollingCameraName].tag = "Untagged";
+		Region<SideScrollingRegion>("Path", new Vector3(0f, 10f, 0f), new Vector3(200f, 40f, 4f));
+		Region<SideScrollingWalkCameraRegion>("Walk Camera", new Vector3(0f, 10f, 0f), new Vector3(200f, 40f, 4f)).cameraName = CameraManager.SideScrollingCameraName;
+		GameObject emma = Object.FindObjectOfType<PlayerSoul>().gameObject;
+		emma.AddComponent<CameraController>();
+		Object.FindObjectOfType<BreadCrumbFollower>().trailToFollow = emma.GetComponent<BreadCrumbTrail>();
+		Frames(2);
+		return emma;
+	}
+
+	[Fact]
+	public void J07_Movement()
+	{
+		GameObject emma = Zone();
+		WalkSoul soul = emma.GetComponent<WalkSoul>();
+		Input.SetKey(KeyCode.D, true);
+		Frames(30);
+		Input.SetKey(KeyCode.D, false);
+		Assert.True(emma.transform.position.x > 0.5f);
+		Assert.Equal(0f, emma.transform.position.y, 2);
+		Input.SetKey(KeyCode.Space, true);
+		Frames(20);
+		Assert.True(soul.IsJumping);
+		Assert.True(emma.transform.position.y > 2f);
+		Frames(100);
+		Assert.False(soul.IsJumping);
+		Assert.True(soul.IsGrounded);
+		Assert.Equal(0f, emma.transform.position.y, 2);
+	}
+
+	static TeleportTarget Target(TeleportTarget.TeleportType type, Vector3 position, TeleportTarget previous)
+	{
+		TeleportTarget target = Make<TeleportTarget>(type + " Target", position);
+		target.teleportType = type;
+		target.teleportTime = 0.3f;
+		if (previous != null) previous.nextTarget = target;
+		return target;
+	}
+
+	[Fact]
+	public void J08_Teleports()
+	{
+		GameObject emma = Zone();
+		UpDownTeleportRegion stairs = Region<UpDownTeleportRegion>("Stairs", new Vector3(0f, 1f, 0f), new Vector3(2f, 2f, 2f));
+		TeleportTarget first = Target(TeleportTarget.TeleportType.Hard, new Vector3(2f, 0f, 0f), null);
+		TeleportTarget t = Target(TeleportTarget.TeleportType.Walk, new Vector3(4f, 0f, 0f), first);
+		t = Target(TeleportTarget.TeleportType.Climb, new Vector3(4f, 3f, 0f), t);
+		t = Target(TeleportTarget.TeleportType.Fly, new Vector3(6f, 3f, 0f), t);
+		t = Target(TeleportTarget.TeleportType.Jump, new Vector3(8f, 0f, 0f), t);
+		t = Target(TeleportTarget.TeleportType.Unique, new Vector3(9f, 0f, 0f), t);
+		t.uniqueTeleportType = "Run";
+		TeleportTarget last = ShortLivedManager.SpawnTemporaryTeleportTarget(new Vector3(10f, 0f, 0f), Quaternion.identity, TeleportTarget.TeleportType.Walk, 0.3f, t);
+		stairs.upTeleportTarget = first;
+		Frames(2);
+		Input.SetKey(KeyCode.W, true);
+		Frames(2);
+		Input.SetKey(KeyCode.W, false);
+		Frames(150);
+		Assert.Null(emma.GetComponent<SideScrollingMovement>().GetCurTeleport());
+		Assert.Equal(new Vector3(10f, 0f, 0f), emma.transform.position);
+		Assert.False(last.gameObject.activeSelf);
+	}
+
+	/// <summary>What makes a character shootable: a gun target handing its shots to the AI.</summary>
+	static void Shootable(GameObject character)
+	{
+		SideScrollingAIWhenShot whenShot = character.AddComponent<SideScrollingAIWhenShot>();
+		whenShot.aiComp = character.GetComponent<SideScrollingAI>();
+		character.AddComponent<GunTarget>().whenShotBehaviors = new WhenShot[] { whenShot };
+	}
+
+	[Fact]
+	public void J09_Health()
+	{
+		GameObject emma = Zone();
+		Shootable(emma);
+		PlayerSoul soul = emma.GetComponent<PlayerSoul>();
+		soul.postDamageImmunityLength = 1f;
+		int health = soul.CurHealth;
+		DamageRegion spikes = Region<DamageRegion>("Spikes", new Vector3(3f, 1f, 0f), new Vector3(1f, 2f, 4f));
+		Input.SetKey(KeyCode.D, true);
+		Frames(60);
+		Input.SetKey(KeyCode.D, false);
+		Assert.Equal(health - 1, soul.CurHealth);
+		Assert.True(emma.transform.position.x < 2f);
+		// The starting scene's flower prefab lacks the collider and body references AutoPickup pulls with.
+		HealthFlower flowerPrefab = PoolManager.Pools["Short Lived"].prefabs["Health Flower"].GetComponent<HealthFlower>();
+		flowerPrefab.pickupCollider = flowerPrefab.GetComponent<BoxCollider>();
+		flowerPrefab.pickupBody = flowerPrefab.gameObject.AddComponent<Rigidbody>();
+		GameObject flower = ShortLivedManager.SpawnHealthFlower();
+		flower.transform.position = emma.transform.position + Vector3.up;
+		flower.GetComponent<HealthFlower>().maxLifetime = 0.5f;
+		Frames(45);
+		Assert.Equal(health, soul.CurHealth);
+		Assert.False(flower.activeSelf);
+		soul.postDamageImmunityLength = 0f;
+		spikes.GetComponent<BoxCollider>().size = new Vector3(400f, 10f, 10f);
+		Engine.Run(3f);
+		PlayerSoul reborn = Object.FindObjectOfType<PlayerSoul>();
+		Assert.NotSame(soul, reborn);
+		Assert.True(reborn.CurHealth > 0);
+	}
+
+	[Fact]
+	public void J10_Cameras()
+	{
+		GameObject emma = Zone();
+		GameObject walkCamera = CameraManager.GetCurrentCamera();
+		Assert.Same(walkCamera.GetComponent<Camera>(), GUIManager.MainWorldCamera);
+		global::StartingScene.Prefab(PoolManager.Pools["Cameras"], "Alley Camera", typeof(Camera));
+		Region<CameraRegion>("Alley", new Vector3(5f, 1f, 0f), new Vector3(4f, 4f, 4f)).cameraName = "Alley Camera";
+		Input.SetKey(KeyCode.D, true);
+		Frames(50);
+		Assert.Equal("Alley Camera", CameraManager.GetCurrentCamera().name);
+		Assert.Same(CameraManager.GetCurrentCamera().GetComponent<Camera>(), GUIManager.MainWorldCamera);
+		Assert.False(walkCamera.activeSelf);
+		Frames(40);
+		Assert.Same(walkCamera, CameraManager.GetCurrentCamera());
+		Assert.Equal(emma.transform.position.x, walkCamera.transform.position.x, 2);
+	}
+
+	/// <summary>A catnip bullet dropped onto the floor, as the revolver's catnip shot leaves it.</summary>
+	static GameObject Catnip(Vector3 position)
+	{
+		SpawnPool bullets = PoolManager.Pools["Bullets"];
+		GameObject prefab = global::StartingScene.Prefab(bullets, "Catnip", typeof(CatnipBulletAI), typeof(MoveSpeedAffectingRegionListener));
+		prefab.GetComponent<CatnipBulletAI>().moveSpeedRegions = prefab.GetComponent<MoveSpeedAffectingRegionListener>();
+		prefab.GetComponent<CatnipBulletAI>().spawnPoolName = "Bullets";
+		return bullets.Spawn("Catnip", position, Quaternion.LookRotation(Vector3.down)).gameObject;
+	}
+
+	[Fact]
+	public void J11_Franky()
+	{
+		GameObject emma = Zone();
+		GameObject franky = Object.FindObjectOfType<FrankySoul>().gameObject;
+		GameObject catnip = Catnip(new Vector3(4f, 1f, 0f));
+		Input.SetKey(KeyCode.D, true);
+		Frames(90);
+		Input.SetKey(KeyCode.D, false);
+		Frames(180);
+		Assert.Null(franky.GetComponent<FrankyInteractionListener>().MostImportantCatnip);
+		Assert.False(catnip.activeSelf);
+		Assert.InRange(franky.transform.position.x, emma.transform.position.x - 1f, emma.transform.position.x + 1f);
+	}
+
+	/// <summary>A patrolling mook: a walking soul on a character controller that can be shot.</summary>
+	static GameObject Mook(Vector3 position)
+	{
+		GameObject go = new GameObject("Mook");
+		go.SetActive(false);
+		go.transform.position = position;
+		go.layer = LayerMask.NameToLayer("Characters");
+		CharacterController controller = go.AddComponent<CharacterController>();
+		controller.center = new Vector3(0f, 1f, 0f);
+		SideScrollingWalkMovement movement = go.AddComponent<SideScrollingWalkMovement>();
+		WalkSoul soul = go.AddComponent<WalkSoul>();
+		SideScrollingMookAI ai = go.AddComponent<SideScrollingMookAI>();
+		movement.controllerComp = controller;
+		movement.sideScrollSoulComp = soul;
+		soul.movementComp = movement;
+		soul.aiComp = ai;
+		ai.soulComp = soul;
+		ai.movementComp = movement;
+		Shootable(go);
+		go.SetActive(true);
+		return go;
+	}
+
+	[Fact]
+	public void J12_Npcs()
+	{
+		GameObject emma = Zone();
+		GameObject mook = Mook(new Vector3(8f, 0f, 0f));
+		WalkSoul soul = mook.GetComponent<WalkSoul>();
+		Frames(60);
+		Assert.True(soul.IsRunning);
+		Assert.True(mook.transform.position.x < 5f);
+		float x = mook.transform.position.x;
+		mook.GetComponent<GunTarget>().HitTarget(emma, Vector3.right * 70f, BulletManager.AmmoType.Thud);
+		Frames(10);
+		Assert.Equal(1, soul.CurHealth);
+		Assert.True(mook.transform.position.x > x + 2f);
+		Assert.True(mook.transform.position.y > 1f);
+	}
+
+	[Fact]
+	public void ShotBounce_LeavesAt45Degrees()
+	{
+		Zone();
+		GameObject mook = Mook(new Vector3(8f, 0f, 0f));
+		Frames(2);
+		mook.GetComponent<GunTarget>().HitTarget(null, Vector3.right * 70f, BulletManager.AmmoType.Thud);
+		Vector2 velocity = mook.GetComponent<SideScrollingMovement>().GetSideVelocity();
+		Assert.Equal(velocity.y, velocity.x, 3);
+	}
+
+	[Fact]
+	public void LateCrumbFollower_FollowsTheTrail()
+	{
+		GameObject emma = Zone();
+		Frames(60);
+		BreadCrumbFollower follower = Make<BreadCrumbFollower>("Balloon", new Vector3(0f, 5f, 0f));
+		follower.trailToFollow = emma.GetComponent<BreadCrumbTrail>();
+		follower.timeToFollowAt = 0.2f;
+		Input.SetKey(KeyCode.D, true);
+		Frames(60);
+		Assert.Equal(0f, follower.transform.position.y);
+		Assert.InRange(follower.transform.position.x, 1f, emma.transform.position.x - 1f);
+	}
+
+	[Fact]
+	public void PlayerWithoutTool_KeepsControl()
+	{
+		GameObject emma = Zone();
+		emma.GetComponent<SideScrollingPlayerAnimation>().WearTool(null);
+		Input.SetKey(KeyCode.D, true);
+		Input.SetKey(KeyCode.R, true);
+		Frames(30);
+		Assert.Empty(Engine.exceptions);
+		Assert.True(emma.transform.position.x > 0.5f);
+	}
+
+	[Fact]
+	public void SharedCamera_RespawnsAfterDestroyed()
+	{
+		Zone();
+		Object.DestroyImmediate(CameraManager.GetCurrentCamera());
+		Region<SideScrollingWalkCameraRegion>("Back Room", new Vector3(0f, 10f, 0f), new Vector3(20f, 40f, 4f)).cameraName = CameraManager.SideScrollingCameraName;
+		Frames(2);
+		Assert.Empty(Engine.exceptions);
+		Assert.NotNull(CameraManager.GetCurrentCamera());
+	}
+
+	[Fact]
+	public void CameraFacing_WaitsForAWorldCamera()
+	{
+		StartingScene();
+		Make<CameraFacing>("Sign");
+		Frames(2);
+		Assert.Empty(Engine.exceptions);
+	}
+}

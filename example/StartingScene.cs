@@ -31,11 +31,25 @@ public static class StartingScene
 		Managers();
 		UI();
 		Pools();
+		Bullets();
 		GameObject floor = new GameObject("Floor");
 		floor.transform.position = new Vector3(0f, -0.5f, 0f);
 		floor.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 20f);
-		Player(Vector3.zero);
-		Franky(new Vector3(-2f, 0f, 0f));
+		Region<SideScrollingRegion>("Path");
+		Region<SideScrollingWalkCameraRegion>("Walk Camera").cameraName = CameraManager.SideScrollingCameraName;
+		GameObject emma = Player(Vector3.zero);
+		GameObject franky = Franky(new Vector3(-2f, 0f, 0f));
+		franky.GetComponent<BreadCrumbFollower>().trailToFollow = emma.GetComponent<BreadCrumbTrail>();
+	}
+
+	/// <summary>A trigger region over the whole path along +x.</summary>
+	static T Region<T>(string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(200f, 40f, 4f);
+		return go.AddComponent<T>();
 	}
 
 	public static void Managers()
@@ -91,28 +105,89 @@ public static class StartingScene
 
 	public static void Pools()
 	{
-		Prefab(Pool("Sounds"), "Generic Sound", typeof(AudioSource), typeof(AutoDespawnAudioSource));
+		Prefab(Pool("Sounds"), "Generic Sound", typeof(AudioSource), typeof(AutoDespawnAudioSource)).GetComponent<AutoDespawnAudioSource>().spawnPoolName = "Sounds";
 		SpawnPool shortLived = Pool("Short Lived");
-		Prefab(shortLived, "Bit", typeof(BoxCollider), typeof(Bit));
-		Prefab(shortLived, "Health Flower", typeof(BoxCollider), typeof(HealthFlower));
+		foreach (GameObject pickup in new[] { Prefab(shortLived, "Bit", typeof(BoxCollider), typeof(Rigidbody), typeof(Bit)), Prefab(shortLived, "Health Flower", typeof(BoxCollider), typeof(Rigidbody), typeof(HealthFlower)) })
+		{
+			pickup.GetComponent<AutoPickup>().pickupCollider = pickup.GetComponent<BoxCollider>();
+			pickup.GetComponent<AutoPickup>().pickupBody = pickup.GetComponent<Rigidbody>();
+		}
 		Prefab(shortLived, "Temporary Teleport Target", typeof(TemporaryTeleportTarget));
 		SpawnPool cameras = Pool("Cameras");
-		GameObject cam = Prefab(cameras, CameraManager.SideScrollingCameraName, typeof(Camera), typeof(SideScrollingWalkCamera));
-		cam.tag = "MainCamera";
+		GameObject cam = Prefab(cameras, CameraManager.SideScrollingCameraName, typeof(Camera), typeof(BlurEffect), typeof(SideScrollingWalkCamera));
+		cam.GetComponent<BlurEffect>().enabled = false;
+		cam.GetComponent<SideScrollingWalkCamera>().blurEffectComp = cam.GetComponent<BlurEffect>();
 		Prefab(cameras, CameraManager.TemporaryCinematicCameraName, typeof(Camera), typeof(CinematicCamera));
 		Prefab(cameras, CameraManager.RevealCinematicCameraName, typeof(Camera), typeof(CinematicCamera));
-		Prefab(Pool("Tools"), "Wobbly MK23", typeof(RevolverTool));
+		Prefab(Pool("Tools"), "Wobbly MK23", typeof(RevolverTool)).GetComponent<RevolverTool>().revolverType = BulletManager.RevolverType.WobblyMK23;
 		SpawnPool outfits = Pool("Outfits Gendered");
 		Prefab(outfits, "belted_white_top_female");
 		Prefab(outfits, "coat_open_female");
 		SpawnPool nongendered = Pool("Outfits Nongendered");
 		Prefab(nongendered, "eye");
 		Prefab(nongendered, "hat_fedora_brown");
-		Pool("Bullets");
 		Pool("Tool Effects");
 		Pool("Generic Lights");
 		Pool("Environment Effects");
 		Pool("Trails");
+	}
+
+	static readonly string[] AmmoNames = { "Thud", "Knockback", "Grapple", "Gum", "Bubble", "Torch", "Catnip" };
+
+	/// <summary>The bullet handlers on BulletManager (one per AmmoType index), the bullet prefabs and their UI icons.</summary>
+	public static void Bullets()
+	{
+		BulletManager manager = UnityEngine.Object.FindObjectOfType<BulletManager>();
+		Type[] handlers = { typeof(ThudBulletHandler), typeof(KnockbackBulletHandler), typeof(GrappleBulletHandler), typeof(GumBulletHandler),
+			typeof(BubbleBulletHandler), typeof(TorchBulletHandler), typeof(CatnipBulletHandler) };
+		Type[] ais = { typeof(ThudBulletAI), null, typeof(GrappleBulletAI), typeof(GumBulletAI), typeof(BubbleBulletAI), typeof(TorchBulletAI), typeof(CatnipBulletAI) };
+		SpawnPool bullets = Pool("Bullets"), ui = GameObject.Find("UI Pool").GetComponent<SpawnPool>();
+		for (int i = 0; i < (int)BulletManager.AmmoType.NumTypes; i++)
+			manager.BulletHandlers[i] = (BulletHandler)manager.gameObject.AddComponent(i >= (int)BulletManager.AmmoType.Thud && i <= (int)BulletManager.AmmoType.Catnip ? handlers[i - 1]
+				: i == (int)BulletManager.AmmoType.Explosive ? typeof(ExplosiveHandler) : typeof(EmptyBulletHandler));
+		for (int i = 0; i < AmmoNames.Length; i++)
+		{
+			Prefab(ui, AmmoNames[i] + " Bullet For UI");
+			Prefab(ui, AmmoNames[i] + " Bullet Box For UI");
+			if (ais[i] != null) Bullet(bullets, manager, (BulletManager.AmmoType)(i + 1), AmmoNames[i] + " Bullet", ais[i]);
+		}
+		Bullet(bullets, manager, BulletManager.AmmoType.Acid, "Acid Drop", typeof(AcidDropAI));
+		Bullet(bullets, manager, BulletManager.AmmoType.Explosive, "Explosive", typeof(ExplosiveAI));
+	}
+
+	static void Bullet(SpawnPool pool, BulletManager manager, BulletManager.AmmoType type, string name, Type ai)
+	{
+		GameObject go = Prefab(pool, name, typeof(Rigidbody), typeof(MoveSpeedAffectingRegionListener), ai);
+		BaseBulletAI bullet = go.GetComponent<BaseBulletAI>();
+		bullet.spawnPoolName = "Bullets";
+		bullet.moveSpeedRegions = go.GetComponent<MoveSpeedAffectingRegionListener>();
+		go.GetComponent<Rigidbody>().isKinematic = true;
+		if (bullet is GumBulletAI) ((GumBulletAI)bullet).rigidBody = go.GetComponent<Rigidbody>();
+		if (bullet is CatnipBulletAI) ((CatnipBulletAI)bullet).rigidBody = go.GetComponent<Rigidbody>();
+		if (bullet is GrappleBulletAI)
+		{
+			GameObject target = new GameObject("Grapple Teleport Target");
+			target.transform.parent = go.transform;
+			((GrappleBulletAI)bullet).grappleTeleportTarget = target.AddComponent<TeleportTarget>();
+		}
+		manager.bulletPrefabNames[(int)type] = name;
+	}
+
+	/// <summary>A trigger hit box on the Shooting layer that hands the character's shots to its AI.</summary>
+	static void HitBox(GameObject character, SideScrollingAI ai, Vector3 size)
+	{
+		GameObject go = new GameObject(character.name + " Hit Box");
+		go.transform.parent = character.transform;
+		go.transform.localPosition = new Vector3(0f, size.y * 0.5f, 0f);
+		go.layer = LayerMask.NameToLayer("Shooting");
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = size;
+		SideScrollingAIWhenShot whenShot = go.AddComponent<SideScrollingAIWhenShot>();
+		whenShot.aiComp = ai;
+		GunTarget target = go.AddComponent<GunTarget>();
+		target.targetObject = character;
+		target.whenShotBehaviors = new WhenShot[] { whenShot };
 	}
 
 	public static SpawnPool Pool(string name)
@@ -191,12 +266,15 @@ public static class StartingScene
 		SideScrollingWalkMovement movement = go.AddComponent<SideScrollingWalkMovement>();
 		PlayerSoul soul = go.AddComponent<PlayerSoul>();
 		soul.Gender = Soul.GenderType.Female;
+		soul.MaxHealth = 4;
 		SideScrollingPlayerAI ai = go.AddComponent<SideScrollingPlayerAI>();
 		SideScrollingWalkAimingHandAnimation hand = go.AddComponent<SideScrollingWalkAimingHandAnimation>();
 		SideScrollingPlayerAnimation anim = go.AddComponent<SideScrollingPlayerAnimation>();
 		InteractionListener listener = go.AddComponent<InteractionListener>();
 		go.AddComponent<BreadCrumbTrail>();
 		go.AddComponent<MoveSpeedAffectingRegionListener>();
+		go.AddComponent<CameraController>();
+		HitBox(go, ai, new Vector3(1f, 2f, 1f));
 		movement.controllerComp = controller;
 		movement.sideScrollSoulComp = soul;
 		soul.movementComp = movement;
@@ -236,6 +314,7 @@ public static class StartingScene
 		SideScrollingWalkAnimation anim = go.AddComponent<SideScrollingWalkAnimation>();
 		FrankyInteractionListener listener = go.AddComponent<FrankyInteractionListener>();
 		go.AddComponent<BreadCrumbFollower>();
+		HitBox(go, ai, new Vector3(1f, 1f, 1f));
 		movement.controllerComp = controller;
 		movement.sideScrollSoulComp = soul;
 		soul.movementComp = movement;

@@ -7,8 +7,6 @@ using Object = UnityEngine.Object;
 
 public class RevolverTests : GameTest
 {
-	static readonly string[] Names = { "Thud", "Knockback", "Grapple", "Gum", "Bubble", "Torch", "Catnip" };
-
 	[Fact]
 	public void J13_Revolver()
 	{
@@ -226,11 +224,17 @@ public class RevolverTests : GameTest
 		Assert.Equal(2, Object.FindObjectsOfType<TorchBulletAI>().Length);
 	}
 
-	/// <summary>The starting scene with what a level holds for the revolver: a handler per ammo type
-	/// on BulletManager, the bullet prefabs (the game's bullet AIs) and their UI icons; Thud unlocked.</summary>
+	/// <summary>The starting scene walked along world z (no side-scrolling path or walk camera), Thud unlocked,
+	/// a world camera looking along -x and the mouse ahead of Emma.</summary>
 	RevolverTool Scene(bool grappleBullet = true)
 	{
-		Engine.RegisterScene(ConstantsManager.StartingSceneName, () => { global::StartingScene.Build(); Bullets(grappleBullet); Floor(); });
+		Engine.RegisterScene(ConstantsManager.StartingSceneName, () => {
+			global::StartingScene.Build();
+			Object.DestroyImmediate(GameObject.Find("Path"));
+			Object.DestroyImmediate(GameObject.Find("Walk Camera"));
+			if (!grappleBullet) Object.FindObjectOfType<BulletManager>().bulletPrefabNames[(int)Ammo.Grapple] = null;
+			Floor();
+		});
 		Application.LoadLevel(ConstantsManager.StartingSceneName);
 		BulletManager.UnlockAmmoType(Ammo.Thud);
 		Frames(2);
@@ -240,49 +244,12 @@ public class RevolverTests : GameTest
 		return (RevolverTool)Emma().ToolInHand;
 	}
 
-	static void Bullets(bool grappleBullet)
-	{
-		BulletManager manager = GameObject.Find("BulletManager").GetComponent<BulletManager>();
-		Type[] handlers = { typeof(ThudBulletHandler), typeof(KnockbackBulletHandler), typeof(GrappleBulletHandler), typeof(GumBulletHandler),
-			typeof(BubbleBulletHandler), typeof(TorchBulletHandler), typeof(CatnipBulletHandler) };
-		Type[] ais = { typeof(ThudBulletAI), null, typeof(GrappleBulletAI), typeof(GumBulletAI), typeof(BubbleBulletAI), typeof(TorchBulletAI), typeof(CatnipBulletAI) };
-		SpawnPool bullets = GameObject.Find("Bullets Pool").GetComponent<SpawnPool>(), ui = GameObject.Find("UI Pool").GetComponent<SpawnPool>();
-		for (int i = 0; i < (int)Ammo.NumTypes; i++)
-			manager.BulletHandlers[i] = (BulletHandler)manager.gameObject.AddComponent(i >= (int)Ammo.Thud && i <= (int)Ammo.Catnip ? handlers[i - 1] : i == (int)Ammo.Explosive ? typeof(ExplosiveHandler) : typeof(EmptyBulletHandler));
-		for (int i = 0; i < Names.Length; i++)
-		{
-			global::StartingScene.Prefab(ui, Names[i] + " Bullet For UI");
-			global::StartingScene.Prefab(ui, Names[i] + " Bullet Box For UI");
-			if (ais[i] != null && (grappleBullet || ais[i] != typeof(GrappleBulletAI))) Bullet(bullets, manager, (Ammo)(i + 1), Names[i] + " Bullet", ais[i]);
-		}
-		Bullet(bullets, manager, Ammo.Acid, "Acid Drop", typeof(AcidDropAI));
-		Bullet(bullets, manager, Ammo.Explosive, "Explosive", typeof(ExplosiveAI));
-	}
-
 	/// <summary>Ground along Emma's walking line (her forward, world z, with no side-scrolling region).</summary>
 	static void Floor()
 	{
 		GameObject floor = new GameObject("Long Floor");
 		floor.transform.position = new Vector3(0f, -0.5f, 0f);
 		floor.AddComponent<BoxCollider>().size = new Vector3(20f, 1f, 200f);
-	}
-
-	static void Bullet(SpawnPool pool, BulletManager manager, Ammo type, string name, Type ai)
-	{
-		GameObject go = global::StartingScene.Prefab(pool, name, typeof(Rigidbody), typeof(MoveSpeedAffectingRegionListener), ai);
-		BaseBulletAI bullet = go.GetComponent<BaseBulletAI>();
-		bullet.spawnPoolName = "Bullets";
-		bullet.moveSpeedRegions = go.GetComponent<MoveSpeedAffectingRegionListener>();
-		go.GetComponent<Rigidbody>().isKinematic = true;
-		if (bullet is GumBulletAI) ((GumBulletAI)bullet).rigidBody = go.GetComponent<Rigidbody>();
-		if (bullet is CatnipBulletAI) ((CatnipBulletAI)bullet).rigidBody = go.GetComponent<Rigidbody>();
-		if (bullet is GrappleBulletAI)
-		{
-			GameObject target = new GameObject("Grapple Teleport Target");
-			target.transform.parent = go.transform;
-			((GrappleBulletAI)bullet).grappleTeleportTarget = target.AddComponent<TeleportTarget>();
-		}
-		manager.bulletPrefabNames[(int)type] = name;
 	}
 
 	static SideScrollingPlayerAI Emma() { return GameObject.Find("Emma").GetComponent<SideScrollingPlayerAI>(); }

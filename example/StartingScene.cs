@@ -173,7 +173,7 @@ public static class StartingScene
 		manager.bulletPrefabNames[(int)type] = name;
 	}
 
-	/// <summary>A trigger hit box on the Shooting layer that hands the character's shots to its AI.</summary>
+	/// <summary>A trigger hit box on the Shooting layer that hands Franky's shots to his AI.</summary>
 	static void HitBox(GameObject character, SideScrollingAI ai, Vector3 size)
 	{
 		GameObject go = new GameObject(character.name + " Hit Box");
@@ -274,7 +274,9 @@ public static class StartingScene
 		go.AddComponent<BreadCrumbTrail>();
 		go.AddComponent<MoveSpeedAffectingRegionListener>();
 		go.AddComponent<CameraController>();
-		HitBox(go, ai, new Vector3(1f, 2f, 1f));
+		SideScrollingAIWhenShot whenShot = go.AddComponent<SideScrollingAIWhenShot>();
+		whenShot.aiComp = ai;
+		go.AddComponent<GunTarget>().whenShotBehaviors = new WhenShot[] { whenShot };
 		movement.controllerComp = controller;
 		movement.sideScrollSoulComp = soul;
 		soul.movementComp = movement;

@@ -14,17 +14,9 @@ public class DialogueTests : GameTest
 		return Object.FindObjectsOfType<ChatBubbleHandler>().Select(b => b.textLabel.text).ToArray();
 	}
 
-	/// <summary>Runs the game, giving each scene the world camera it lacks (InputManager and the bubbles read GUIManager.MainWorldCamera).</summary>
 	static void Run(float seconds)
 	{
-		for (int i = 0; i < Mathf.RoundToInt(seconds * 60f); i++)
-		{
-			if (GUIManager.MainWorldCamera == null)
-			{
-				GUIManager.MainWorldCamera = Make<Camera>("World Camera", new Vector3(0f, 2f, -30f));
-			}
-			Engine.Frame();
-		}
+		Frames(Mathf.RoundToInt(seconds * 60f));
 	}
 
 	static void Press(KeyCode key)

@@ -5,11 +5,9 @@ using Xunit;
 
 public class InteractionTests : GameTest
 {
-	/// <summary>The starting scene with a world camera (a keyboard press aims through it).</summary>
 	static void Scene()
 	{
 		StartingScene();
-		GUIManager.MainWorldCamera = Make<Camera>("World Camera");
 	}
 
 	/// <summary>An interaction of type T in a trigger box around x, left inactive so fields can be set before Awake.</summary>
@@ -136,13 +134,8 @@ public class InteractionTests : GameTest
 	public void J20_BitsWallet()
 	{
 		Scene();
-		GameObject bit = PoolManager.Pools["Short Lived"].prefabs["Bit"].gameObject;
-		Bit prefab = bit.GetComponent<Bit>();
-		prefab.pickupCollider = bit.GetComponent<BoxCollider>();
-		prefab.pickupBody = bit.AddComponent<Rigidbody>();
-		prefab.bitSize = 4;
+		PoolManager.Pools["Short Lived"].prefabs["Bit"].GetComponent<Bit>().bitSize = 4;
 		ConstantsManager.NumOwnedBits = 250;
-		PersistenceManager.PlayerSoul.CurHealth = PersistenceManager.PlayerSoul.MaxHealth;
 		SpawnRewardsWhenDespawnedOrDestroyed crate = Make<SpawnRewardsWhenDespawnedOrDestroyed>("Crate", new Vector3(3f, 0f, 0f));
 		crate.minRewardsToSpawn = crate.maxRewardsToSpawn = 2;
 		Object.Destroy(crate.gameObject);

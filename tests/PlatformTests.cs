@@ -89,17 +89,8 @@ public class PlatformTests : GameTest
 
 		Steamworks.SteamAPI.SetLicensedForTest(true);
 		StartingScene();
-		GUIManager.MainWorldCamera = Make<Camera>("World Camera");
 		Steam();
-		GameObject franky = GameObject.Find("Franky");
-		GameObject hitBox = new GameObject("Franky Hit Box");
-		hitBox.transform.parent = franky.transform;
-		hitBox.layer = LayerMask.NameToLayer("Shooting");
-		SideScrollingAIWhenShot whenShot = hitBox.AddComponent<SideScrollingAIWhenShot>();
-		whenShot.aiComp = franky.GetComponent<SideScrollingFrankyAI>();
-		GunTarget target = hitBox.AddComponent<GunTarget>();
-		target.targetObject = franky;
-		target.whenShotBehaviors = new WhenShot[] { whenShot };
+		GunTarget target = GameObject.Find("Franky Hit Box").GetComponent<GunTarget>();
 		GameObject pickup = new GameObject("Revolver Pickup");
 		pickup.SetActive(false);
 		pickup.transform.position = new Vector3(1f, 0f, 0f);

@@ -15,12 +15,11 @@ public class SaveTests : GameTest
 		Frames(1);
 	}
 
-	/// <summary>Registers a scene built as the starting scene (its revolver a WobblyMK23, as the game's is) plus extra pieces.</summary>
+	/// <summary>Registers a scene built as the starting scene plus extra pieces.</summary>
 	static void Register(string name, System.Action extra = null)
 	{
 		Engine.RegisterScene(name, () => {
 			global::StartingScene.Build();
-			GameObject.Find("Tools Pool").GetComponent<SpawnPool>().prefabs["Wobbly MK23"].GetComponent<RevolverTool>().revolverType = BulletManager.RevolverType.WobblyMK23;
 			if (extra != null) extra();
 		});
 	}

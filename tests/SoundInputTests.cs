@@ -9,34 +9,17 @@ public class SoundInputTests : GameTest
 		return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
 	}
 
-	static T Region<T>(string name, Vector3 position, Vector3 size) where T : Component
-	{
-		BoxCollider box = Make<BoxCollider>(name, position);
-		box.isTrigger = true;
-		box.size = size;
-		return box.gameObject.AddComponent<T>();
-	}
-
-	/// <summary>The starting scene with what a zone adds: a side-scrolling path, a walk camera region
-	/// over it and Emma's camera controller; returns Emma. The pooled camera is untagged so that
-	/// CameraManager's swap tags it and hands it to GUIManager.</summary>
+	/// <summary>The starting scene; returns Emma.</summary>
 	static GameObject Zone()
 	{
 		StartingScene();
-		PoolManager.Pools["Cameras"].prefabs[CameraManager.SideScrollingCameraName].tag = "Untagged";
-		Region<SideScrollingRegion>("Path", new Vector3(0f, 10f, 0f), new Vector3(200f, 40f, 4f));
-		Region<SideScrollingWalkCameraRegion>("Walk Camera", new Vector3(0f, 10f, 0f), new Vector3(200f, 40f, 4f)).cameraName = CameraManager.SideScrollingCameraName;
-		GameObject emma = PersistenceManager.PlayerSoul.gameObject;
-		emma.AddComponent<CameraController>();
-		Frames(2);
-		return emma;
+		return PersistenceManager.PlayerSoul.gameObject;
 	}
 
 	[Fact]
 	public void J32_Sound()
 	{
 		StartingScene();
-		SoundManager.GenericSoundPrefab.GetComponent<AutoDespawnAudioSource>().spawnPoolName = "Sounds";
 		Assert.Contains("0.5", DebugConsole.Execute("setsoundvolume 0.5"));
 		AudioSource shot = AudioSourceEx.PlayClipAtPoint(Clip("example_sound", 0.5f), new Vector3(3f, 1f, 0f), 0.2f);
 		Assert.Equal(0.975f * 0.5f, shot.volume, 3);
@@ -83,9 +66,8 @@ public class SoundInputTests : GameTest
 		Assert.True(bubble.activeInHierarchy);
 		Assert.Equal(GUIManager.WorldToUIPos(new Vector3(4f, 12f, 0f)), bubble.transform.localPosition);
 
-		BlurEffect blur = GUIManager.MainWorldCamera.gameObject.AddComponent<BlurEffect>();
-		blur.enabled = false;
-		GUIManager.MainWorldCamera.GetComponent<BaseCamera>().blurEffectComp = blur;
+		BlurEffect blur = GUIManager.MainWorldCamera.GetComponent<BlurEffect>();
+		Assert.False(blur.enabled);
 		GUIManager.ShowNotebookOptionsUI();
 		Engine.Run(1f);
 		Assert.True(blur.enabled);

@@ -12,25 +12,13 @@ public class WorldActorTests : GameTest
 		return box.gameObject.AddComponent<T>();
 	}
 
-	/// <summary>The starting scene with what a zone adds before its first frame: a side-scrolling path
-	/// along +x, a walk camera region over it, Emma's camera controller and Franky on her crumb trail.</summary>
+	/// <summary>The starting scene; returns Emma.</summary>
 	static GameObject Zone()
 	{
 		global::StartingScene.Register();
 		Application.LoadLevel(ConstantsManager.StartingSceneName);
-		// The starting scene wakes its managers before its pools, so CameraManager.Awake found no "Cameras" pool,
-		// and tags its walk camera prefab MainCamera, so the first spawned camera counted as current already.
-		GameObject managers = Object.FindObjectOfType<CameraManager>().gameObject;
-		Object.DestroyImmediate(managers.GetComponent<CameraManager>());
-		managers.AddComponent<CameraManager>();
-		PoolManager.Pools["Cameras"].prefabs[CameraManager.SideScrollingCameraName].tag = "Untagged";
-		Region<SideScrollingRegion>("Path", new Vector3(0f, 10f, 0f), new Vector3(200f, 40f, 4f));
-		Region<SideScrollingWalkCameraRegion>("Walk Camera", new Vector3(0f, 10f, 0f), new Vector3(200f, 40f, 4f)).cameraName = CameraManager.SideScrollingCameraName;
-		GameObject emma = Object.FindObjectOfType<PlayerSoul>().gameObject;
-		emma.AddComponent<CameraController>();
-		Object.FindObjectOfType<BreadCrumbFollower>().trailToFollow = emma.GetComponent<BreadCrumbTrail>();
 		Frames(2);
-		return emma;
+		return Object.FindObjectOfType<PlayerSoul>().gameObject;
 	}
 
 	[Fact]
@@ -98,7 +86,6 @@ public class WorldActorTests : GameTest
 	public void J09_Health()
 	{
 		GameObject emma = Zone();
-		Shootable(emma);
 		PlayerSoul soul = emma.GetComponent<PlayerSoul>();
 		soul.postDamageImmunityLength = 1f;
 		int health = soul.CurHealth;

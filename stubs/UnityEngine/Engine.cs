@@ -345,6 +345,7 @@ namespace UnityEngine
 			{
 				if (c is Transform || c.destroyed) continue;
 				Component nc = go.AddComponent(c.GetType());
+				if (c is Behaviour) ((Behaviour)nc).enabledFlag = ((Behaviour)c).enabledFlag;
 				map[c] = nc;
 			}
 			foreach (Transform child in src.transform.children.ToList()) CloneTree(child.gameObject, go.transform, map);

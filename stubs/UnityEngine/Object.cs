@@ -280,7 +280,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool enabledFlag = true;
+		internal bool enabledFlag = true;
 		public bool enabled
 		{
 			get { return enabledFlag; }

@@ -16,7 +16,7 @@ public abstract class UITweener : MonoBehaviour
 
 	float factor;
 	float direction = 1f;
-	bool started;
+	bool begun;
 	float startTime;
 
 	/// <summary>Applies the factor (0 = from, 1 = to).</summary>
@@ -42,16 +42,16 @@ public abstract class UITweener : MonoBehaviour
 	/// makes the delay count again on the next run.</summary>
 	public void ResetToBeginning()
 	{
-		started = false;
+		begun = false;
 		factor = direction < 0f ? 1f : 0f;
 		Sample(factor);
 	}
 
 	void Update()
 	{
-		if (!started)
+		if (!begun)
 		{
-			started = true;
+			begun = true;
 			startTime = Time.time + delay;
 		}
 		if (Time.time < startTime)

@@ -1,8 +1,7 @@
 // Replacement for the NGUI UI library: UICamera, the input scheme and the selected and hovered objects (OnSelect/OnHover messages).
 using UnityEngine;
 
-/// <summary>Put on the camera that renders the UI. Selection and hover are static, as in NGUI; the
-/// host sets hoveredObject to point the mouse at a widget.</summary>
+/// <summary>Put on the camera that renders the UI. Selection and hover are static, as in NGUI.</summary>
 public class UICamera : MonoBehaviour
 {
 	public enum ControlScheme { Mouse, Touch, Controller }
@@ -26,20 +25,6 @@ public class UICamera : MonoBehaviour
 			selected = value;
 			Notify(old, "OnSelect", false);
 			Notify(value, "OnSelect", true);
-		}
-	}
-
-	/// <summary>The object under the mouse. Changing it sends OnHover(false) and OnHover(true).</summary>
-	public static GameObject hoveredObject
-	{
-		get { return hovered; }
-		set
-		{
-			if (hovered == value) return;
-			GameObject old = hovered;
-			hovered = value;
-			Notify(old, "OnHover", false);
-			Notify(value, "OnHover", true);
 		}
 	}
 

@@ -82,8 +82,6 @@ namespace Steamworks
 	{
 		/// <summary>Test-only: the Steam client runs and this user holds a licence for the game (true), or not (false, the default).</summary>
 		public static void SetLicensedForTest(bool licensed) { SteamState.licensed = licensed; if (!licensed) SteamState.running = false; }
-		/// <summary>Test-only: no licence, no stats, achievements, callbacks or listeners (Engine.Reset does the same).</summary>
-		public static void ResetForTest() { SteamState.Reset(); }
 
 		/// <summary>True (the game must quit and be started through Steam) unless the game is licensed.</summary>
 		public static bool RestartAppIfNecessary(AppId_t appId) { return !SteamState.licensed; }
@@ -122,7 +120,6 @@ namespace Steamworks
 		{
 			SteamState.listeners.Add(new Listener { type = typeof(T), owner = func.Target, deliver = data => func((T)data) });
 		}
-		public static Callback<T> Create(DispatchDelegate func) { return new Callback<T>(func); }
 	}
 
 	/// <summary>Every call answers false / does nothing unless the client runs with the licence.</summary>

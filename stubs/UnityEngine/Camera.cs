@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
@@ -17,19 +15,8 @@ namespace UnityEngine
 		public int cullingMask = -1;
 		public float depth;
 		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = Color.black;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public float pixelWidth { get { return Screen.width; } }
-		public float pixelHeight { get { return Screen.height; } }
 
-		public static Camera main
-		{
-			get
-			{
-				return Engine.FindObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled && c.CompareTag("MainCamera")).OrderBy(c => c.depth).FirstOrDefault();
-			}
-		}
 		/// <summary>The camera rendering now: the host renders with the deepest enabled camera.</summary>
 		public static Camera current { get { return allCameras.OrderBy(c => c.depth).LastOrDefault(); } }
 		public static Camera[] allCameras { get { return Engine.FindObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray(); } }
@@ -51,16 +38,7 @@ namespace UnityEngine
 			return transform.position + transform.rotation * l;
 		}
 		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-		public Ray ViewportPointToRay(Vector3 v)
-		{
-			Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-			Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane + 1f));
-			return new Ray(near, far - near);
-		}
-		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
 	}
 
 	public static class GeometryUtility

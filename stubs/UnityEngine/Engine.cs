@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (the game's host): the player loop that the host drives. Frame()
-// runs one frame (Start, fixed steps with physics, Invoke, Update, LateUpdate, OnGUI, then the
+// runs one frame (Start, fixed steps with physics, Update, LateUpdate, OnGUI, then the
 // Destroy calls of the frame); RegisterScene() and Reset() are the host's part.
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,6 @@ namespace UnityEngine
 	public static class Engine
 	{
 		internal static List<GameObject> objects = new List<GameObject>();
-		internal static List<PendingInvoke> invokes = new List<PendingInvoke>();
 		static List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
 		static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static string pendingLevel;
@@ -26,13 +25,6 @@ namespace UnityEngine
 		public static readonly List<Exception> exceptions = new List<Exception>();
 		internal static Action resetHooks;
 
-		internal class PendingInvoke
-		{
-			public MonoBehaviour target;
-			public string method;
-			public float time, repeat;
-		}
-
 		public static void RegisterScene(string name, Action builder) { scenes[name] = builder; }
 		public static bool HasScene(string name) { return name != null && scenes.ContainsKey(name); }
 
@@ -42,7 +34,6 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToList()) go.destroyed = true;
 			foreach (GameObject go in objects) foreach (Component c in go.components) c.destroyed = true;
 			objects.Clear();
-			invokes.Clear();
 			pendingDestroys.Clear();
 			scenes.Clear();
 			exceptions.Clear();
@@ -75,7 +66,6 @@ namespace UnityEngine
 					Physics.Step();
 				}
 				Time.inFixedStep = false;
-				RunInvokes();
 				RunStarts();
 				Broadcast("Update");
 				Broadcast("LateUpdate");
@@ -135,17 +125,6 @@ namespace UnityEngine
 				if (mb.started) Call(mb, method, null);
 		}
 
-		static void RunInvokes()
-		{
-			foreach (PendingInvoke inv in invokes.ToList())
-			{
-				if (inv.time > Time.time + 1e-5f) continue;
-				if (inv.target.destroyed) { invokes.Remove(inv); continue; }
-				if (inv.repeat > 0) inv.time += inv.repeat; else invokes.Remove(inv);
-				if (inv.target.gameObject.activeInHierarchy) Call(inv.target, inv.method, null);
-			}
-		}
-
 		static void RunDestroys()
 		{
 			foreach (KeyValuePair<Object, float> p in pendingDestroys.ToList())
@@ -191,7 +170,6 @@ namespace UnityEngine
 				if (active && mb.enabled) Call(mb, "OnDisable", null);
 				Call(mb, "OnDestroy", null);
 			}
-			invokes.RemoveAll(i => i.target == (object)c);
 			c.destroyed = true;
 		}
 

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112, FreezeAll = 126 }
 
 	public struct RaycastHit
 	{
@@ -18,7 +17,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public Collider collider { get; set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public class ControllerColliderHit
@@ -29,9 +27,6 @@ namespace UnityEngine
 		public Vector3 normal { get; internal set; }
 		public Vector3 moveDirection { get; internal set; }
 		public float moveLength { get; internal set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public abstract class Collider : Component
@@ -39,7 +34,6 @@ namespace UnityEngine
 		bool enabledFlag = true;
 		public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
 		public bool isTrigger { get; set; }
-		public PhysicMaterial material { get; set; }
 		public abstract Bounds bounds { get; }
 		public Rigidbody attachedRigidbody
 		{
@@ -70,20 +64,11 @@ namespace UnityEngine
 		}
 	}
 
-	public class PhysicMaterial : Object { }
-
 	public class BoxCollider : Collider
 	{
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 		public override Bounds bounds { get { return BoxBounds(transform, center, size); } }
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public override Bounds bounds { get { return BoxBounds(transform, center, Vector3.one * radius * 2f); } }
 	}
 
 	/// <summary>A box of its radius and height that moves until it meets a solid box.</summary>
@@ -92,9 +77,6 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public float height = 2f;
 		public Vector3 center = Vector3.zero;
-		public float slopeLimit = 45f;
-		public float stepOffset = 0.3f;
-		public bool detectCollisions = true;
 		public bool isGrounded { get; private set; }
 		public Vector3 velocity { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
@@ -128,27 +110,15 @@ namespace UnityEngine
 			foreach (ControllerColliderHit h in hits) gameObject.SendMessage("OnControllerColliderHit", h, SendMessageOptions.DontRequireReceiver);
 			return flags;
 		}
-		public bool SimpleMove(Vector3 speed)
-		{
-			Move((speed + Physics.gravity * Time.deltaTime) * Time.deltaTime);
-			return isGrounded;
-		}
 	}
 
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
 		public bool useGravity = true;
 		public bool isKinematic;
 		public float mass = 1f;
 		public float drag;
-		public float angularDrag = 0.05f;
-		public bool detectCollisions = true;
-		public bool freezeRotation;
-		public RigidbodyConstraints constraints;
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
@@ -161,11 +131,6 @@ namespace UnityEngine
 				default: velocity += force; break;
 			}
 		}
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion q) { transform.rotation = q; }
-		public void Sleep() { velocity = Vector3.zero; }
-		public void WakeUp() { }
 
 		internal void Step(float dt)
 		{
@@ -192,7 +157,6 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
 		public const int AllLayers = -1;
-		public const int IgnoreRaycastLayer = 1 << 2;
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static readonly HashSet<Tuple<Collider, Collider>> ignoredPairs = new HashSet<Tuple<Collider, Collider>>();
 		static readonly bool[,] ignoredLayers = new bool[32, 32];
@@ -216,8 +180,6 @@ namespace UnityEngine
 			if (ignore) { ignoredPairs.Add(Tuple.Create(a, b)); ignoredPairs.Add(Tuple.Create(b, a)); }
 			else { ignoredPairs.Remove(Tuple.Create(a, b)); ignoredPairs.Remove(Tuple.Create(b, a)); }
 		}
-		public static void IgnoreLayerCollision(int a, int b) { IgnoreLayerCollision(a, b, true); }
-		public static void IgnoreLayerCollision(int a, int b, bool ignore) { ignoredLayers[a, b] = ignoredLayers[b, a] = ignore; }
 		public static bool GetIgnoreLayerCollision(int a, int b) { return ignoredLayers[a, b] || ProjectSettings.ignored[a, b]; }
 
 		internal static bool Collides(Collider a, Collider b)
@@ -296,24 +258,9 @@ namespace UnityEngine
 			hit = hits.OrderBy(h => h.distance).FirstOrDefault();
 			return hits.Length > 0;
 		}
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Raycast(ray, out hit, distance, layerMask);
-		}
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
-		}
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Linecast(start, end, out hit, layerMask);
 		}
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask = DefaultRaycastLayers)
 		{

@@ -28,8 +28,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get; private set; }
 		public static float timeSinceLevelLoad { get { return time - timeSinceLevelLoadStart; } }
 		public static int frameCount { get; private set; }
-		public static float timeScale { get { return scale; } set { scale = value; } }
-		public static float fixedTime { get { return time; } }
 		internal static void Reset() { dt = 0; scale = 1f; time = 0; unscaledDeltaTime = 0; fixedDeltaTime = 0.02f; realtimeSinceStartup = 0; frameCount = 0; timeSinceLevelLoadStart = 0; inFixedStep = false; }
 		internal static void Advance(float realDt)
 		{
@@ -75,35 +73,17 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return held.Contains(key) || down.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-		public static bool GetMouseButton(int b) { return GetKey(KeyCode.Mouse0 + b); }
-		public static bool GetMouseButtonDown(int b) { return GetKeyDown(KeyCode.Mouse0 + b); }
-		public static bool GetMouseButtonUp(int b) { return GetKeyUp(KeyCode.Mouse0 + b); }
 		public static float GetAxisRaw(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
-		public static float GetAxis(string name) { return GetAxisRaw(name); }
-		public static bool anyKey { get { return held.Count > 0 || down.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 		public static string[] GetJoystickNames() { return joystickNames; }
 		public static void ResetInputAxes() { axes.Clear(); held.Clear(); down.Clear(); }
 		internal static IEnumerable<KeyCode> KeysDown { get { return down; } }
 		internal static IEnumerable<string> AxisNames { get { return axes.Keys; } }
-		static KeyCode KeyFromName(string name)
-		{
-			KeyCode k;
-			return Enum.TryParse(name.Replace(" ", ""), true, out k) ? k : KeyCode.None;
-		}
 	}
-
-	public enum ThreadPriority { Low, BelowNormal, Normal, High }
 
 	public class AsyncOperation
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; }
-		public int priority { get; set; }
 	}
 
 	public static class Application
@@ -112,13 +92,7 @@ namespace UnityEngine
 		static string persistentPath;
 		public static string loadedLevelName { get; internal set; }
 		public static int loadedLevel { get; internal set; }
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isWebPlayer { get { return platform == RuntimePlatform.OSXWebPlayer || platform == RuntimePlatform.WindowsWebPlayer || platform == RuntimePlatform.LinuxWebPlayer; } }
 		public static string absoluteURL { get; set; }
-		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
-		public static ThreadPriority backgroundLoadingPriority { get; set; }
 		/// <summary>URLs handed to OpenURL and scripts handed to ExternalEval, in order (recorded for the host).</summary>
 		public static readonly List<string> openedURLs = new List<string>(), evaluatedScripts = new List<string>();
 		/// <summary>Set by Quit: the host's loop ends.</summary>
@@ -136,7 +110,6 @@ namespace UnityEngine
 		}
 		/// <summary>Test-only: run as if on another platform.</summary>
 		public static void SetPlatformForTest(RuntimePlatform p) { platformOverride = p; }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static string persistentDataPath
 		{
@@ -191,7 +164,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawRay(Vector3 a, Vector3 d) { }
 		public static void DrawWireSphere(Vector3 c, float r) { }
-		public static void DrawWireCube(Vector3 c, Vector3 s) { }
 	}
 
 	public static class PlayerPrefs
@@ -211,7 +183,6 @@ namespace UnityEngine
 		}
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void SetInt(string key, int value) { Values[key] = "i" + value.ToString(CultureInfo.InvariantCulture); }
 		public static void SetFloat(string key, float value) { Values[key] = "f" + value.ToString("R", CultureInfo.InvariantCulture); }
 		public static void SetString(string key, string value) { Values[key] = "s" + value; }
@@ -251,14 +222,11 @@ namespace UnityEngine
 		public static int height { get { return h; } }
 		public static bool fullScreen { get; set; }
 		public static bool showCursor { get; set; }
-		public static bool lockCursor { get; set; }
-		public static Resolution currentResolution { get { return new Resolution { width = w, height = h, refreshRate = 60 }; } }
 		public static Resolution[] resolutions
 		{
 			get { return new[] { new Resolution { width = 1024, height = 768, refreshRate = 60 }, new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } }; }
 		}
 		public static void SetResolution(int width, int height, bool full) { w = width; h = height; fullScreen = full; }
-		public static void SetResolution(int width, int height, bool full, int refreshRate) { SetResolution(width, height, full); }
 		internal static void Reset() { w = 1280; h = 720; fullScreen = false; showCursor = true; }
 	}
 
@@ -268,14 +236,12 @@ namespace UnityEngine
 		public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
 		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index) { level = Mathf.Clamp(index, 0, names.Length - 1); }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { SetQualityLevel(index); }
 		internal static void Reset() { level = 3; }
 	}
 
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public static class Resources
@@ -328,12 +294,7 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		public int value;
-		public static implicit operator int(LayerMask m) { return m.value; }
-		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 		public static int NameToLayer(string name) { return Array.IndexOf(ProjectSettings.Layers, name); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? ProjectSettings.Layers[layer] ?? "" : ""; }
-		public static int GetMask(params string[] names) { int m = 0; foreach (string n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
 	}
 
 	public static class GUILayout

@@ -37,15 +37,15 @@ public static class StartingScene
 		floor.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 20f);
 		Region<SideScrollingRegion>("Path");
 		Region<SideScrollingWalkCameraRegion>("Walk Camera").cameraName = CameraManager.SideScrollingCameraName;
-		GameObject emma = Player(Vector3.zero);
-		GameObject franky = Franky(new Vector3(-2f, 0f, 0f));
-		franky.GetComponent<BreadCrumbFollower>().trailToFollow = emma.GetComponent<BreadCrumbTrail>();
+		Player(Vector3.zero);
+		Franky(new Vector3(-2f, 0f, 0f));
 	}
 
 	/// <summary>A trigger region over the whole path along +x.</summary>
 	static T Region<T>(string name) where T : Component
 	{
 		GameObject go = new GameObject(name);
+		go.layer = LayerMask.NameToLayer("Ignore Raycast");
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.isTrigger = true;
 		box.size = new Vector3(200f, 40f, 4f);
@@ -100,7 +100,26 @@ public static class StartingScene
 			g.layer = uiRoot.layer;
 		}
 		SpawnPool ui = Pool("UI");
-		for (int i = 0; i < UIPrefabs.Length; i++) Prefab(ui, UIPrefabs[i], UIHandlers[i]);
+		for (int i = 0; i < UIPrefabs.Length; i++)
+		{
+			GameObject prefab = Prefab(ui, UIPrefabs[i], UIHandlers[i]);
+			// Arrows are chat bubbles too: GUIManager hides them through their ChatBubbleHandler.
+			if (UIHandlers[i] == typeof(ChatBubbleArrowUIHandler)) Wire(prefab.AddComponent<ChatBubbleHandler>());
+			if (UIHandlers[i] == typeof(ChatBubbleHandler) || UIHandlers[i] == typeof(ChatBubbleArrowUIHandler)) RootScaleTween(prefab);
+		}
+		GameObject keyword = ui.prefabs["Chat Keyword Bubble"].gameObject;
+		keyword.AddComponent<ChatBubbleEcho>().bubbleHandler = keyword.GetComponent<ChatBubbleHandler>();
+	}
+
+	/// <summary>Bubbles and arrows spawn at zero scale and grow by a scale tween on their own root.</summary>
+	static void RootScaleTween(GameObject prefab)
+	{
+		TweenScale tween = prefab.AddComponent<TweenScale>();
+		tween.from = Vector3.zero;
+		tween.enabled = false;
+		prefab.GetComponent<ChatBubbleHandler>().bubbleScaleTween = tween;
+		ChatBubbleArrowUIHandler arrow = prefab.GetComponent<ChatBubbleArrowUIHandler>();
+		if (arrow != null) arrow.scaleTween = tween;
 	}
 
 	public static void Pools()
@@ -117,8 +136,8 @@ public static class StartingScene
 		GameObject cam = Prefab(cameras, CameraManager.SideScrollingCameraName, typeof(Camera), typeof(BlurEffect), typeof(SideScrollingWalkCamera));
 		cam.GetComponent<BlurEffect>().enabled = false;
 		cam.GetComponent<SideScrollingWalkCamera>().blurEffectComp = cam.GetComponent<BlurEffect>();
-		Prefab(cameras, CameraManager.TemporaryCinematicCameraName, typeof(Camera), typeof(CinematicCamera));
-		Prefab(cameras, CameraManager.RevealCinematicCameraName, typeof(Camera), typeof(CinematicCamera));
+		foreach (string name in new[] { CameraManager.TemporaryCinematicCameraName, CameraManager.RevealCinematicCameraName })
+			Prefab(cameras, name, typeof(Camera), typeof(CinematicCamera), typeof(TimedCinematicCamera)).GetComponent<TimedCinematicCamera>().spawnPoolName = "Cameras";
 		Prefab(Pool("Tools"), "Wobbly MK23", typeof(RevolverTool)).GetComponent<RevolverTool>().revolverType = BulletManager.RevolverType.WobblyMK23;
 		SpawnPool outfits = Pool("Outfits Gendered");
 		Prefab(outfits, "belted_white_top_female");
@@ -129,7 +148,7 @@ public static class StartingScene
 		Pool("Tool Effects");
 		Pool("Generic Lights");
 		Pool("Environment Effects");
-		Pool("Trails");
+		Prefab(Pool("Trails"), "Trail Box", typeof(Renderer), typeof(TrailSegment));
 	}
 
 	static readonly string[] AmmoNames = { "Thud", "Knockback", "Grapple", "Gum", "Bubble", "Torch", "Catnip" };
@@ -162,7 +181,19 @@ public static class StartingScene
 		bullet.spawnPoolName = "Bullets";
 		bullet.moveSpeedRegions = go.GetComponent<MoveSpeedAffectingRegionListener>();
 		go.GetComponent<Rigidbody>().isKinematic = true;
-		if (bullet is GumBulletAI) ((GumBulletAI)bullet).rigidBody = go.GetComponent<Rigidbody>();
+		if (bullet is GumBulletAI)
+		{
+			((GumBulletAI)bullet).rigidBody = go.GetComponent<Rigidbody>();
+			GameObject zone = new GameObject("Slow Zone");
+			zone.transform.parent = ((GumBulletAI)bullet).slowZonesGroup.transform;
+			BoxCollider zoneBox = zone.AddComponent<BoxCollider>();
+			zoneBox.isTrigger = true;
+			zoneBox.size = new Vector3(6f, 4f, 4f);
+			MoveSpeedAffectingRegion slow = zone.AddComponent<MoveSpeedAffectingRegion>();
+			slow.moveResistivePercentage = new Vector2(0.5f, 0f);
+			slow.movementEchoTarget = go;
+			slow.movementEchoMessage = "MovementWithinGum";
+		}
 		if (bullet is CatnipBulletAI) ((CatnipBulletAI)bullet).rigidBody = go.GetComponent<Rigidbody>();
 		if (bullet is GrappleBulletAI)
 		{
@@ -300,7 +331,7 @@ public static class StartingScene
 		return go;
 	}
 
-	/// <summary>Franky: a walking soul that follows the player's crumbs and listens for catnip and bubbles.</summary>
+	/// <summary>Franky: a walking soul whose AI follows the player and listens for catnip and bubbles.</summary>
 	public static GameObject Franky(Vector3 position)
 	{
 		GameObject go = new GameObject("Franky");
@@ -315,7 +346,6 @@ public static class StartingScene
 		SideScrollingFrankyAI ai = go.AddComponent<SideScrollingFrankyAI>();
 		SideScrollingWalkAnimation anim = go.AddComponent<SideScrollingWalkAnimation>();
 		FrankyInteractionListener listener = go.AddComponent<FrankyInteractionListener>();
-		go.AddComponent<BreadCrumbFollower>();
 		HitBox(go, ai, new Vector3(1f, 1f, 1f));
 		movement.controllerComp = controller;
 		movement.sideScrollSoulComp = soul;

@@ -88,6 +88,37 @@ public class SoundInputTests : GameTest
 	}
 
 	[Fact]
+	public void UpDownArrow_HidesWhenPlayerLeavesRegion()
+	{
+		Zone();
+		Engine.Run(2f);
+		GameObject stairs = new GameObject("Stairs");
+		stairs.SetActive(false);
+		stairs.transform.position = new Vector3(0f, 1f, 0f);
+		BoxCollider box = stairs.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(2f, 4f, 4f);
+		stairs.AddComponent<UpDownTeleportRegion>().upTeleportTarget = Make<TeleportTarget>("Up", new Vector3(0f, 10f, 0f));
+		stairs.SetActive(true);
+		Frames(3);
+		Transform arrow = null;
+		foreach (Transform t in GUIManager.AssortedUIGroup.transform) if (t.name.StartsWith("Up Arrow")) arrow = t;
+		SpawnPool ui = PoolManager.Pools["UI"];
+		Assert.True(ui.IsSpawned(arrow));
+		Input.SetKey(KeyCode.D, true);
+		Engine.Run(1f);
+		Input.SetKey(KeyCode.D, false);
+		Engine.Run(1f);
+		Assert.False(ui.IsSpawned(arrow));
+		GameObject sign = new GameObject("Sign");
+		sign.transform.position = new Vector3(9f, 3f, 0f);
+		Assert.Same(arrow.gameObject, GUIManager.ShowUpDownArrow(sign, Vector3.up));
+		stairs.transform.position = new Vector3(-500f, 0f, 0f);
+		Frames(2);
+		Assert.True(ui.IsSpawned(arrow));
+	}
+
+	[Fact]
 	public void ConfirmCancel_SendsCancelMessage()
 	{
 		StartingScene();

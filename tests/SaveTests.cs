@@ -223,4 +223,19 @@ public class SaveTests : GameTest
 		Assert.Equal(3, Player.CurHealth);
 		Assert.Equal(42, ConstantsManager.NumOwnedBits);
 	}
+
+	[Fact]
+	public void LoadingASaveFromAnUnknownSceneStartsInTheStartingScene()
+	{
+		Register("Old Zone");
+		Load("Old Zone");
+		Assert.Equal("saved to slot 1", DebugConsole.Execute("save"));
+		NextRun();
+		PlayerSoul before = Player;
+		GUIManager.ShowNotebookSaveSlotsUI();
+		Object.FindObjectOfType<NotebookUIHandler>().LoadSaveSlot1();
+		Engine.Run(2.5f);
+		Assert.Equal(ConstantsManager.StartingSceneName, Application.loadedLevelName);
+		Assert.NotSame(before, Player);
+	}
 }

@@ -1,17 +1,17 @@
-// Replacement for the NGUI UI library: UICamera, the input scheme and the selected and hovered objects (OnSelect/OnHover messages).
+// Replacement for the NGUI UI library: UICamera, the input scheme and the selected object (OnSelect messages).
 using UnityEngine;
 
-/// <summary>Put on the camera that renders the UI. Selection and hover are static, as in NGUI.</summary>
+/// <summary>Put on the camera that renders the UI. Selection is static, as in NGUI; no pointer hovers over the UI.</summary>
 public class UICamera : MonoBehaviour
 {
 	public enum ControlScheme { Mouse, Touch, Controller }
 
 	public static ControlScheme currentScheme = ControlScheme.Mouse;
-	static GameObject selected, hovered;
+	static GameObject selected;
 
 	static UICamera()
 	{
-		Engine.resetHooks += () => { currentScheme = ControlScheme.Mouse; selected = null; hovered = null; };
+		Engine.resetHooks += () => { currentScheme = ControlScheme.Mouse; selected = null; };
 	}
 
 	/// <summary>Changing it sends OnSelect(false) to the old object and OnSelect(true) to the new one.</summary>
@@ -28,12 +28,10 @@ public class UICamera : MonoBehaviour
 		}
 	}
 
-	/// <summary>Hovered under the mouse scheme, selected under the controller scheme.</summary>
+	/// <summary>Selected under the controller scheme; under the mouse only what the pointer hovers, which is nothing here.</summary>
 	public static bool IsHighlighted(GameObject go)
 	{
-		if (currentScheme == ControlScheme.Mouse) return hovered == go;
-		if (currentScheme == ControlScheme.Controller) return selected == go;
-		return false;
+		return currentScheme == ControlScheme.Controller && selected == go;
 	}
 
 	static void Notify(GameObject go, string message, object arg)

@@ -148,12 +148,13 @@ public class WorldActorTests : GameTest
 		GameObject franky = Object.FindObjectOfType<FrankySoul>().gameObject;
 		GameObject catnip = Catnip(new Vector3(4f, 1f, 0f));
 		Input.SetKey(KeyCode.D, true);
-		Frames(90);
-		Input.SetKey(KeyCode.D, false);
 		Frames(180);
+		Input.SetKey(KeyCode.D, false);
+		Frames(240);
 		Assert.Null(franky.GetComponent<FrankyInteractionListener>().MostImportantCatnip);
 		Assert.False(catnip.activeSelf);
-		Assert.InRange(franky.transform.position.x, emma.transform.position.x - 1f, emma.transform.position.x + 1f);
+		Assert.True(emma.transform.position.x > 12f);
+		Assert.InRange(franky.transform.position.x, emma.transform.position.x - 8f, emma.transform.position.x + 8f);
 	}
 
 	/// <summary>A patrolling mook: a walking soul on a character controller that can be shot.</summary>

@@ -31,8 +31,11 @@ namespace UnityEngine
 		/// <summary>A clean engine: no objects, time at zero, default input, platform and prefs path.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToList()) go.destroyed = true;
-			foreach (GameObject go in objects) foreach (Component c in go.components) c.destroyed = true;
+			foreach (GameObject go in objects)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear();
 			pendingDestroys.Clear();
 			scenes.Clear();
@@ -174,7 +177,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Awake once on the first activation, then OnEnable when the behaviour is enabled.</summary>
-		internal static void Awaken(Component c, bool enable)
+		internal static void Awaken(Component c)
 		{
 			if (loading) return;
 			MonoBehaviour mb = c as MonoBehaviour;
@@ -185,7 +188,7 @@ namespace UnityEngine
 				mb.awoken = true;
 				Call(mb, "Awake", null);
 			}
-			if (enable && mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable", null);
+			if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable", null);
 		}
 
 		internal static void ActivationChanged(GameObject go, bool nowActive)
@@ -197,7 +200,7 @@ namespace UnityEngine
 				foreach (Component c in t.gameObject.components.ToArray())
 				{
 					if (c.destroyed) continue;
-					if (nowActive) Awaken(c, true);
+					if (nowActive) Awaken(c);
 					else if (c is MonoBehaviour && ((MonoBehaviour)c).awoken && ((MonoBehaviour)c).enabled) Call(c, "OnDisable", null);
 				}
 		}
@@ -281,7 +284,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToList())
 				if (!before.Contains(go) && go.transform.parent == null && go.activeInHierarchy) Collect(go.transform, woken);
 			foreach (Component c in woken.SelectMany(t => t.gameObject.components.ToArray()).OrderBy(c => ProjectSettings.ExecutionOrder(c.GetType())).ToList())
-				if (!c.destroyed) Awaken(c, true);
+				if (!c.destroyed) Awaken(c);
 			foreach (MonoBehaviour mb in LiveBehaviours()) Call(mb, "OnLevelWasLoaded", Application.loadedLevel);
 		}
 

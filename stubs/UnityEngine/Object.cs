@@ -128,7 +128,7 @@ namespace UnityEngine
 			if (!Engine.building)
 				foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 					if (GetComponent(rc.type) == null) AddComponent(rc.type);
-			if (activeInHierarchy && !Engine.building) Engine.Awaken(c, true);
+			if (activeInHierarchy && !Engine.building) Engine.Awaken(c);
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -172,8 +172,7 @@ namespace UnityEngine
 				string[] parts = name.TrimStart('/').Split('/');
 				foreach (GameObject root in Engine.objects.Where(o => !o.destroyed && o.transform.parent == null && o.name == parts[0] && o.activeInHierarchy).ToList())
 				{
-					Transform t = root.transform.Find(string.Join("/", parts.Skip(1)));
-					if (parts.Length == 1) return root;
+					Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
 					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 				}
 				return null;
@@ -218,7 +217,7 @@ namespace UnityEngine
 				enabledFlag = value;
 				if (gameObject != null && gameObject.activeInHierarchy && !destroyed)
 				{
-					if (value) Engine.Awaken(this, true);
+					if (value) Engine.Awaken(this);
 					else Engine.Call(this, "OnDisable", null);
 				}
 			}

@@ -284,21 +284,38 @@ public static class StartingScene
 		return anim;
 	}
 
-	/// <summary>The player, Emma: a walking soul on a character controller, her animation and aiming hand,
-	/// the interaction listener and the crumb trail Franky follows; the revolver comes from the Tools pool.</summary>
-	public static GameObject Player(Vector3 position)
+	/// <summary>An inactive walking character on a character controller of the given height, its movement,
+	/// soul and AI wired to each other; the caller adds the rest and activates it.</summary>
+	public static GameObject Walker<TSoul, TAI>(string name, Vector3 position, float height) where TSoul : WalkSoul where TAI : SideScrollingWalkAI
 	{
-		GameObject go = new GameObject("Emma");
+		GameObject go = new GameObject(name);
 		go.SetActive(false);
 		go.transform.position = position;
 		go.layer = LayerMask.NameToLayer("Characters");
 		CharacterController controller = go.AddComponent<CharacterController>();
-		controller.center = new Vector3(0f, 1f, 0f);
+		controller.height = height;
+		controller.center = new Vector3(0f, height * 0.5f, 0f);
 		SideScrollingWalkMovement movement = go.AddComponent<SideScrollingWalkMovement>();
-		PlayerSoul soul = go.AddComponent<PlayerSoul>();
+		TSoul soul = go.AddComponent<TSoul>();
+		TAI ai = go.AddComponent<TAI>();
+		movement.controllerComp = controller;
+		movement.sideScrollSoulComp = soul;
+		soul.movementComp = movement;
+		soul.aiComp = ai;
+		ai.soulComp = soul;
+		ai.movementComp = movement;
+		return go;
+	}
+
+	/// <summary>The player, Emma: a walking soul on a character controller, her animation and aiming hand,
+	/// the interaction listener and her crumb trail; the revolver comes from the Tools pool.</summary>
+	public static GameObject Player(Vector3 position)
+	{
+		GameObject go = Walker<PlayerSoul, SideScrollingPlayerAI>("Emma", position, 2f);
+		PlayerSoul soul = go.GetComponent<PlayerSoul>();
 		soul.Gender = Soul.GenderType.Female;
 		soul.MaxHealth = 4;
-		SideScrollingPlayerAI ai = go.AddComponent<SideScrollingPlayerAI>();
+		SideScrollingPlayerAI ai = go.GetComponent<SideScrollingPlayerAI>();
 		SideScrollingWalkAimingHandAnimation hand = go.AddComponent<SideScrollingWalkAimingHandAnimation>();
 		SideScrollingPlayerAnimation anim = go.AddComponent<SideScrollingPlayerAnimation>();
 		InteractionListener listener = go.AddComponent<InteractionListener>();
@@ -308,15 +325,9 @@ public static class StartingScene
 		SideScrollingAIWhenShot whenShot = go.AddComponent<SideScrollingAIWhenShot>();
 		whenShot.aiComp = ai;
 		go.AddComponent<GunTarget>().whenShotBehaviors = new WhenShot[] { whenShot };
-		movement.controllerComp = controller;
-		movement.sideScrollSoulComp = soul;
-		soul.movementComp = movement;
-		soul.aiComp = ai;
 		soul.handComp = hand;
-		ai.soulComp = soul;
-		ai.movementComp = movement;
 		ai.interactionListenerComp = listener;
-		hand.moveComp = movement;
+		hand.moveComp = soul.movementComp;
 		hand.aiComp = ai;
 		hand.activeHandObj = new GameObject("Hand");
 		hand.activeHandObj.transform.parent = go.transform;
@@ -334,26 +345,13 @@ public static class StartingScene
 	/// <summary>Franky: a walking soul whose AI follows the player and listens for catnip and bubbles.</summary>
 	public static GameObject Franky(Vector3 position)
 	{
-		GameObject go = new GameObject("Franky");
-		go.SetActive(false);
-		go.transform.position = position;
-		go.layer = LayerMask.NameToLayer("Characters");
-		CharacterController controller = go.AddComponent<CharacterController>();
-		controller.center = new Vector3(0f, 0.5f, 0f);
-		controller.height = 1f;
-		SideScrollingWalkMovement movement = go.AddComponent<SideScrollingWalkMovement>();
-		FrankySoul soul = go.AddComponent<FrankySoul>();
-		SideScrollingFrankyAI ai = go.AddComponent<SideScrollingFrankyAI>();
+		GameObject go = Walker<FrankySoul, SideScrollingFrankyAI>("Franky", position, 1f);
+		FrankySoul soul = go.GetComponent<FrankySoul>();
+		SideScrollingFrankyAI ai = go.GetComponent<SideScrollingFrankyAI>();
 		SideScrollingWalkAnimation anim = go.AddComponent<SideScrollingWalkAnimation>();
 		FrankyInteractionListener listener = go.AddComponent<FrankyInteractionListener>();
 		HitBox(go, ai, new Vector3(1f, 1f, 1f));
-		movement.controllerComp = controller;
-		movement.sideScrollSoulComp = soul;
-		soul.movementComp = movement;
-		soul.aiComp = ai;
 		soul.animationComp = anim;
-		ai.soulComp = soul;
-		ai.movementComp = movement;
 		ai.interactionListenerComp = listener;
 		anim.soulComp = soul;
 		anim.animatorObj = Animator(go);

@@ -32,6 +32,15 @@ public abstract class GameTest : IDisposable
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>A trigger box of the given size carrying a T.</summary>
+	protected static T Region<T>(string name, Vector3 position, Vector3 size) where T : Component
+	{
+		BoxCollider box = Make<BoxCollider>(name, position);
+		box.isTrigger = true;
+		box.size = size;
+		return box.gameObject.AddComponent<T>();
+	}
+
 	/// <summary>Loads the example's starting scene (managers, UI, pools, Emma, Franky, a floor) and runs its first frames.</summary>
 	protected static void StartingScene()
 	{

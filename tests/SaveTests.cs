@@ -42,10 +42,7 @@ public class SaveTests : GameTest
 
 	static T Trigger<T>(string name, float x) where T : Component
 	{
-		BoxCollider box = Make<BoxCollider>(name, new Vector3(x, 1f, 0f));
-		box.isTrigger = true;
-		box.size = new Vector3(2f, 2f, 2f);
-		return box.gameObject.AddComponent<T>();
+		return Region<T>(name, new Vector3(x, 1f, 0f), new Vector3(2f, 2f, 2f));
 	}
 
 	/// <summary>The title screen: managers and UI, the splash over the "press any key" prompt, the case notes.</summary>

@@ -4,14 +4,6 @@ using Xunit;
 
 public class WorldActorTests : GameTest
 {
-	static T Region<T>(string name, Vector3 position, Vector3 size) where T : Component
-	{
-		BoxCollider box = Make<BoxCollider>(name, position);
-		box.isTrigger = true;
-		box.size = size;
-		return box.gameObject.AddComponent<T>();
-	}
-
 	/// <summary>The starting scene; returns Emma.</summary>
 	static GameObject Zone()
 	{
@@ -160,21 +152,7 @@ public class WorldActorTests : GameTest
 	/// <summary>A patrolling mook: a walking soul on a character controller that can be shot.</summary>
 	static GameObject Mook(Vector3 position)
 	{
-		GameObject go = new GameObject("Mook");
-		go.SetActive(false);
-		go.transform.position = position;
-		go.layer = LayerMask.NameToLayer("Characters");
-		CharacterController controller = go.AddComponent<CharacterController>();
-		controller.center = new Vector3(0f, 1f, 0f);
-		SideScrollingWalkMovement movement = go.AddComponent<SideScrollingWalkMovement>();
-		WalkSoul soul = go.AddComponent<WalkSoul>();
-		SideScrollingMookAI ai = go.AddComponent<SideScrollingMookAI>();
-		movement.controllerComp = controller;
-		movement.sideScrollSoulComp = soul;
-		soul.movementComp = movement;
-		soul.aiComp = ai;
-		ai.soulComp = soul;
-		ai.movementComp = movement;
+		GameObject go = global::StartingScene.Walker<WalkSoul, SideScrollingMookAI>("Mook", position, 2f);
 		Shootable(go);
 		go.SetActive(true);
 		return go;

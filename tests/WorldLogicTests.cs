@@ -195,10 +195,7 @@ public class WorldLogicTests : GameTest
 	/// <summary>A trigger box standing on the floor at x, on the Default layer.</summary>
 	static T Trigger<T>(string name, float x, float width = 2f) where T : Component
 	{
-		BoxCollider box = Make<BoxCollider>(name, new Vector3(x, 1f, 0f));
-		box.isTrigger = true;
-		box.size = new Vector3(width, 2f, 4f);
-		return box.gameObject.AddComponent<T>();
+		return Region<T>(name, new Vector3(x, 1f, 0f), new Vector3(width, 2f, 4f));
 	}
 
 	static FloorSwitch Plate(float x)

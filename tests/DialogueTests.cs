@@ -53,6 +53,19 @@ public class DialogueTests : GameTest
 		Assert.False(DialogManager.IsDialogActive());
 	}
 
+	[Fact]
+	public void J22_DeactivatedSpeakerTakesItsDotBubble()
+	{
+		StartingScene();
+		DialogInteraction jones = Make<DialogInteraction>("Jones", new Vector3(4f, 0f, 0f));
+		jones.showDotBubbles = true;
+		Run(2f / 60f);
+		Assert.Contains("...", Bubbles());
+		jones.gameObject.SetActive(false);
+		Run(1f / 60f);
+		Assert.DoesNotContain("...", Bubbles());
+	}
+
 	static NotebookUIHandler Notebook() { return Object.FindObjectOfType<NotebookUIHandler>(); }
 
 	[Fact]
@@ -95,6 +108,20 @@ public class DialogueTests : GameTest
 		Assert.True(GUIManager.IsConfirmUIActive());
 		Object.FindObjectOfType<ConfirmUIHandler>().Confirm();
 		Assert.False(PlayerPrefs.HasKey("SaveSlot2"));
+	}
+
+	[Fact]
+	public void J24_EscapeOpensClosesAndReopensTheNotebook()
+	{
+		StartingScene();
+		Press(KeyCode.Escape);
+		Assert.True(GUIManager.IsNotebookUIActive());
+		Run(1f);
+		Press(KeyCode.Escape);
+		Run(1f);
+		Assert.False(GUIManager.IsNotebookUIActive());
+		Press(KeyCode.Escape);
+		Assert.True(GUIManager.IsNotebookUIActive());
 	}
 
 	/// <summary>A scene with Vincent's morning start position, the starting scene's contents and Vincent, who keeps his schedule.</summary>

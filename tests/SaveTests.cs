@@ -1,3 +1,4 @@
+using System.IO;
 using PathologicalGames;
 using UnityEngine;
 using Xunit;
@@ -161,6 +162,30 @@ public class SaveTests : GameTest
 		Assert.Equal(0, PersistenceManager.GetGlobalFlag("door"));
 		Assert.Equal("changed to save slot 1 - cleared save on slot 1", DebugConsole.Execute("clearsave 1"));
 		Assert.False(PlayerPrefs.HasKey("SaveSlot1"));
+	}
+
+	[Fact]
+	public void J04_SavesAreFoundFromAnotherStartFolder()
+	{
+		string cwd = Directory.GetCurrentDirectory();
+		System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(prefsDir, "not yet made"));
+		try
+		{
+			Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(prefsDir, "a")).FullName);
+			Application.persistentDataPath = null;
+			Register(ConstantsManager.StartingSceneName);
+			Load(ConstantsManager.StartingSceneName);
+			PersistenceManager.Save(false);
+			Engine.Quit();
+			Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(prefsDir, "b")).FullName);
+			Application.persistentDataPath = null;
+			Assert.True(PlayerPrefs.HasKey("SaveSlot1"));
+		}
+		finally
+		{
+			Directory.SetCurrentDirectory(cwd);
+			System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+		}
 	}
 
 	[Fact]

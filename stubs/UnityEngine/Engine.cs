@@ -124,8 +124,8 @@ namespace UnityEngine
 
 		static void Broadcast(string method)
 		{
-			foreach (MonoBehaviour mb in LiveBehaviours())
-				if (mb.started) Call(mb, method, null);
+			foreach (MonoBehaviour mb in LiveBehaviours().ToList())
+				if (mb.started && !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, method, null);
 		}
 
 		static void RunDestroys()
@@ -194,8 +194,8 @@ namespace UnityEngine
 		internal static void ActivationChanged(GameObject go, bool nowActive)
 		{
 			if (loading) return;
-			List<Transform> subtree = new List<Transform>();
-			Collect(go.transform, subtree);
+			List<Transform> subtree = new List<Transform> { go.transform };
+			foreach (Transform c in go.transform.children.ToList()) Collect(c, subtree);
 			foreach (Transform t in subtree)
 				foreach (Component c in t.gameObject.components.ToArray())
 				{

@@ -113,7 +113,7 @@ namespace UnityEngine
 		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static string persistentDataPath
 		{
-			get { return persistentPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GameHost"); }
+			get { return persistentPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "GameHost"); }
 			set { persistentPath = value; PlayerPrefs.Reload(); }
 		}
 		internal static void Reset()

@@ -23,6 +23,7 @@ public class ChatBubbleRegion : PlayerSensitiveRegion
 		
 		if ( bubbleObj != null )
 		{
+			GUIManager.HideChatBubble( bubbleObj );
 			bubbleObj = null;
 		}
 	}

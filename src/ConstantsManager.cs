@@ -310,9 +310,6 @@ public class ConstantsManager : MonoBehaviour {
         // 0.000278.
         curBoxianNumericalTime += timeScaledDeltaTime / (RealSecondsPerBoxianQuarter * 4.0);
         
-        // Hold the clock at a fixed morning time
-        curBoxianNumericalTime = 0.1f;
-        
         // Roll Boxian day if necessary
         while (curBoxianNumericalTime >= 1.0)
         {

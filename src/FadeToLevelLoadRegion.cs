@@ -11,6 +11,7 @@ public class FadeToLevelLoadRegion : PlayerSensitiveRegion
 	/// </summary>
 	public override void OnPlayerEnter( SideScrollingPlayerAI enteringPlayerAIComp )
 	{
+		base.OnPlayerEnter( enteringPlayerAIComp );
 		if ( sceneNameToLoad != null && sceneNameToLoad.Length > 0 )
 		{
 			GUIManager.SpawnFadeToZone( sceneNameToLoad, spawnPositionToUse );

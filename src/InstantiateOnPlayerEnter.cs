@@ -9,6 +9,7 @@ public class InstantiateOnPlayerEnter : PlayerSensitiveRegion
 
 	public override void OnPlayerEnter( SideScrollingPlayerAI enteringPlayerAIComp )
 	{
+		base.OnPlayerEnter( enteringPlayerAIComp );
 		if ( thingToSpawn != null )
 		{
 			// Without a parent, the copy keeps the prefab's own transform. With a parent, it is

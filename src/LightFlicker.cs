@@ -8,9 +8,9 @@ public class LightFlicker : SoundFlicker
 	float[] baseLightIntensities;
 
 	/// <summary>
-	/// Base intensities must be stored before base.Start, in case it starts flickering.
+	/// Base intensities are stored on waking, before OnSpawned or Start can run the first flicker.
 	/// </summary>
-	public override void Start()
+	void Awake()
 	{
 		if (lightSources != null)
 		{
@@ -21,8 +21,6 @@ public class LightFlicker : SoundFlicker
 				baseLightIntensities[i] = lightSources[i].intensity;
 			}
 		}
-
-		base.Start();
 	}
 
 	protected override void UpdateFlicker(float deltaTime)

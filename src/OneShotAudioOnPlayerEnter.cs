@@ -37,6 +37,7 @@ public class OneShotAudioOnPlayerEnter : PlayerSensitiveRegion
 
 	public override void OnPlayerEnter( SideScrollingPlayerAI enteringPlayerAIComp )
 	{
+		base.OnPlayerEnter( enteringPlayerAIComp );
 		PlayOneShotSound();
 	}
 	

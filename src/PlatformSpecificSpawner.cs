@@ -69,16 +69,14 @@ public class PlatformSpecificSpawner : MonoBehaviour
 					spawnedObject = curSpawnPool.Spawn(preFab, transform.position, transform.rotation).gameObject;
 					
 					// Keeps the local transform values read before parenting, so the spawned
-					// object's scale, position and rotation are not recalculated from world space.
+					// object's scale and rotation are not recalculated from world space.
 					if (shouldSpawnAsChild)
 					{
 						Vector3 localScale = spawnedObject.transform.localScale;
-						Vector3 localPos = spawnedObject.transform.localPosition;
 						Quaternion localRot = spawnedObject.transform.localRotation;
 						
 						spawnedObject.transform.parent = gameObject.transform;
 						spawnedObject.transform.localScale = localScale;
-						spawnedObject.transform.localPosition = localPos;
 						spawnedObject.transform.localRotation = localRot;
 					}
 					

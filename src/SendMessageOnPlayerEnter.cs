@@ -8,6 +8,7 @@ public class SendMessageOnPlayerEnter : PlayerSensitiveRegion
 
 	public override void OnPlayerEnter( SideScrollingPlayerAI enteringPlayerAIComp )
 	{
+		base.OnPlayerEnter( enteringPlayerAIComp );
 		// Null-checking the target does not cover messageToSend. A null message string throws
 		// here.
 		if ( messageTarget != null && messageToSend.Length > 0 )

@@ -11,6 +11,7 @@ public class SetGlobalOnPlayerEnter : PlayerSensitiveRegion
 	
 	public override void OnPlayerEnter( SideScrollingPlayerAI enteringPlayerAIComp )
 	{
+		base.OnPlayerEnter( enteringPlayerAIComp );
 		if ( !string.IsNullOrEmpty( globalFlagName ) )
 		{
 			PersistenceManager.SetGlobalFlag( globalFlagName, globalFlagValue );

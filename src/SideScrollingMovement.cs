@@ -690,7 +690,7 @@ public class SideScrollingMovement : MonoBehaviour
                     }
                     else
                     {
-                        dir = Vector2.zero;
+                        nextTeleport = true;
                     }
                     
                     // Teleports are for the player, so forget all other adjustments and the like...

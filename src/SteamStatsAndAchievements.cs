@@ -153,6 +153,9 @@ public class SteamStatsAndAchievements : MonoBehaviour
 
     private void Update()
     {
+        if (hasRegisteredCommands) return;
+        DebugConsole.RegisterCommand("resetachievements", DBC_ResetAchievements);
+        hasRegisteredCommands = true;
     }
 
     private void FixedUpdate()

@@ -53,6 +53,20 @@ public class DialogueTests : GameTest
 		Assert.False(DialogManager.IsDialogActive());
 	}
 
+	[Fact]
+	public void ChatBubbleRegion_BubbleOnlyWhileInside()
+	{
+		StartingScene();
+		Region<ChatBubbleRegion>("Sign", new Vector3(5f, 1f, 0f), new Vector3(2f, 2f, 4f)).bubbleText = "Mind the gap";
+		Transform emma = PersistenceManager.PlayerSoul.transform;
+		foreach (float x in new[] { 5f, 0f, 5f })
+		{
+			emma.position = new Vector3(x, 0f, 0f);
+			Run(1.5f);
+			Assert.Equal(x == 0f ? 0 : 1, Bubbles().Count(text => text == "Mind the gap"));
+		}
+	}
+
 	static NotebookUIHandler Notebook() { return Object.FindObjectOfType<NotebookUIHandler>(); }
 
 	[Fact]
@@ -103,6 +117,7 @@ public class DialogueTests : GameTest
 		GameObject[] vincent = new GameObject[1];
 		Engine.RegisterScene(scene, () => {
 			Make<CharacterStartPosition>("Vincent_Morning", new Vector3(5f, 0f, 0f));
+			Make<CharacterStartPosition>("Vincent_Noon", new Vector3(15f, 0f, 0f));
 			global::StartingScene.Build();
 			vincent[0] = Make<ScheduleAffectedAI>("Vincent", new Vector3(40f, 0f, 0f)).gameObject;
 			vincent[0].GetComponent<ScheduleAffectedAI>().scheduleName = "Vincent";
@@ -121,6 +136,19 @@ public class DialogueTests : GameTest
 		Assert.Equal(new Vector3(5f, 1f, 0f), vincent.transform.position);
 		vincent = VincentScene("Elsewhere")[0];
 		Assert.False(vincent.activeSelf);
+	}
+
+	[Fact]
+	public void DayClock_NoonSavesReloadsAndPlacesVincent()
+	{
+		GameObject[] vincent = VincentScene("Start");
+		GameObject morning = vincent[0];
+		DebugConsole.Execute("setcurtime 0.26");
+		Run(3f);
+		Assert.Equal(ConstantsManager.BoxianQuarters.Noon, ConstantsManager.CurBoxianTime);
+		Assert.StartsWith("3;0.26", PlayerPrefs.GetString("SaveSlot1_Quick"));
+		Assert.True(morning == null);
+		Assert.Equal(new Vector3(15f, 1f, 0f), vincent[0].transform.position);
 	}
 
 	[Fact]

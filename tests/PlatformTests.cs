@@ -124,6 +124,22 @@ public class PlatformTests : GameTest
 		Assert.False(achieved);
 	}
 
+	[Fact]
+	public void Steam_ResetAchievementsCommandClearsUnlocked()
+	{
+		Steamworks.SteamAPI.SetLicensedForTest(true);
+		StartingScene();
+		Steam();
+		Frames(3);
+		SteamStatsAndAchievements.AwardAchievement(SteamStatsAndAchievements.AchievementName.ThudsFound);
+		bool achieved;
+		Steamworks.SteamUserStats.GetAchievement("ThudsFound", out achieved);
+		Assert.True(achieved);
+		DebugConsole.Execute("resetachievements");
+		Steamworks.SteamUserStats.GetAchievement("ThudsFound", out achieved);
+		Assert.False(achieved);
+	}
+
 	static void Press(KeyCode key)
 	{
 		Input.SetKey(key, true);

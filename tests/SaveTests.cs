@@ -116,7 +116,7 @@ public class SaveTests : GameTest
 		Assert.Equal("Zone B", Application.loadedLevelName);
 		Assert.Equal(-6f, Player.transform.position.x, 2);
 		Assert.Equal(1, PersistenceManager.GetGlobalFlag("Visited"));
-		Assert.StartsWith("3;0.1", PlayerPrefs.GetString("SaveSlot1_Quick"));
+		Assert.StartsWith("3;0.000", PlayerPrefs.GetString("SaveSlot1_Quick"));
 		Assert.Contains(";Zone B;-6,", PlayerPrefs.GetString("SaveSlot1_Quick"));
 	}
 

@@ -93,6 +93,23 @@ public class WorldLogicTests : GameTest
 	}
 
 	[Fact]
+	public void PlatformSpawner_ChildSitsAtSpawner()
+	{
+		PlatformSpecificSpawner spawner = null;
+		Scene(() =>
+		{
+			global::StartingScene.Prefab(global::StartingScene.Pool("Props"), "Crate");
+			spawner = Make<PlatformSpecificSpawner>("Crate Spawner", new Vector3(6f, 0f, 0f));
+			spawner.spawnPool = "Props";
+			spawner.spawnedObjectType = "Crate";
+			spawner.shouldSpawnAsChild = spawner.spawnOnDesktop = true;
+			spawner.gameObject.AddComponent<FakeSpawnEvent>();
+		});
+		Assert.Same(spawner.transform, spawner.SpawnedObject.transform.parent);
+		Assert.Equal(new Vector3(6f, 0f, 0f), spawner.SpawnedObject.transform.position);
+	}
+
+	[Fact]
 	public void J29_PlayerRegions()
 	{
 		ActivateOnPlayerEnter region = null;
@@ -104,6 +121,26 @@ public class WorldLogicTests : GameTest
 		Assert.False(region.gameObject.activeSelf);
 		Walk(5f);
 		Assert.False(region.activationTarget.activeSelf);
+	}
+
+	[Fact]
+	public void PlayerRegion_OneShotSavedSetGlobalStaysOffAfterLoad()
+	{
+		Scene(() =>
+		{
+			SetGlobalOnPlayerEnter region = Trigger<SetGlobalOnPlayerEnter>("Confetti", 5f);
+			region.oneShot = true;
+			region.globalFlagName = "confetti";
+			region.globalFlagValue = 1;
+		});
+		Walk(5f);
+		Walk(0f);
+		Assert.True(PersistenceManager.Save(false));
+		Assert.True(PersistenceManager.Load());
+		Engine.Run(3f);
+		PersistenceManager.SetGlobalFlag("confetti", 0);
+		Walk(5f);
+		Assert.Equal(0, PersistenceManager.GetGlobalFlag("confetti"));
 	}
 
 	[Fact]
@@ -136,6 +173,23 @@ public class WorldLogicTests : GameTest
 		Engine.Run(1.1f);
 		Assert.False(pool.IsSpawned(puff));
 		Assert.False(puff.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void LightFlicker_SpawnedFromPoolFlickersAroundBase()
+	{
+		SpawnPool pool = null;
+		Scene(() =>
+		{
+			pool = global::StartingScene.Pool("Lights");
+			LightFlicker flicker = global::StartingScene.Prefab(pool, "Lamp", typeof(Light), typeof(LightFlicker)).GetComponent<LightFlicker>();
+			flicker.lightSources = new[] { flicker.GetComponent<Light>() };
+			flicker.lightSources[0].intensity = 2f;
+		});
+		Light lamp = pool.Spawn("Lamp").GetComponent<Light>();
+		Frames(7);
+		Assert.InRange(lamp.intensity, 1.7f, 2.3f);
+		Assert.NotEqual(2f, lamp.intensity);
 	}
 
 	[Fact]

@@ -195,16 +195,22 @@ public static class StartingScene
 			slow.movementEchoMessage = "MovementWithinGum";
 		}
 		if (bullet is CatnipBulletAI) ((CatnipBulletAI)bullet).rigidBody = go.GetComponent<Rigidbody>();
+		// An explosion stays where it goes off, for a moment.
+		if (bullet is ExplosiveAI) { bullet.BulletSpeed = 0f; bullet.TimeToDespawn = 0.5f; }
 		if (bullet is GrappleBulletAI)
 		{
 			GameObject target = new GameObject("Grapple Teleport Target");
 			target.transform.parent = go.transform;
-			((GrappleBulletAI)bullet).grappleTeleportTarget = target.AddComponent<TeleportTarget>();
+			TeleportTarget pull = target.AddComponent<TeleportTarget>();
+			// GrappleBulletAI sets the speed by distance: Emma is pulled along the rope.
+			pull.teleportTime = 0f;
+			pull.teleportType = TeleportTarget.TeleportType.Fly;
+			((GrappleBulletAI)bullet).grappleTeleportTarget = pull;
 		}
 		manager.bulletPrefabNames[(int)type] = name;
 	}
 
-	/// <summary>A trigger hit box on the Shooting layer that hands Franky's shots to his AI.</summary>
+	/// <summary>A trigger hit box on the Shooting layer that hands a character's shots to its AI.</summary>
 	static void HitBox(GameObject character, SideScrollingAI ai, Vector3 size)
 	{
 		GameObject go = new GameObject(character.name + " Hit Box");
@@ -325,6 +331,7 @@ public static class StartingScene
 		SideScrollingAIWhenShot whenShot = go.AddComponent<SideScrollingAIWhenShot>();
 		whenShot.aiComp = ai;
 		go.AddComponent<GunTarget>().whenShotBehaviors = new WhenShot[] { whenShot };
+		HitBox(go, ai, new Vector3(1f, 2f, 1f));
 		soul.handComp = hand;
 		ai.interactionListenerComp = listener;
 		hand.moveComp = soul.movementComp;

@@ -65,6 +65,14 @@ public class RevolverTests : GameTest
 	{
 		RevolverTool revolver = Scene();
 		SideScrollingPlayerAI emma = Emma();
+		ShootLogic turret = Make<ShootLogic>("Acid Over Emma", new Vector3(0f, 6f, 0f));
+		turret.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		turret.ammoType = Ammo.Acid;
+		turret.isNormalBullet = false;
+		Frames(30);
+		Assert.Equal(3, emma.soulComp.CurHealth);
+		Object.Destroy(turret.gameObject);
+		Engine.Run(4f);
 		Press(KeyCode.Mouse0);
 		GameObject hit = Reaction(Wall(10f));
 		Fire(revolver, Ammo.Thud);
@@ -77,9 +85,11 @@ public class RevolverTests : GameTest
 		float wall = emma.transform.position.z + 9.5f;
 		Input.SetKey(KeyCode.Mouse0, true);
 		revolver.LoadChamber(revolver.CurFunction, Ammo.Grapple);
-		Frames(20);
+		Frames(12);
+		Assert.InRange(emma.transform.position.z, wall - 9f, wall - 1f);
+		Frames(40);
 		Assert.Equal(wall, Live<GrappleBulletAI>().transform.position.z, 1);
-		Assert.Equal(wall, emma.transform.position.z, 1);
+		Assert.InRange(emma.transform.position.z, wall - 1f, wall);
 		Input.SetKey(KeyCode.Mouse0, false);
 		Frames(2);
 		Assert.Null(Live<GrappleBulletAI>());
@@ -145,14 +155,18 @@ public class RevolverTests : GameTest
 		GunTarget below = Make<GunTarget>("Below", new Vector3(30f, 2f, 0f));
 		below.gameObject.AddComponent<BoxCollider>();
 		hit = Reaction(below);
-		ShootLogic turret = Make<ShootLogic>("Explosive Turret", new Vector3(40f, 2f, 0f));
+		turret = Make<ShootLogic>("Explosive Turret", new Vector3(40f, 2f, 0f));
 		turret.ammoType = Ammo.Explosive;
-		GunTarget near = Make<GunTarget>("Near", new Vector3(41f, 2f, 6f));
+		GunTarget near = Make<GunTarget>("Near", new Vector3(41f, 2f, 0f));
 		near.gameObject.AddComponent<BoxCollider>();
 		GameObject blown = Reaction(near);
+		GunTarget lamp = Make<GunTarget>("Lamp", new Vector3(40f, 2f, 30f));
+		lamp.gameObject.AddComponent<BoxCollider>();
+		GameObject lit = Reaction(lamp);
 		Frames(30);
 		Assert.True(hit.activeSelf);
 		Assert.True(blown.activeSelf);
+		Assert.False(lit.activeSelf);
 	}
 
 	[Fact]

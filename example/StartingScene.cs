@@ -24,6 +24,24 @@ public static class StartingScene
 		typeof(HealthFlowerPetalUIHandler), typeof(HealthFlowerPetalUIHandler),
 	};
 
+	/// <summary>The parts a player presses, by UI prefab: "part Method", the part being the child wired for the handler's
+	/// field of that name (or a new child of the prefab). A click sends Method to the prefab's handler (a polaroid's to itself).
+	/// Each part has a cell of its own on one grid, so none covers another on the screen.</summary>
+	static readonly string[][] UIButtons = {
+		new[] { "Revolver Reload UI", "chamberSlotObjs0 LoadUnloadFirstChamber", "chamberSlotObjs1 LoadUnloadSecondChamber", "chamberSlotObjs2 LoadUnloadThirdChamber", "chamberSlotObjs3 LoadUnloadFourthChamber" },
+		new[] { "Confirm UI", "cancelButton Cancel", "confirmButton Confirm" },
+		new[] { "Notebook UI", "qualitySettingPrevButton PrevQualitySetting", "qualitySettingNextButton NextQualitySetting", "resolutionPrevButton PrevResolution",
+			"resolutionNextButton NextResolution", "windowedOffToggle ToggleWindowedMode", "windowedOnToggle ToggleWindowedMode", "applyGraphicsSettingsButton ApplySettings",
+			"cancelGraphicsSettingsButton CancelSettings", "soundVolumePrevButton PrevSoundVolume", "soundVolumeNextButton NextSoundVolume", "musicVolumePrevButton PrevMusicVolume",
+			"musicVolumeNextButton NextMusicVolume", "tutorialsOffToggle ToggleTutorials", "tutorialsOnToggle ToggleTutorials", "buttonPromptsOffToggle ToggleButtonPrompts",
+			"buttonPromptsOnToggle ToggleButtonPrompts", "gamepadBindingButton StartGamepadBinding", "optionsToCluesButton SwitchToCluesPage", "quitToDesktopButton QuitToDesktop",
+			"quitToTitleButton QuitToTitle", "saveSlot1Button LoadSaveSlot1", "clearSaveSlot1Button ClearSaveSlot1", "saveSlot2Button LoadSaveSlot2", "clearSaveSlot2Button ClearSaveSlot2",
+			"saveSlot3Button LoadSaveSlot3", "clearSaveSlot3Button ClearSaveSlot3", "cluePolaroids0 OnPolaroidClicked", "cluePolaroids1 OnPolaroidClicked",
+			"cluePolaroids2 OnPolaroidClicked", "cluePolaroids3 OnPolaroidClicked", "cluePolaroids4 OnPolaroidClicked", "cluePolaroids5 OnPolaroidClicked",
+			"prevCluePageButton PrevCluePageClicked", "nextCluePageButton NextCluePageClicked", "selectedClueAskButton AskAboutClueClicked",
+			"selectedClueCancelButton CancelClueClicked", "cluesToOptionsButton SwitchToOptionsPage" },
+	};
+
 	public static void Register() { Engine.RegisterScene(ConstantsManager.StartingSceneName, Build); }
 
 	public static void Build()
@@ -83,7 +101,8 @@ public static class StartingScene
 		return go.AddComponent<T>();
 	}
 
-	/// <summary>The NGUI camera with its Fullscreen, Special and Assorted groups, and the UI pool.</summary>
+	/// <summary>The NGUI camera (720 units high, as the game places its UI in pixels) with its Fullscreen, Special and
+	/// Assorted groups, the UI pool, and the parts a player presses.</summary>
 	public static void UI()
 	{
 		GameObject uiRoot = new GameObject("UI Root");
@@ -91,6 +110,7 @@ public static class StartingScene
 		Camera uiCamera = uiRoot.AddComponent<Camera>();
 		uiCamera.cullingMask = 1 << uiRoot.layer;
 		uiCamera.orthographic = true;
+		uiCamera.orthographicSize = 360f;
 		uiCamera.depth = 1;
 		uiRoot.AddComponent<UICamera>();
 		foreach (string group in new[] { "Fullscreen", "Special", "Assorted" })
@@ -109,6 +129,32 @@ public static class StartingScene
 		}
 		GameObject keyword = ui.prefabs["Chat Keyword Bubble"].gameObject;
 		keyword.AddComponent<ChatBubbleEcho>().bubbleHandler = keyword.GetComponent<ChatBubbleHandler>();
+		Pressable(keyword, new Vector3(60f, 30f, 1f));
+		int cell = 0;
+		foreach (string[] buttons in UIButtons)
+		{
+			Transform prefab = ui.prefabs[buttons[0]];
+			for (int i = 1; i < buttons.Length; i++, cell++)
+			{
+				string[] partAndMethod = buttons[i].Split(' ');
+				Transform part = prefab.Find(partAndMethod[0]) ?? (Transform)Child(prefab, partAndMethod[0], typeof(Transform));
+				part.localPosition = new Vector3(cell % 8 * 60f - 210f, 150f - cell / 8 * 60f, 10f);
+				Pressable(part.gameObject, new Vector3(50f, 50f, 1f));
+				UIButtonMessage message = part.gameObject.AddComponent<UIButtonMessage>();
+				message.target = part.GetComponent<PolaroidUIHandler>() != null ? part.gameObject : prefab.gameObject;
+				message.functionName = partAndMethod[1];
+			}
+		}
+	}
+
+	/// <summary>What the UI camera's pointer and keys reach: a trigger box on the NGUI layer, with key navigation.</summary>
+	static void Pressable(GameObject go, Vector3 size)
+	{
+		go.layer = LayerMask.NameToLayer("NGUI");
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = size;
+		go.AddComponent<UIKeyNavigation>();
 	}
 
 	/// <summary>Bubbles and arrows spawn at zero scale and grow by a scale tween on their own root.</summary>

@@ -5,7 +5,7 @@ using Xunit;
 public class DialogueTests : GameTest
 {
 	const string Talk = "dialogue|7\n"
-		+ "0|text|Jones||Hello there.||Ask->1|Leave->end\n"
+		+ "0|text|Jones||Hello there.||Leave->end|Ask->1\n"
 		+ "1|message|SetGlobalFlag|metjones=1|2\n"
 		+ "2|text|Jones||Pleased to meet you.||end\n";
 
@@ -27,6 +27,13 @@ public class DialogueTests : GameTest
 		Run(1f / 60f);
 	}
 
+	/// <summary>The pointer moves onto the object, as the UI camera sees it, and clicks.</summary>
+	static void Click(GameObject go)
+	{
+		Input.mousePosition = Object.FindObjectOfType<UICamera>().camera.WorldToScreenPoint(go.transform.position);
+		Press(KeyCode.Mouse0);
+	}
+
 	[Fact]
 	public void J22_Conversations()
 	{
@@ -44,12 +51,13 @@ public class DialogueTests : GameTest
 		Run(1f);
 		Assert.Contains("Ask", Bubbles());
 		Assert.Contains("Leave", Bubbles());
+		Press(KeyCode.DownArrow);
 		Press(KeyCode.E);
 		Run(1f);
 		Assert.Equal(1, PersistenceManager.GetGlobalFlag("metjones"));
 		Assert.Contains("Pleased to meet you.", Bubbles());
 		Run(1f);
-		Press(KeyCode.E);
+		Click(Object.FindObjectOfType<ChatBubbleEcho>().gameObject);
 		Assert.False(DialogManager.IsDialogActive());
 	}
 
@@ -82,18 +90,24 @@ public class DialogueTests : GameTest
 		Press(KeyCode.Escape);
 		NotebookUIHandler notebook = Notebook();
 		Assert.True(notebook.IsOptionsPageActive());
-		notebook.PrevMusicVolume();
-		Run(1f / 60f);
+		Click(notebook.musicVolumePrevButton);
 		Assert.Equal("9", notebook.curMusicVolumeLabel.text);
-		Assert.Equal(0.9f, PlayerPrefs.GetFloat("MusicVolume"), 3);
-		notebook.LoadSaveSlot2();
+		Press(KeyCode.Return);
+		Assert.Equal("8", notebook.curMusicVolumeLabel.text);
+		Assert.Equal(0.8f, PlayerPrefs.GetFloat("MusicVolume"), 3);
+		Click(notebook.saveSlot2Button);
 		Run(5f);
 		Assert.Equal(2, PersistenceManager.CurSaveSlot);
 		Assert.Equal(42, ConstantsManager.NumOwnedBits);
 		Press(KeyCode.Escape);
-		Notebook().ClearSaveSlot2();
+		Click(Notebook().transform.Find("clearSaveSlot2Button").gameObject);
 		Assert.True(GUIManager.IsConfirmUIActive());
-		Object.FindObjectOfType<ConfirmUIHandler>().Confirm();
+		Press(KeyCode.Return);
+		Run(1f);
+		Assert.False(GUIManager.IsConfirmUIActive());
+		Assert.True(PlayerPrefs.HasKey("SaveSlot2"));
+		Click(Notebook().transform.Find("clearSaveSlot2Button").gameObject);
+		Click(Object.FindObjectOfType<ConfirmUIHandler>().confirmButton);
 		Assert.False(PlayerPrefs.HasKey("SaveSlot2"));
 	}
 

@@ -39,6 +39,12 @@ namespace UnityEngine
 		}
 		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
+		/// <summary>The ray from the near plane through a screen point to the far plane.</summary>
+		public Ray ScreenPointToRay(Vector3 s)
+		{
+			Vector3 v = ScreenToViewportPoint(s), near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
+			return new Ray(near, ViewportToWorldPoint(new Vector3(v.x, v.y, farClipPlane)) - near);
+		}
 	}
 
 	public static class GeometryUtility

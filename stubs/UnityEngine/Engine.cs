@@ -107,10 +107,13 @@ namespace UnityEngine
 				foreach (Component c in go.components.ToArray())
 				{
 					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb != null && !mb.destroyed && mb.enabled && go.activeInHierarchy) yield return mb;
+					if (mb != null && IsLive(mb)) yield return mb;
 				}
 			}
 		}
+
+		/// <summary>Enabled, not destroyed, on an active object: what the player loop calls.</summary>
+		static bool IsLive(MonoBehaviour mb) { return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy; }
 
 		static void RunStarts()
 		{
@@ -125,7 +128,7 @@ namespace UnityEngine
 		static void Broadcast(string method)
 		{
 			foreach (MonoBehaviour mb in LiveBehaviours().ToList())
-				if (mb.started && !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, method, null);
+				if (mb.started && IsLive(mb)) Call(mb, method, null);
 		}
 
 		static void RunDestroys()
@@ -188,7 +191,7 @@ namespace UnityEngine
 				mb.awoken = true;
 				Call(mb, "Awake", null);
 			}
-			if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable", null);
+			if (IsLive(mb)) Call(mb, "OnEnable", null);
 		}
 
 		internal static void ActivationChanged(GameObject go, bool nowActive)

@@ -7,7 +7,7 @@ public class FadeToLevelLoadRegion : PlayerSensitiveRegion
 	public string spawnPositionToUse = null;
 	
 	/// <summary>
-	/// Skips the base call, so a one-shot flag on this region is never saved or acted on at entry.
+	/// Starts the fade to the named scene, after the base handles the one-shot flag.
 	/// </summary>
 	public override void OnPlayerEnter( SideScrollingPlayerAI enteringPlayerAIComp )
 	{

@@ -68,16 +68,14 @@ public class PlatformSpecificSpawner : MonoBehaviour
 				{
 					spawnedObject = curSpawnPool.Spawn(preFab, transform.position, transform.rotation).gameObject;
 					
-					// Keeps the local transform values read before parenting, so the spawned
-					// object's scale and rotation are not recalculated from world space.
+					// Keeps the local scale read before parenting, so the spawned object's scale
+					// is not recalculated from world space.
 					if (shouldSpawnAsChild)
 					{
 						Vector3 localScale = spawnedObject.transform.localScale;
-						Quaternion localRot = spawnedObject.transform.localRotation;
 						
 						spawnedObject.transform.parent = gameObject.transform;
 						spawnedObject.transform.localScale = localScale;
-						spawnedObject.transform.localRotation = localRot;
 					}
 					
 					// Lets the spawned object report back to this spawner and pool; receivers are

@@ -690,7 +690,7 @@ public class SideScrollingMovement : MonoBehaviour
                     }
                     else
                     {
-                        nextTeleport = true;
+                        dir = Vector2.zero;
                     }
                     
                     // Teleports are for the player, so forget all other adjustments and the like...

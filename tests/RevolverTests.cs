@@ -81,18 +81,24 @@ public class RevolverTests : GameTest
 		Assert.Null(Live<ThudBulletAI>());
 		ClearWalls();
 
-		Wall(10f, false);
+		Wall(10f, false, null, 11f);
 		float wall = emma.transform.position.z + 9.5f;
 		Input.SetKey(KeyCode.Mouse0, true);
 		revolver.LoadChamber(revolver.CurFunction, Ammo.Grapple);
-		Frames(12);
+		Frames(16);
 		Assert.InRange(emma.transform.position.z, wall - 9f, wall - 1f);
 		Frames(40);
-		Assert.Equal(wall, Live<GrappleBulletAI>().transform.position.z, 1);
+		GrappleBulletAI grapple = Live<GrappleBulletAI>();
+		Assert.InRange(grapple.transform.position.z, wall - 0.5f, wall);
 		Assert.InRange(emma.transform.position.z, wall - 1f, wall);
+		Engine.Run(1f);
+		Assert.InRange(emma.transform.position.y, grapple.transform.position.y - 3f, grapple.transform.position.y);
+		Assert.Same(grapple.grappleTeleportTarget, emma.movementComp.GetCurTeleport());
+		float hanging = emma.transform.position.y;
 		Input.SetKey(KeyCode.Mouse0, false);
 		Frames(2);
 		Assert.Null(Live<GrappleBulletAI>());
+		Assert.True(emma.transform.position.y > hanging);
 		ClearWalls();
 
 		Wall(10f, false);
@@ -281,13 +287,13 @@ public class RevolverTests : GameTest
 		Frames(1);
 	}
 
-	/// <summary>A box this far ahead of Emma at the barrel's height, the mouse aiming at it; a gun target unless plain.</summary>
-	static GunTarget Wall(float distance, bool target = true, Type type = null)
+	/// <summary>A box this far ahead of Emma at this height (the barrel's by default), the mouse aiming at it; a gun target unless plain.</summary>
+	static GunTarget Wall(float distance, bool target = true, Type type = null, float height = 2f)
 	{
-		Aim(new Vector3(0f, 2f, distance));
+		Aim(new Vector3(0f, height, distance));
 		Frames(1);
 		GameObject wall = new GameObject("Wall");
-		wall.transform.position = Emma().transform.position + new Vector3(0f, 2f, distance);
+		wall.transform.position = Emma().transform.position + new Vector3(0f, height, distance);
 		wall.AddComponent<BoxCollider>().size = new Vector3(8f, 12f, 1f);
 		return target ? (GunTarget)wall.AddComponent(type ?? typeof(GunTarget)) : null;
 	}

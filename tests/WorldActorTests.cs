@@ -66,20 +66,6 @@ public class WorldActorTests : GameTest
 		Assert.False(last.gameObject.activeSelf);
 	}
 
-	[Fact]
-	public void Teleport_SpeedOnlyTargetIsReached()
-	{
-		GameObject emma = Zone();
-		TeleportTarget first = Target(TeleportTarget.TeleportType.Walk, new Vector3(3f, 0f, 0f), null);
-		first.teleportTime = 0f;
-		first.teleportSpeed = 8f;
-		Target(TeleportTarget.TeleportType.Hard, new Vector3(5f, 0f, 0f), first);
-		emma.GetComponent<SideScrollingMovement>().ActivateCustomTeleport(first);
-		Frames(60);
-		Assert.Null(emma.GetComponent<SideScrollingMovement>().GetCurTeleport());
-		Assert.Equal(new Vector3(5f, 0f, 0f), emma.transform.position);
-	}
-
 	/// <summary>What makes a character shootable: a gun target handing its shots to the AI.</summary>
 	static void Shootable(GameObject character)
 	{

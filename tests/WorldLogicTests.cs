@@ -100,6 +100,7 @@ public class WorldLogicTests : GameTest
 		{
 			global::StartingScene.Prefab(global::StartingScene.Pool("Props"), "Crate");
 			spawner = Make<PlatformSpecificSpawner>("Crate Spawner", new Vector3(6f, 0f, 0f));
+			spawner.transform.rotation = Quaternion.Euler(0f, 0f, 30f);
 			spawner.spawnPool = "Props";
 			spawner.spawnedObjectType = "Crate";
 			spawner.shouldSpawnAsChild = spawner.spawnOnDesktop = true;
@@ -107,6 +108,7 @@ public class WorldLogicTests : GameTest
 		});
 		Assert.Same(spawner.transform, spawner.SpawnedObject.transform.parent);
 		Assert.Equal(new Vector3(6f, 0f, 0f), spawner.SpawnedObject.transform.position);
+		Assert.Equal(30f, spawner.SpawnedObject.transform.rotation.eulerAngles.z, 1);
 	}
 
 	[Fact]

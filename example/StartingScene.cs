@@ -25,21 +25,26 @@ public static class StartingScene
 	};
 
 	/// <summary>The parts a player presses, by UI prefab: "part Method", the part being the child wired for the handler's
-	/// field of that name (or a new child of the prefab). A click sends Method to the prefab's handler (a polaroid's to itself).
+	/// field of that name (or a new child of the prefab); "holder/part" puts it under the child wired as holder, so it shows
+	/// and hides with it. A click sends Method to the prefab's handler (a polaroid's to itself).
 	/// Each part has a cell of its own on one grid, so none covers another on the screen.</summary>
 	static readonly string[][] UIButtons = {
-		new[] { "Revolver Reload UI", "chamberSlotObjs0 LoadUnloadFirstChamber", "chamberSlotObjs1 LoadUnloadSecondChamber", "chamberSlotObjs2 LoadUnloadThirdChamber", "chamberSlotObjs3 LoadUnloadFourthChamber" },
+		new[] { "Revolver Reload UI", "chamberSlotObjs0 LoadUnloadFirstChamber", "chamberSlotObjs1 LoadUnloadSecondChamber", "chamberSlotObjs2 LoadUnloadThirdChamber", "chamberSlotObjs3 LoadUnloadFourthChamber",
+			"bulletToLoadArrows/prevBulletArrow PrevBulletInHand", "bulletToLoadArrows/nextBulletArrow NextBulletInHand" },
 		new[] { "Confirm UI", "cancelButton Cancel", "confirmButton Confirm" },
-		new[] { "Notebook UI", "qualitySettingPrevButton PrevQualitySetting", "qualitySettingNextButton NextQualitySetting", "resolutionPrevButton PrevResolution",
-			"resolutionNextButton NextResolution", "windowedOffToggle ToggleWindowedMode", "windowedOnToggle ToggleWindowedMode", "applyGraphicsSettingsButton ApplySettings",
-			"cancelGraphicsSettingsButton CancelSettings", "soundVolumePrevButton PrevSoundVolume", "soundVolumeNextButton NextSoundVolume", "musicVolumePrevButton PrevMusicVolume",
-			"musicVolumeNextButton NextMusicVolume", "tutorialsOffToggle ToggleTutorials", "tutorialsOnToggle ToggleTutorials", "buttonPromptsOffToggle ToggleButtonPrompts",
-			"buttonPromptsOnToggle ToggleButtonPrompts", "gamepadBindingButton StartGamepadBinding", "optionsToCluesButton SwitchToCluesPage", "quitToDesktopButton QuitToDesktop",
-			"quitToTitleButton QuitToTitle", "saveSlot1Button LoadSaveSlot1", "clearSaveSlot1Button ClearSaveSlot1", "saveSlot2Button LoadSaveSlot2", "clearSaveSlot2Button ClearSaveSlot2",
-			"saveSlot3Button LoadSaveSlot3", "clearSaveSlot3Button ClearSaveSlot3", "cluePolaroids0 OnPolaroidClicked", "cluePolaroids1 OnPolaroidClicked",
-			"cluePolaroids2 OnPolaroidClicked", "cluePolaroids3 OnPolaroidClicked", "cluePolaroids4 OnPolaroidClicked", "cluePolaroids5 OnPolaroidClicked",
-			"prevCluePageButton PrevCluePageClicked", "nextCluePageButton NextCluePageClicked", "selectedClueAskButton AskAboutClueClicked",
-			"selectedClueCancelButton CancelClueClicked", "cluesToOptionsButton SwitchToOptionsPage" },
+		new[] { "Notebook UI", "optionsLeftPage/qualitySettingPrevButton PrevQualitySetting", "optionsLeftPage/qualitySettingNextButton NextQualitySetting",
+			"optionsLeftPage/resolutionPrevButton PrevResolution", "optionsLeftPage/resolutionNextButton NextResolution", "optionsLeftPage/windowedOffToggle ToggleWindowedMode",
+			"optionsLeftPage/windowedOnToggle ToggleWindowedMode", "optionsLeftPage/applyGraphicsSettingsButton ApplySettings", "optionsLeftPage/cancelGraphicsSettingsButton CancelSettings",
+			"optionsLeftPage/soundVolumePrevButton PrevSoundVolume", "optionsLeftPage/soundVolumeNextButton NextSoundVolume", "optionsLeftPage/musicVolumePrevButton PrevMusicVolume",
+			"optionsLeftPage/musicVolumeNextButton NextMusicVolume", "optionsLeftPage/tutorialsOffToggle ToggleTutorials", "optionsLeftPage/tutorialsOnToggle ToggleTutorials",
+			"optionsLeftPage/buttonPromptsOffToggle ToggleButtonPrompts", "optionsLeftPage/buttonPromptsOnToggle ToggleButtonPrompts",
+			"optionsRightPage/gamepadBindingButton StartGamepadBinding", "optionsRightPage/optionsToCluesButton SwitchToCluesPage", "optionsRightPage/quitToDesktopButton QuitToDesktop",
+			"optionsRightPage/quitToTitleButton QuitToTitle", "saveSlotsRightPage/saveSlot1Button LoadSaveSlot1", "saveSlotsRightPage/clearSaveSlot1Button ClearSaveSlot1",
+			"saveSlotsRightPage/saveSlot2Button LoadSaveSlot2", "saveSlotsRightPage/clearSaveSlot2Button ClearSaveSlot2", "saveSlotsRightPage/saveSlot3Button LoadSaveSlot3",
+			"saveSlotsRightPage/clearSaveSlot3Button ClearSaveSlot3", "cluesLeftPage/cluePolaroids0 OnPolaroidClicked", "cluesLeftPage/cluePolaroids1 OnPolaroidClicked",
+			"cluesLeftPage/cluePolaroids2 OnPolaroidClicked", "cluesLeftPage/cluePolaroids3 OnPolaroidClicked", "cluesLeftPage/cluePolaroids4 OnPolaroidClicked",
+			"cluesLeftPage/cluePolaroids5 OnPolaroidClicked", "cluesLeftPage/prevCluePageButton PrevCluePageClicked", "cluesLeftPage/nextCluePageButton NextCluePageClicked",
+			"cluesRightPage/selectedClueAskButton AskAboutClueClicked", "cluesRightPage/selectedClueCancelButton CancelClueClicked", "cluesLeftPage/cluesToOptionsButton SwitchToOptionsPage" },
 	};
 
 	public static void Register() { Engine.RegisterScene(ConstantsManager.StartingSceneName, Build); }
@@ -137,7 +142,10 @@ public static class StartingScene
 			for (int i = 1; i < buttons.Length; i++, cell++)
 			{
 				string[] partAndMethod = buttons[i].Split(' ');
-				Transform part = prefab.Find(partAndMethod[0]) ?? (Transform)Child(prefab, partAndMethod[0], typeof(Transform));
+				string[] path = partAndMethod[0].Split('/');
+				Transform holder = path.Length > 1 ? prefab.Find(path[0]) : prefab;
+				Transform part = prefab.Find(path[path.Length - 1]) ?? (Transform)Child(holder, path[path.Length - 1], typeof(Transform));
+				part.parent = holder;
 				part.localPosition = new Vector3(cell % 8 * 60f - 210f, 150f - cell / 8 * 60f, 10f);
 				Pressable(part.gameObject, new Vector3(50f, 50f, 1f));
 				UIButtonMessage message = part.gameObject.AddComponent<UIButtonMessage>();

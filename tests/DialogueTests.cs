@@ -19,21 +19,6 @@ public class DialogueTests : GameTest
 		Frames(Mathf.RoundToInt(seconds * 60f));
 	}
 
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Run(1f / 60f);
-		Input.SetKey(key, false);
-		Run(1f / 60f);
-	}
-
-	/// <summary>The pointer moves onto the object, as the UI camera sees it, and clicks.</summary>
-	static void Click(GameObject go)
-	{
-		Input.mousePosition = Object.FindObjectOfType<UICamera>().camera.WorldToScreenPoint(go.transform.position);
-		Press(KeyCode.Mouse0);
-	}
-
 	[Fact]
 	public void J22_Conversations()
 	{
@@ -123,17 +108,21 @@ public class DialogueTests : GameTest
 		Assert.Equal("8", notebook.curMusicVolumeLabel.text);
 		Assert.Equal(0.8f, PlayerPrefs.GetFloat("MusicVolume"), 3);
 		Click(notebook.saveSlot2Button);
+		Assert.Equal(1, PersistenceManager.CurSaveSlot);
+		GUIManager.ShowNotebookSaveSlotsUI();
+		Click(notebook.saveSlot2Button);
 		Run(5f);
 		Assert.Equal(2, PersistenceManager.CurSaveSlot);
 		Assert.Equal(42, ConstantsManager.NumOwnedBits);
-		Press(KeyCode.Escape);
-		Click(Notebook().transform.Find("clearSaveSlot2Button").gameObject);
+		GUIManager.ShowNotebookSaveSlotsUI();
+		GameObject clear = Notebook().saveSlotsRightPage.transform.Find("clearSaveSlot2Button").gameObject;
+		Click(clear);
 		Assert.True(GUIManager.IsConfirmUIActive());
 		Press(KeyCode.Return);
 		Run(1f);
 		Assert.False(GUIManager.IsConfirmUIActive());
 		Assert.True(PlayerPrefs.HasKey("SaveSlot2"));
-		Click(Notebook().transform.Find("clearSaveSlot2Button").gameObject);
+		Click(clear);
 		Click(Object.FindObjectOfType<ConfirmUIHandler>().confirmButton);
 		Assert.False(PlayerPrefs.HasKey("SaveSlot2"));
 	}

@@ -50,4 +50,20 @@ public abstract class GameTest : IDisposable
 	}
 
 	protected static void Frames(int count) { for (int i = 0; i < count; i++) Engine.Frame(); }
+
+	/// <summary>Holds the key for a frame and lets it go for a frame.</summary>
+	protected static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Frames(1);
+		Input.SetKey(key, false);
+		Frames(1);
+	}
+
+	/// <summary>The pointer moves onto the object, as the UI camera sees it, and clicks.</summary>
+	protected static void Click(GameObject go)
+	{
+		Input.mousePosition = UnityEngine.Object.FindObjectOfType<UICamera>().camera.WorldToScreenPoint(go.transform.position);
+		Press(KeyCode.Mouse0);
+	}
 }

@@ -140,14 +140,6 @@ public class PlatformTests : GameTest
 		Assert.False(achieved);
 	}
 
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Frames(1);
-		Input.SetKey(key, false);
-		Frames(1);
-	}
-
 	[Fact]
 	public void J38_Epilogue()
 	{

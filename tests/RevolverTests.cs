@@ -43,6 +43,16 @@ public class RevolverTests : GameTest
 		PlayerPrefs.SetInt("HasBoundGamepadButtons", 1);
 		RevolverTool revolver = Scene();
 		BulletManager.UnlockAmmoType(Ammo.Gum);
+		Press(KeyCode.R);
+		RevolverReloadUIHandler ui = Object.FindObjectOfType<RevolverReloadUIHandler>();
+		Click(ui.bulletToLoadArrows.transform.Find("nextBulletArrow").gameObject);
+		Assert.Equal((int)Ammo.Gum, PersistenceManager.GetGlobalFlag("BulletTypeInHand"));
+		Click(ui.chamberSlotObjs[0]);
+		Click(ui.chamberSlotObjs[0]);
+		Assert.Equal(Ammo.Gum, revolver.GetChamberContents(0));
+		Click(ui.bulletToLoadArrows.transform.Find("prevBulletArrow").gameObject);
+		Press(KeyCode.R);
+		Engine.Run(1f);
 		Press(KeyCode.Joystick1Button3);
 		Assert.True(GUIManager.IsRevolverReloadUIActive());
 		Stick("Joy1 Axis 5", 1f);
@@ -328,12 +338,4 @@ public class RevolverTests : GameTest
 	static AudioClip Clip(string name) { return AudioClip.Create(name, 44100, 1, 44100, false, false); }
 
 	static T Live<T>() where T : Component { return Object.FindObjectOfType<T>(); }
-
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Frames(1);
-		Input.SetKey(key, false);
-		Frames(1);
-	}
 }

@@ -8,14 +8,6 @@ public class SaveTests : GameTest
 	static PlayerSoul Player { get { return Object.FindObjectOfType<PlayerSoul>(); } }
 	static RevolverTool Revolver { get { return (RevolverTool)Player.aiComp.ToolInHand; } }
 
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Frames(1);
-		Input.SetKey(key, false);
-		Frames(1);
-	}
-
 	/// <summary>Registers a scene built as the starting scene plus extra pieces.</summary>
 	static void Register(string name, System.Action extra = null)
 	{

@@ -52,14 +52,6 @@ public class InteractionTests : GameTest
 		return door;
 	}
 
-	static void PressInteract()
-	{
-		Input.SetKey(KeyCode.E, true);
-		Frames(1);
-		Input.SetKey(KeyCode.E, false);
-		Frames(1);
-	}
-
 	static bool BubbleSays(string part)
 	{
 		return Object.FindObjectsOfType<ChatBubbleHandler>().Any(b => b.textLabel.text != null && b.textLabel.text.Contains(part));
@@ -74,7 +66,7 @@ public class InteractionTests : GameTest
 		Frames(1);
 		Assert.Equal("Pull near", Object.FindObjectOfType<InteractionUIHandler>().textDisplay.text);
 		Assert.True(GUIManager.IsCurInteraction());
-		PressInteract();
+		Press(KeyCode.E);
 		Engine.Run(1f);
 		Assert.True(near.switchObj.SwitchState);
 		Assert.False(far.switchObj.SwitchState);
@@ -87,7 +79,7 @@ public class InteractionTests : GameTest
 		PickupBulletsInteraction gum = Interaction<PickupBulletsInteraction>("Gum Rounds", 1f);
 		gum.ammoType = BulletManager.AmmoType.Gum;
 		Active(gum);
-		PressInteract();
+		Press(KeyCode.E);
 		Assert.True(BulletManager.IsAmmoTypeUnlocked(BulletManager.AmmoType.Gum));
 		Assert.Equal(6, PersistenceManager.GetMainPlotProgress());
 		Assert.True(ClueManager.IsClueFound("gumrounds"));
@@ -101,7 +93,7 @@ public class InteractionTests : GameTest
 		coin.silverMesh = new GameObject("Silver");
 		coin.goldMesh = new GameObject("Gold");
 		Active(coin);
-		PressInteract();
+		Press(KeyCode.E);
 		Assert.Equal(128, ConstantsManager.NumOwnedBits);
 		Assert.Equal(1, PersistenceManager.GetGlobalFlag("NumSilverVootFound"));
 		Assert.False(coin.gameObject.activeSelf);
@@ -120,12 +112,12 @@ public class InteractionTests : GameTest
 		Active(buy);
 		Assert.Equal("(100bt) Buy Torches", Object.FindObjectOfType<InteractionUIHandler>().textDisplay.text);
 		Assert.True(BubbleSays("hot stuff"));
-		PressInteract();
+		Press(KeyCode.E);
 		Assert.Equal(60, ConstantsManager.NumOwnedBits);
 		Assert.False(BulletManager.IsAmmoTypeUnlocked(BulletManager.AmmoType.Torch));
 		Assert.True(BubbleSays("bits"));
 		ConstantsManager.NumOwnedBits = 150;
-		PressInteract();
+		Press(KeyCode.E);
 		Assert.Equal(50, ConstantsManager.NumOwnedBits);
 		Assert.True(BulletManager.IsAmmoTypeUnlocked(BulletManager.AmmoType.Torch));
 	}
@@ -147,7 +139,7 @@ public class InteractionTests : GameTest
 		PickupUpgradeInteraction wallet = Interaction<PickupUpgradeInteraction>("Wallet", 1f);
 		wallet.upgradeType = ConstantsManager.UpgradeTypes.WalletUpgrade1;
 		Active(wallet);
-		PressInteract();
+		Press(KeyCode.E);
 		ConstantsManager.NumOwnedBits += 300;
 		Assert.Equal(512, ConstantsManager.NumOwnedBits);
 		Assert.Equal("max:512", bitfold.maxDisplay.text);
@@ -159,11 +151,11 @@ public class InteractionTests : GameTest
 	{
 		Scene();
 		DoorInteraction door = Active(Door("CellarKey"));
-		PressInteract();
+		Press(KeyCode.E);
 		Engine.Run(1f);
 		Assert.False(door.IsOpen);
 		PersistenceManager.SetGlobalFlag("CellarKey", 1);
-		PressInteract();
+		Press(KeyCode.E);
 		Engine.Run(1f);
 		Assert.True(door.IsOpen);
 		Assert.False(door.doorBlockerObj.activeSelf);
@@ -172,7 +164,7 @@ public class InteractionTests : GameTest
 		FlipSwitchInteraction lever = Lever("Pull", 1f);
 		lever.switchResetTime = 2f;
 		Active(lever);
-		PressInteract();
+		Press(KeyCode.E);
 		Engine.Run(1f);
 		Assert.True(lever.switchObj.SwitchState);
 		Engine.Run(2f);
@@ -188,7 +180,7 @@ public class InteractionTests : GameTest
 		door.interactionTeleport = new GameObject("Step").AddComponent<TeleportTarget>();
 		door.interactionTeleport.teleportTime = 0.3f;
 		Active(door);
-		PressInteract();
+		Press(KeyCode.E);
 		Engine.Run(1f);
 		Assert.True(door.IsOpen);
 		Assert.True(door.IsInteractionEnabled());

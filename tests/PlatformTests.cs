@@ -70,14 +70,6 @@ public class PlatformTests : GameTest
 		return go;
 	}
 
-	static void PressInteract()
-	{
-		Input.SetKey(KeyCode.E, true);
-		Frames(1);
-		Input.SetKey(KeyCode.E, false);
-		Frames(1);
-	}
-
 	[Fact]
 	public void J37_Steam()
 	{
@@ -102,7 +94,7 @@ public class PlatformTests : GameTest
 		Frames(3);
 		Assert.True(SteamManager.IsInitialized);
 
-		PressInteract();
+		Press(KeyCode.E);
 		target.HitTarget(PersistenceManager.PlayerSoul.gameObject, Vector3.left, BulletManager.AmmoType.Thud);
 		Input.SetKey(KeyCode.D, true);
 		Engine.Run(1f);

@@ -121,11 +121,11 @@ public class ChatBubbleHandler : MonoBehaviour
 		for (int i = 0; i < letters.Length; i++)
 		{
 			lettersInRow++;
-			// A break falls on the first space or newline after more than MaxLettersPerRow
-			// letters, so a row is never cut mid-word and can run longer than the limit when no
-			// space follows. With a limit of 30, the first space after letter 31 becomes a newline
-			// and the count restarts.
-			if (lettersInRow > this.MaxLettersPerRow && (letters[i] == ' ' || letters[i] == '\n'))
+			// A break falls on the first space after more than MaxLettersPerRow letters, so a row
+			// is never cut mid-word and can run longer than the limit when no space follows. With
+			// a limit of 30, the first space after letter 31 becomes a newline and the count
+			// restarts; a newline in the text restarts it too.
+			if (letters[i] == '\n' || (lettersInRow > this.MaxLettersPerRow && letters[i] == ' '))
 			{
 				letters[i] = '\n';
 				lettersInRow = 0;

@@ -527,13 +527,13 @@ public class ClueManager : MonoBehaviour
 					if( innerNode != null )
 						clueData.longDesc = innerNode.InnerText;
 						
-					// Count the number of clue descriptions we have
+					// Count up to the highest numbered clue description we have
 					int numClueDescs = 0;
 					for(int i=0; i<ClueManager.MaxClueDescs; i++)
 					{
 						innerNode = element["clue_desc" + (i + 1) ];
 						if( innerNode != null )
-							numClueDescs++;
+							numClueDescs = i + 1;
 					}
 					
 					// Allocate

@@ -34,7 +34,7 @@ public class DesktopInputSpecificButton : MonoBehaviour
 		}
 		// A change of gamepad type also redraws, so icons switch between pad families without
 		// updateConstantly.
-		if ((this.updateConstantly || this.curGamepadButton != this.gamepadButton || this.curGamepadType != InputManager.GamepadType) && this.gamepadButton != InputManager.InputBindingButtonTypes.Invalid)
+		if ((this.updateConstantly || this.curGamepadButton != this.gamepadButton || this.curGamepadType != InputManager.GamepadType) && this.gamepadButton != InputManager.InputBindingButtonTypes.Invalid && string.IsNullOrEmpty(this.generalButton))
 		{
 			this.buttonVisRef.SetSpecificButtonInput(this.gamepadButton);
 			this.curGamepadButton = this.gamepadButton;

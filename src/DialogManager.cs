@@ -369,12 +369,12 @@ public class DialogManager : MonoBehaviour
 
 		singleton.curDialogAllowsClues = allowClues;
 
-		// Dialoguer may fire onStarted and the first text phase inside this call. The facing
-		// overrides are set only after it, so the first bubbles may use the default facing.
-		Dialoguer.StartDialogue(newDialogID);
-
+		// Dialoguer may fire onStarted and the first text phase inside this call, so the facing
+		// overrides are set before it and the first bubbles use them too.
 		singleton.questionerBubbleFacingOverride = questionerBubbleFacing;
 		singleton.respondentBubbleFacingOverride = respondentBubbleFacing;
+
+		Dialoguer.StartDialogue(newDialogID);
 
 		// true ignores curDialogData, which still holds the previous dialogue's data, and uses the
 		// defaults set via AddQuestioner and AddRespondent.
@@ -832,13 +832,14 @@ public class DialogManager : MonoBehaviour
 					}
 					else
 					{
-						// This form has no range check on the index, unlike the "flag=value" form
-						// above.
 						if(PersistenceManager.GetGlobalFlag(curRemap[1]) == 0)
 						{
 							int keywordIndex = int.Parse(curRemap[0]);
-							keywordBlocked[keywordIndex] = true;
-							numKeywordsBlocked++;
+							if(keywordIndex >= 0 && keywordIndex < keywordBlocked.Length)
+							{
+								keywordBlocked[keywordIndex] = true;
+								numKeywordsBlocked++;
+							}
 						}
 					}
 				}
@@ -1044,8 +1045,7 @@ public class DialogManager : MonoBehaviour
 			// attempt to wrap around to the beginning if we didn't find anything at end of the list
 			if(!foundValidNullBranch)
 			{
-				if(siletTextStart < 0)
-					siletTextStart = 0;
+				siletTextStart = 0;
 
 				while(siletTextStart < blockedChoices.Length && blockedChoices[siletTextStart])
 				{

@@ -1619,7 +1619,8 @@ public class GUIManager : MonoBehaviour
     /// <summary>
     /// Keeps every camera-attached item (chat bubble, keyword bubble, arrow) pinned over its world
     /// object each frame. Items whose attached object is inactive or missing are skipped, not
-    /// removed. Items whose target leaves the world camera's view are despawned at once.
+    /// removed. Items whose target is destroyed or leaves the world camera's view are despawned
+    /// at once.
     /// </summary>
     void UpdateChatBubbles()
     {
@@ -1639,7 +1640,7 @@ public class GUIManager : MonoBehaviour
 
 			if(curBubble.attachedObj != null && curBubble.attachedObj.activeInHierarchy) {
 
-				bool attachedObjectVisible = curBubble.attachedObj.activeInHierarchy;
+				bool attachedObjectVisible = curBubble.stuckToObj != null;
 				if(attachedObjectVisible && singleton.mainWorldCamera != null && planes.Length > 0) {
 					// The visibility test uses a 1-unit box around the target's own position,
 					// without offsetFromObj. So a bubble is culled by where the object is, not

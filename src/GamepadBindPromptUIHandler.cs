@@ -152,13 +152,15 @@ public class GamepadBindPromptUIHandler : MonoBehaviour
 							// Completed binding here
 							exitUI = true;
 						}
+						else
+						{
+							InputManager.SetInputBindingButtonType(InputManager.GetActionBinding(true, false), 
+																   InputManager.InputBindingButtonTypes.A);
+							SetActivePanel(InputManager.InputBindingButtonTypes.B);
+							cInput.ChangeKey(Gamepad_Bind+SecondaryAction_Bind, 1, false, false, true, true, false);
 
-						InputManager.SetInputBindingButtonType(InputManager.GetActionBinding(true, false), 
-															   InputManager.InputBindingButtonTypes.A);
-						SetActivePanel(InputManager.InputBindingButtonTypes.B);
-						cInput.ChangeKey(Gamepad_Bind+SecondaryAction_Bind, 1, false, false, true, true, false);
-
-						triggerCooldownWhenScanningStops = true;
+							triggerCooldownWhenScanningStops = true;
+						}
 					}
 				}
 				else if (buttonBeingBound == InputManager.InputBindingButtonTypes.B)
@@ -170,14 +172,16 @@ public class GamepadBindPromptUIHandler : MonoBehaviour
 							// Completed binding here
 							exitUI = true;
 						}
+						else
+						{
+							InputManager.SetInputBindingButtonType(InputManager.GetSecondaryActionBinding(true, false), 
+																   InputManager.InputBindingButtonTypes.B);
 
-						InputManager.SetInputBindingButtonType(InputManager.GetSecondaryActionBinding(true, false), 
-															   InputManager.InputBindingButtonTypes.B);
+							SetActivePanel(InputManager.InputBindingButtonTypes.Y);
+							cInput.ChangeKey(Gamepad_Bind+UseToolSpecial_Bind, 1, false, false, true, true, false);
 
-						SetActivePanel(InputManager.InputBindingButtonTypes.Y);
-						cInput.ChangeKey(Gamepad_Bind+UseToolSpecial_Bind, 1, false, false, true, true, false);
-
-						triggerCooldownWhenScanningStops = true;
+							triggerCooldownWhenScanningStops = true;
+						}
 					}
 				}
 				else if (buttonBeingBound == InputManager.InputBindingButtonTypes.Y)
@@ -189,14 +193,16 @@ public class GamepadBindPromptUIHandler : MonoBehaviour
 							// Completed binding here
 							exitUI = true;
 						}
+						else
+						{
+							InputManager.SetInputBindingButtonType(InputManager.GetUseToolSpecialBinding(true, false),
+																   InputManager.InputBindingButtonTypes.Y);
 
-						InputManager.SetInputBindingButtonType(InputManager.GetUseToolSpecialBinding(true, false),
-															   InputManager.InputBindingButtonTypes.Y);
+							SetActivePanel(InputManager.InputBindingButtonTypes.Start);
+							cInput.ChangeKey(Gamepad_Bind+Menu_Bind, 1, false, false, true, true, false);
 
-						SetActivePanel(InputManager.InputBindingButtonTypes.Start);
-						cInput.ChangeKey(Gamepad_Bind+Menu_Bind, 1, false, false, true, true, false);
-
-						triggerCooldownWhenScanningStops = true;
+							triggerCooldownWhenScanningStops = true;
+						}
 					}
 				}
 				else if (buttonBeingBound == InputManager.InputBindingButtonTypes.Start)
@@ -208,14 +214,16 @@ public class GamepadBindPromptUIHandler : MonoBehaviour
 							// Completed binding here
 							exitUI = true;
 						}
+						else
+						{
+							InputManager.SetInputBindingButtonType(InputManager.GetMenuBinding(true, false),
+																   InputManager.InputBindingButtonTypes.Start);
 
-						InputManager.SetInputBindingButtonType(InputManager.GetMenuBinding(true, false),
-															   InputManager.InputBindingButtonTypes.Start);
+							SetActivePanel(InputManager.InputBindingButtonTypes.LeftStick);
+							cInput.ChangeKey(Gamepad_Bind+Left_Bind, 1, false, false, true, true, false);
 
-						SetActivePanel(InputManager.InputBindingButtonTypes.LeftStick);
-						cInput.ChangeKey(Gamepad_Bind+Left_Bind, 1, false, false, true, true, false);
-
-						triggerCooldownWhenScanningStops = true;
+							triggerCooldownWhenScanningStops = true;
+						}
 					}
 				}
 				else if (buttonBeingBound == InputManager.InputBindingButtonTypes.LeftStick)
@@ -270,14 +278,16 @@ public class GamepadBindPromptUIHandler : MonoBehaviour
 							// Completed binding here
 							exitUI = true;
 						}
+						else
+						{
+							InputManager.SetInputBindingButtonType(InputManager.GetUseToolBinding(true, false),
+																   InputManager.InputBindingButtonTypes.RightTrigger);
 
-						InputManager.SetInputBindingButtonType(InputManager.GetUseToolBinding(true, false),
-															   InputManager.InputBindingButtonTypes.RightTrigger);
+							SetActivePanel(InputManager.InputBindingButtonTypes.RightStick);
+							cInput.ChangeKey(Gamepad_Bind+AimLeft_Bind, 1, false, false, true, true, false);
 
-						SetActivePanel(InputManager.InputBindingButtonTypes.RightStick);
-						cInput.ChangeKey(Gamepad_Bind+AimLeft_Bind, 1, false, false, true, true, false);
-
-						triggerCooldownWhenScanningStops = true;
+							triggerCooldownWhenScanningStops = true;
+						}
 					}
 				}
 				else if (buttonBeingBound == InputManager.InputBindingButtonTypes.RightStick)
@@ -355,6 +365,7 @@ public class GamepadBindPromptUIHandler : MonoBehaviour
 
 		if (exitUI)
 		{
+			gamepadBindInitiated = false;
 			GUIManager.HideGamepadBindingUI();
 		}
 	}

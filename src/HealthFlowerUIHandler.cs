@@ -42,7 +42,7 @@ public class HealthFlowerUIHandler : MonoBehaviour
 			SpawnPetalPieces();
 		}
 		
-		for (int i = petalObjects.Length-1; i > 0; --i)
+		for (int i = petalObjects.Length-1; i >= 0; --i)
 		{
 			if (i > PersistenceManager.PlayerSoul.CurHealth-1)
 			{

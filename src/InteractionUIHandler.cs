@@ -81,8 +81,8 @@ public class InteractionUIHandler : MonoBehaviour {
     /// </summary>
     public void OnSpawned()
     {
-        // Pooled instances are reused, so any prompt text and key left from the previous use is
-        // wiped before showing again. The displaying flags are not reset here.
+        // Pooled instances are reused, so any prompt text, key and displaying flags left from the
+        // previous use are wiped before showing again.
         ClearPrompt();
     }
 
@@ -95,6 +95,10 @@ public class InteractionUIHandler : MonoBehaviour {
         // use, so it needs buttonDisplay assigned.
         textDisplay.text = null;
         buttonDisplay.ClearInput();
+        displayingInteract = false;
+        displayingConfirm = false;
+        displayingReload = false;
+        displayingShoot = false;
     }
 
     /// <summary>

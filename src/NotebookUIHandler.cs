@@ -304,21 +304,21 @@ public class NotebookUIHandler : MonoBehaviour {
 	public void ShowOptionsUI(GameObject notifyWhenFinished = null, string messageWhenFinished = "ShowFinished"){
 		curClueQuestionTarget = null;
 
-		RevealNotebook();
+		RevealNotebook(notifyWhenFinished, messageWhenFinished);
 		SwitchToOptionsPage();
 	}
 	
 	public void ShowSaveSlotsUI(GameObject notifyWhenFinished = null, string messageWhenFinished = "ShowFinished"){
 		curClueQuestionTarget = null;
 		
-		RevealNotebook();
+		RevealNotebook(notifyWhenFinished, messageWhenFinished);
 		SwitchToSaveSlotsPage();
 	}
 	
 	public void ShowCluesUI(GameObject clueQuestionTarget, GameObject notifyWhenFinished = null, string messageWhenFinished = "ShowFinished", int openToSpecifiClue= -1){
 		curClueQuestionTarget = clueQuestionTarget;
 		
-		RevealNotebook();
+		RevealNotebook(notifyWhenFinished, messageWhenFinished);
 		// -1 opens the clues at the current page with no selection.
 		if( openToSpecifiClue != -1 ){
 			SwitchToSpecificClue(openToSpecifiClue);
@@ -339,7 +339,7 @@ public class NotebookUIHandler : MonoBehaviour {
 	
 		if( notifyWhenFinished == null ){
 			notifyWhenFinished = gameObject;
-			messageWhenFinished = "ShowFinished";
+			messageWhenFinished = "HideFinished";
 		}
 		
 		// Closing runs the two tweens in reverse with no delay. The cover tween carries the notify

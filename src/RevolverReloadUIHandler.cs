@@ -365,10 +365,12 @@ public class RevolverReloadUIHandler : MonoBehaviour
 		revolverFlickTween.ResetToBeginning();
 		revolverFlickTween.PlayReverse();
 		
-		// This call has no null check for revolverBeingReloaded, unlike the other sound calls.
-		AudioSourceEx.PlayClipAtPointModulated(closeCylinderSound, revolverBeingReloaded.transform.position, 
-			0.95f, 1f, 0.95f, 1f,
-			10, 500, false);
+		if (revolverBeingReloaded != null)
+		{
+			AudioSourceEx.PlayClipAtPointModulated(closeCylinderSound, revolverBeingReloaded.transform.position, 
+				0.95f, 1f, 0.95f, 1f,
+				10, 500, false);
+		}
 	}
 
 	/// <summary>

@@ -47,6 +47,31 @@ public class DialogueTests : GameTest
 	}
 
 	[Fact]
+	public void SilentStart_WrapsToTheFirstBranch()
+	{
+		StartingScene();
+		Dialoguer.LoadDialogues("dialogue|8\n"
+			+ "0|text|Jones||SILENT START||a->1|b->2\n"
+			+ "1|text|Jones||First.||end\n"
+			+ "2|text|Jones||Second.||end\n");
+		DialogInteraction jones = Make<DialogInteraction>("Jones", new Vector3(4f, 0f, 0f));
+		jones.dialogID = (DialoguerDialogues)8;
+		BoxCollider box = jones.gameObject.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(16f, 4f, 4f);
+		Run(2f / 60f);
+		foreach (string line in new[] { "First.", "Second.", "First." })
+		{
+			Press(KeyCode.E);
+			Run(1f);
+			Assert.Contains(line, Bubbles());
+			Press(KeyCode.E);
+			Run(1f);
+			Assert.False(DialogManager.IsDialogActive());
+		}
+	}
+
+	[Fact]
 	public void J22_DeactivatedSpeakerTakesItsDotBubble()
 	{
 		StartingScene();
@@ -209,6 +234,34 @@ public class DialogueTests : GameTest
 		NotebookUIHandler notebook = Notebook();
 		Assert.Equal("1/1", notebook.curCluePageLabel.text);
 		Assert.False(notebook.nextCluePageButton.gameObject.activeSelf);
+	}
+
+	class RevealListener : MonoBehaviour
+	{
+		public int reveals;
+		void Revealed() { reveals++; }
+	}
+
+	[Fact]
+	public void NotebookPages_NotifyTheirCallerWhenRevealed()
+	{
+		StartingScene();
+		Press(KeyCode.Escape);
+		Run(1f);
+		NotebookUIHandler notebook = Notebook();
+		RevealListener listener = Make<RevealListener>("Listener");
+		System.Action[] opens = {
+			() => notebook.ShowOptionsUI(listener.gameObject, "Revealed"),
+			() => notebook.ShowSaveSlotsUI(listener.gameObject, "Revealed"),
+			() => notebook.ShowCluesUI(null, listener.gameObject, "Revealed") };
+		for (int i = 0; i < opens.Length; i++)
+		{
+			notebook.HideUI();
+			Run(1f);
+			opens[i]();
+			Run(1f);
+			Assert.Equal(i + 1, listener.reveals);
+		}
 	}
 
 	[Fact]

@@ -229,6 +229,18 @@ public class RevolverTests : GameTest
 	}
 
 	[Fact]
+	public void ReloadUI_ClosesWithNoRevolverSet()
+	{
+		Scene();
+		Press(KeyCode.R);
+		Object.FindObjectOfType<RevolverReloadUIHandler>().SetRevolverBeingReloaded(null);
+		Press(KeyCode.Escape);
+		Engine.Run(1f);
+		Assert.Empty(Engine.exceptions);
+		Assert.False(GUIManager.IsRevolverReloadUIActive());
+	}
+
+	[Fact]
 	public void GrappleWithNoBulletToSpawnFiresNothing()
 	{
 		RevolverTool revolver = Scene(false);

@@ -119,6 +119,24 @@ public class SoundInputTests : GameTest
 	}
 
 	[Fact]
+	public void ChatBubbleAndArrow_GoWhenTheirObjectIsDestroyed()
+	{
+		Zone();
+		Engine.Run(2f);
+		GameObject sign = new GameObject("Sign");
+		sign.transform.position = new Vector3(2f, 3f, 0f);
+		GameObject bubble = GUIManager.ShowChatBubble(sign, Vector3.up, "hello there");
+		GameObject arrow = GUIManager.ShowUpDownArrow(sign, Vector3.up);
+		Frames(1);
+		SpawnPool ui = PoolManager.Pools["UI"];
+		Assert.True(ui.IsSpawned(bubble.transform) && ui.IsSpawned(arrow.transform));
+		Object.Destroy(sign);
+		Frames(2);
+		Assert.False(ui.IsSpawned(bubble.transform));
+		Assert.False(ui.IsSpawned(arrow.transform));
+	}
+
+	[Fact]
 	public void ConfirmCancel_SendsCancelMessage()
 	{
 		StartingScene();
@@ -233,6 +251,18 @@ public class SoundInputTests : GameTest
 		Assert.Equal(InputManager.InputBindingButtonTypes.Start, InputManager.GetButtonTypeForInputBinding("JoystickButton7"));
 		Assert.Equal(InputManager.InputBindingButtonTypes.RightTrigger, InputManager.GetButtonTypeForInputBinding("Joy1 Axis 6+"));
 		Assert.Equal(InputManager.InputBindingButtonTypes.RightStick, InputManager.GetButtonTypeForInputBinding("Joy1 Axis 5+"));
+	}
+
+	[Fact]
+	public void SpecificButton_GeneralButtonOutranksGamepadButton()
+	{
+		StartingScene();
+		DesktopInputSpecificButton prompt = Make<DesktopInputSpecificButton>("Jump Prompt");
+		prompt.generalButton = "Space";
+		prompt.gamepadButton = InputManager.InputBindingButtonTypes.A;
+		prompt.buttonVisRef = ButtonDisplay(prompt);
+		Frames(2);
+		Assert.Equal("Space", prompt.buttonVisRef.buttonLabel.text);
 	}
 
 	[Fact]

@@ -143,7 +143,8 @@ public class BaseBulletAI : MonoBehaviour {
 			Collider[] hits2 = Physics.OverlapSphere(gameObject.transform.position,
 			BulletManager.SafetyCheckRadius, layerMask);
 			foreach (Collider col in hits2) {
-				if (HandleBulletImpact(col.transform.gameObject,gameObject.transform.position)) {
+				// The bullet's own colliders are skipped here too.
+				if (col.transform.gameObject != gameObject && HandleBulletImpact(col.transform.gameObject,gameObject.transform.position)) {
 					hitSomething = true;
 					break;
 				}

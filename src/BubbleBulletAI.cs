@@ -32,7 +32,7 @@ public class BubbleBulletAI : BaseBulletAI
 		}
 	}
 	public override void OnDespawned() {
-		base.OnSpawned();
+		base.OnDespawned();
 	}
 
 	public override void FixedUpdate () {

@@ -107,7 +107,7 @@ public class TorchBulletAI : BaseBulletAI
 	{
 		// Cleared so a reused bullet waits for a new trigger release.
 		triggerReleased = false;
-		base.OnSpawned();
+		base.OnDespawned();
 	}
 	
 	

@@ -423,7 +423,7 @@ public class CameraManager : MonoBehaviour {
 			// receives no messages.
 			oldMainCamera.SendMessage("DeactivatingCamera");
 
-			oldMainCamera.tag = null;
+			oldMainCamera.tag = "Untagged";
 			// this is what we really need to turn off, to conserve calls
 			oldMainCamera.SetActive(false);
 		}

@@ -659,7 +659,7 @@ public class PersistenceManager : MonoBehaviour {
 		curSaveData.playerCurHealth = playerSoul.CurHealth;
 		curSaveData.numOwnedBits = ConstantsManager.NumOwnedBits;
 		
-		RevolverTool curRevolver = (RevolverTool)playerSoul.aiComp.ToolInHand;
+		RevolverTool curRevolver = playerSoul.aiComp.ToolInHand as RevolverTool;
 		if ((curRevolver != null) && (curRevolver.revolverType == BulletManager.RevolverType.WobblyMK23)) {
 			curSaveData.wobblyMK23ChamberContents = new BulletManager.AmmoType[curRevolver.NumFunctions];
 			for (int i = 0; i < curSaveData.wobblyMK23ChamberContents.Length; i++) {

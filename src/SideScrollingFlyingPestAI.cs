@@ -118,12 +118,15 @@ public class SideScrollingFlyingPestAI : SideScrollingFlyAI
       }
 
       // Flipping the single blocked component bounces off walls and floors while keeping the other
-      // axis.
+      // axis; the wander segment then starts again from the new direction.
       if (shouldInvertXMove)
         movementDir.x = -movementDir.x;
 
       if (shouldInvertYMove)
         movementDir.y = -movementDir.y;
+
+      if (shouldInvertXMove || shouldInvertYMove)
+        wanderBlendTimeRemaining = 0f;
 
       SetMovement(movementDir);
     }

@@ -89,8 +89,6 @@ public class SideScrollingMovement : MonoBehaviour
                 if (region == null || !region.IsActive)
                         continue;
 
-                    moveAsst += region.moveAssistivePercentage;
-
                 if (moveAsst.x < region.moveAssistivePercentage.x)
                 {
                     moveAsst.x = region.moveAssistivePercentage.x;

@@ -10,8 +10,7 @@ public class SideScrollingOutfitAnimation : SideScrollingWalkAnimation
 	//Tool-related fields
 	public string toolSpawnPoolName;
 	/// <summary>
-	/// The tool pool is looked up only when a tool name is set by Start; a tool named later with
-	/// WearTool while this is null never spawns.
+	/// Looked up by Start from toolSpawnPoolName, so a tool named later with WearTool spawns too.
 	/// </summary>
 	protected SpawnPool toolSpawnPool;
 	public Transform toolMountPoint;
@@ -46,7 +45,7 @@ public class SideScrollingOutfitAnimation : SideScrollingWalkAnimation
 		base.Start();
 		
 		//Then update the outfit nad tool stuff.
-		if (!string.IsNullOrEmpty(toolName) && !string.IsNullOrEmpty(toolSpawnPoolName))
+		if (!string.IsNullOrEmpty(toolSpawnPoolName))
 			PoolManager.Pools.TryGetValue(toolSpawnPoolName, out toolSpawnPool);
 		
 		if (!string.IsNullOrEmpty(outfitGenderedSpawnPoolName))
@@ -111,7 +110,7 @@ public class SideScrollingOutfitAnimation : SideScrollingWalkAnimation
 		DespawnTool();
 		
 		BaseTool spawnedTool = null;
-		if (toolSpawnPool != null)
+		if (toolSpawnPool != null && !string.IsNullOrEmpty(toolName))
 		{
 			mountedTool = SpawnAndMount(toolName, toolSpawnPool, toolMountPoint);
 			if (mountedTool != null)

@@ -16,13 +16,13 @@ public class SideScrollingWalkCamera : BaseCamera
 		targetObject = newObject;
 		targetSideScrollingComp = targetObject.GetComponent<SideScrollingWalkMovement>();
 		
-		// On failure targetObject stays set but the movement component is null, so Update would
-		// fail on it.
+		// On failure both are cleared, so Update follows nothing.
 		if (!targetSideScrollingComp)
 		{
 			targetSideScrollingComp = null;
 			
 			print("Error - SideScrollingCamera '" + gameObject.name + "' was targetted at object '" + targetObject.name + "', which has no SideScrollingWolfMovement component. Call failed.");
+			targetObject = null;
 			return;
 		}
 	}

@@ -92,8 +92,8 @@ public class Soul : MonoBehaviour
 		get
 		{
 			// Fraction of immunity time left, scaled just below 1 so 1.0 means the permanent flag;
-			// a zero length divides by zero.
-			float percentage = postDamageImmunityRemaining / postDamageImmunityLength * 0.99999f;
+			// a zero length gives zero.
+			float percentage = postDamageImmunityLength > 0f ? postDamageImmunityRemaining / postDamageImmunityLength * 0.99999f : 0f;
 			
 			if(isDamageImmune)
 			{

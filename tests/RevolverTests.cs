@@ -254,6 +254,18 @@ public class RevolverTests : GameTest
 		Assert.Equal(2, Object.FindObjectsOfType<TorchBulletAI>().Length);
 	}
 
+	[Fact]
+	public void BulletWithItsOwnCollider_HitsTheWall()
+	{
+		RevolverTool revolver = Scene();
+		PoolManager.Pools["Bullets"].prefabs["Thud Bullet"].gameObject.AddComponent<BoxCollider>();
+		Press(KeyCode.Mouse0);
+		GameObject hit = Reaction(Wall(10f));
+		Fire(revolver, Ammo.Thud);
+		Frames(10);
+		Assert.True(hit.activeSelf);
+	}
+
 	/// <summary>The starting scene walked along world z (no side-scrolling path or walk camera), Thud unlocked,
 	/// a world camera looking along -x and the mouse ahead of Emma.</summary>
 	RevolverTool Scene(bool grappleBullet = true)

@@ -176,6 +176,41 @@ public class WorldActorTests : GameTest
 	}
 
 	[Fact]
+	public void MoveAssistRegion_MoveDoesNotRaiseVelocity()
+	{
+		GameObject emma = Zone();
+		Region<MoveSpeedAffectingRegion>("Assist", new Vector3(0f, 1f, 0f), new Vector3(40f, 4f, 4f)).moveAssistivePercentage = new Vector2(1f, 0f);
+		Frames(2);
+		Input.SetKey(KeyCode.D, true);
+		Frames(30);
+		Assert.Equal(0f, emma.transform.position.x, 2);
+	}
+
+	[Fact]
+	public void FlyingPest_BouncesOffAWallWhileWandering()
+	{
+		Zone();
+		GameObject pest = new GameObject("Pest");
+		pest.SetActive(false);
+		pest.transform.position = new Vector3(0f, 4f, 0f);
+		CharacterController controller = pest.AddComponent<CharacterController>();
+		SideScrollingFlyMovement movement = pest.AddComponent<SideScrollingFlyMovement>();
+		FlySoul soul = pest.AddComponent<FlySoul>();
+		SideScrollingFlyingPestAI ai = pest.AddComponent<SideScrollingFlyingPestAI>();
+		movement.controllerComp = controller;
+		movement.sideScrollSoulComp = soul;
+		ai.soulComp = soul;
+		ai.movementComp = movement;
+		ai.movementDir = new Vector2(1f, 0f);
+		ai.movementWanderRange = new Vector2(-1f, 1f);
+		ai.movementWanderTime = new Vector2(10f, 10f);
+		pest.SetActive(true);
+		Make<BoxCollider>("Wall", new Vector3(6f, 4f, 0f)).size = new Vector3(1f, 20f, 20f);
+		Engine.Run(4f);
+		Assert.True(pest.transform.position.x < 2f);
+	}
+
+	[Fact]
 	public void ShotBounce_LeavesAt45Degrees()
 	{
 		Zone();
@@ -201,15 +236,46 @@ public class WorldActorTests : GameTest
 	}
 
 	[Fact]
-	public void PlayerWithoutTool_KeepsControl()
+	public void PlayerWithoutRevolver_KeepsControl()
 	{
 		GameObject emma = Zone();
-		emma.GetComponent<SideScrollingPlayerAnimation>().WearTool(null);
+		SideScrollingPlayerAnimation anim = emma.GetComponent<SideScrollingPlayerAnimation>();
+		anim.WearTool(null);
 		Input.SetKey(KeyCode.D, true);
 		Input.SetKey(KeyCode.R, true);
 		Frames(30);
 		Assert.Empty(Engine.exceptions);
 		Assert.True(emma.transform.position.x > 0.5f);
+		global::StartingScene.Prefab(PoolManager.Pools["Tools"], "Ruckus", typeof(BaseTool));
+		anim.WearTool("Ruckus");
+		Frames(30);
+		Assert.Empty(Engine.exceptions);
+		Assert.Same(anim.MountedTool.GetComponent<BaseTool>(), emma.GetComponent<SideScrollingPlayerAI>().ToolInHand);
+		Assert.True(emma.transform.position.x > 1.5f);
+		Assert.True(PersistenceManager.Save(false));
+	}
+
+	[Fact]
+	public void OutfitAnimation_WearsAToolNamedLaterAndNone()
+	{
+		Zone();
+		GameObject mook = global::StartingScene.Walker<WalkSoul, SideScrollingMookAI>("Mook", new Vector3(8f, 0f, 0f), 2f);
+		SideScrollingRandomMookAnimation anim = mook.AddComponent<SideScrollingRandomMookAnimation>();
+		anim.soulComp = mook.GetComponent<WalkSoul>();
+		anim.toolNames = anim.eyeNames = anim.hatNames = anim.bodyNames = anim.coatNames = anim.decorationNames = new string[0];
+		anim.toolSpawnPoolName = "Tools";
+		anim.toolMountPoint = mook.transform;
+		mook.SetActive(true);
+		Frames(2);
+		anim.WearTool("Wobbly MK23");
+		Assert.Same(anim.MountedTool.GetComponent<BaseTool>(), mook.GetComponent<SideScrollingMookAI>().ToolInHand);
+		System.IO.TextWriter stdout = System.Console.Out;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		anim.WearTool(null);
+		System.Console.SetOut(stdout);
+		Assert.Null(anim.MountedTool);
+		Assert.Equal("", log.ToString());
 	}
 
 	[Fact]

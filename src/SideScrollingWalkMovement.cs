@@ -218,8 +218,8 @@ public class SideScrollingWalkMovement : SideScrollingMovement
 			allowHorizontalDampening = true;
 		}
 		
-		// Velocity before this frame's move, dampening and clamping, kept for the assist blend below.
-		float origXVelocity = curSideVelocity.x - changeInVelocity;
+		// Velocity before dampening and clamping, kept for the assist blend below.
+		float origXVelocity = curSideVelocity.x;
 		
 		// The ground or air rate is also reused for vertical dampening and for the over-speed
 		// clamp.

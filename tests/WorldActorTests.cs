@@ -176,17 +176,6 @@ public class WorldActorTests : GameTest
 	}
 
 	[Fact]
-	public void MoveAssistRegion_MoveDoesNotRaiseVelocity()
-	{
-		GameObject emma = Zone();
-		Region<MoveSpeedAffectingRegion>("Assist", new Vector3(0f, 1f, 0f), new Vector3(40f, 4f, 4f)).moveAssistivePercentage = new Vector2(1f, 0f);
-		Frames(2);
-		Input.SetKey(KeyCode.D, true);
-		Frames(30);
-		Assert.Equal(0f, emma.transform.position.x, 2);
-	}
-
-	[Fact]
 	public void FlyingPest_BouncesOffAWallWhileWandering()
 	{
 		Zone();

@@ -110,7 +110,7 @@ public class ChildParticleSpawner : MonoBehaviour
 		if (spawnPoolName != null)
 			PoolManager.Pools.TryGetValue(spawnPoolName, out spawnPool);
 		
-		if (childEffect != null)
+		if (childEffect != null && spawnPool != null)
 		{
 			Transform pooledItem = spawnPool.prefabs[childEffect];	//This will throw an exception if the prefab isn't in the spawn pool
 			if (pooledItem != null)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 [AddComponentMenu("Interactions/Helpers/DoorOpener")]
@@ -17,6 +18,11 @@ public class DoorOpener : MonoBehaviour
 	private void Update()
 	{
 		float num = Time.deltaTime * ConstantsManager.WorldTimeScale;
+		// Colliders deactivated or destroyed inside the trigger send no exit, so they leave the list here.
+		foreach (Collider gone in nearbyStuff.Where(c => c == null || !c.gameObject.activeInHierarchy).ToList())
+		{
+			nearbyStuff.Remove(gone);
+		}
 		if (targetDoor.IsOpen)
 		{
 			// Zero means the close timer is unset; an open door arms it to closeDoorTimeout.
@@ -55,7 +61,7 @@ public class DoorOpener : MonoBehaviour
 
 	private void OnTriggerExit(Collider other)
 	{
-		// Colliders exiting while inactive stay in the list and keep the door open.
+		// A collider deactivated before leaving is removed by Update instead.
 		if (other.gameObject.activeInHierarchy && nearbyStuff.Contains(other))
 		{
 			nearbyStuff.Remove(other);

@@ -84,7 +84,7 @@ public class FlipSwitchInteraction : BaseInteraction
 			num2 *= num2;
 			num2 = 1f - num2;
 			// Past 75% of the countdown the tick switches once to the fast clip.
-			if (num2 > 0.75f && timerAudioSource != null && timerAudioSource.clip != fastTimerSound)
+			if (num2 > 0.75f && timerAudioSource != null && timerAudioSource.clip == timerSound)
 			{
 				timerAudioSource.Stop();
 				timerAudioSource.clip = fastTimerSound;

@@ -32,7 +32,7 @@ public class FloorSwitch : Switch {
 	public override void Update () {
 		base.Update();
 		
-		if (curSwitchBlendTime > 0) {
+		if (curSwitchBlendTime > 0 && switchMeshObj != null) {
 			float timeFactor = Time.deltaTime * ConstantsManager.WorldTimeScale;
 			
 			curSwitchBlendTime -= timeFactor;

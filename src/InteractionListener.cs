@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 [AddComponentMenu("Interactions/System/Listener")]
@@ -25,9 +26,13 @@ public class InteractionListener : MonoBehaviour
 	{
 		float num = 0f;
 		BaseInteraction baseInteraction = null;
+		// Interactions deactivated or destroyed inside the trigger send no exit, so they leave the list here.
+		foreach (BaseInteraction gone in nearbyInteractions.Where(i => i == null || !i.gameObject.activeInHierarchy).ToList())
+		{
+			nearbyInteractions.Remove(gone);
+		}
 		foreach (BaseInteraction item in nearbyInteractions)
 		{
-			// Inactive interactions stay listed but are never chosen.
 			if (!item.gameObject.activeInHierarchy)
 			{
 				continue;
@@ -67,7 +72,7 @@ public class InteractionListener : MonoBehaviour
 
 	private void OnTriggerExit(Collider other)
 	{
-		// An interaction deactivated before leaving is not removed.
+		// An interaction deactivated before leaving is removed by Update instead.
 		if (other.gameObject.activeInHierarchy)
 		{
 			BaseInteraction component = other.GetComponent<BaseInteraction>();

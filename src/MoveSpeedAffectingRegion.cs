@@ -122,7 +122,7 @@ public class MoveSpeedAffectingRegion : MonoBehaviour
 	{
 		if ( movementEchoTarget != null )
 		{
-			if ( !gameObject.activeInHierarchy )
+			if ( !IsActive )
 			{
 				return;
 			}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Serialization;
 
 /// <summary>
@@ -450,19 +451,19 @@ public class PersistenceManager : MonoBehaviour {
 					return null;
 				}
 				
-				loadedData.curBoxianNumericalTime = System.Convert.ToSingle(dataStrings[dataStringsIndex++]);
+				loadedData.curBoxianNumericalTime = System.Convert.ToSingle(dataStrings[dataStringsIndex++], CultureInfo.InvariantCulture);
 				loadedData.curBoxianDay = System.Convert.ToInt32(dataStrings[dataStringsIndex++]);
 				loadedData.playerCurScene = dataStrings[dataStringsIndex++];
 				
 				string[] posStrings = dataStrings[dataStringsIndex++].Split(',');
-				loadedData.playerCurPos = new Vector3(System.Convert.ToSingle(posStrings[0]),
-													  System.Convert.ToSingle(posStrings[1]),
-													  System.Convert.ToSingle(posStrings[2]) );
+				loadedData.playerCurPos = new Vector3(System.Convert.ToSingle(posStrings[0], CultureInfo.InvariantCulture),
+													  System.Convert.ToSingle(posStrings[1], CultureInfo.InvariantCulture),
+													  System.Convert.ToSingle(posStrings[2], CultureInfo.InvariantCulture) );
 				string[] rotStrings = dataStrings[dataStringsIndex++].Split(',');
-				loadedData.playerCurRot = new Quaternion(System.Convert.ToSingle(rotStrings[0]),
-														System.Convert.ToSingle(rotStrings[1]),
-														System.Convert.ToSingle(rotStrings[2]),
-														System.Convert.ToSingle(rotStrings[3]) );
+				loadedData.playerCurRot = new Quaternion(System.Convert.ToSingle(rotStrings[0], CultureInfo.InvariantCulture),
+														System.Convert.ToSingle(rotStrings[1], CultureInfo.InvariantCulture),
+														System.Convert.ToSingle(rotStrings[2], CultureInfo.InvariantCulture),
+														System.Convert.ToSingle(rotStrings[3], CultureInfo.InvariantCulture) );
 				
 				loadedData.playerCurHealth = System.Convert.ToInt32(dataStrings[dataStringsIndex++]);
 				// Skips the field that SaveSlot always writes as 0.
@@ -574,11 +575,11 @@ public class PersistenceManager : MonoBehaviour {
 		string saveDataString = string.Empty;
 		saveDataString += (SaveDataVersion + ";");
 		
-		saveDataString += (dataToSave.curBoxianNumericalTime + ";");
+		saveDataString += (dataToSave.curBoxianNumericalTime.ToString(CultureInfo.InvariantCulture) + ";");
 		saveDataString += (dataToSave.curBoxianDay + ";");
 		saveDataString += (dataToSave.playerCurScene + ";");
-		saveDataString += (dataToSave.playerCurPos.x + "," + dataToSave.playerCurPos.y + "," + dataToSave.playerCurPos.z + ";");
-		saveDataString += (dataToSave.playerCurRot.x + "," + dataToSave.playerCurRot.y + "," + dataToSave.playerCurRot.z + "," + dataToSave.playerCurRot.w + ";");
+		saveDataString += string.Format(CultureInfo.InvariantCulture, "{0},{1},{2};", dataToSave.playerCurPos.x, dataToSave.playerCurPos.y, dataToSave.playerCurPos.z);
+		saveDataString += string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3};", dataToSave.playerCurRot.x, dataToSave.playerCurRot.y, dataToSave.playerCurRot.z, dataToSave.playerCurRot.w);
 		saveDataString += (dataToSave.playerCurHealth + ";");
 		// Placeholder field kept so the positions that LoadSlot reads stay aligned.
 		saveDataString += (0 + ";");
@@ -659,7 +660,7 @@ public class PersistenceManager : MonoBehaviour {
 		curSaveData.playerCurHealth = playerSoul.CurHealth;
 		curSaveData.numOwnedBits = ConstantsManager.NumOwnedBits;
 		
-		RevolverTool curRevolver = (RevolverTool)playerSoul.aiComp.ToolInHand;
+		RevolverTool curRevolver = playerSoul.aiComp.ToolInHand as RevolverTool;
 		if ((curRevolver != null) && (curRevolver.revolverType == BulletManager.RevolverType.WobblyMK23)) {
 			curSaveData.wobblyMK23ChamberContents = new BulletManager.AmmoType[curRevolver.NumFunctions];
 			for (int i = 0; i < curSaveData.wobblyMK23ChamberContents.Length; i++) {

@@ -53,8 +53,12 @@ public class PlatformSpecificSpawner : MonoBehaviour
 
 		}
 		
+		if ((spawnOnAndroid && Application.platform == RuntimePlatform.Android) ||
+		    (spawnOnIPhone && Application.platform == RuntimePlatform.IPhonePlayer))
+		{
+			shouldSpawn = true;
+		}
 		
-		// shouldSpawn is only set by the desktop check.
 		if (shouldSpawn && spawnedObjectType != string.Empty)
 		{
 			PathologicalGames.SpawnPool curSpawnPool = null;

@@ -627,7 +627,7 @@ public class SideScrollingPlayerAI : SideScrollingWalkAI
 		if (ToolInHand != null)
 		{
 			// Loads the saved chambers and current chamber only for the WobblyMK23 revolver.
-			RevolverTool revolver = (RevolverTool)ToolInHand;
+			RevolverTool revolver = ToolInHand as RevolverTool;
 			if (revolver != null && revolver.revolverType == BulletManager.RevolverType.WobblyMK23)
 			{
 				//Load the saved chambers into this current revolver.

@@ -88,6 +88,12 @@ public class SoundFlicker : MonoBehaviour
 			timeToNextSound = 0.0f;
 		}
 		
+		// A pooled source gone inactive has ended our sound and may next play another one.
+		if( curEmittedSound != null && curEmittedSound.gameObject.activeInHierarchy == false )
+		{
+			curEmittedSound = null;
+		}
+		
 		// Without overlap, a new sound starts only after the previous pooled source is inactive.
 		if( curEmittedSound == null || curEmittedSound.gameObject.activeInHierarchy == false || letSoundsOverlap == true )
 		{

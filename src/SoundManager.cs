@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class SoundManager : MonoBehaviour {
 	private const float DefaultMusicBlendTime = 1.0f;
@@ -413,8 +414,8 @@ public class SoundManager : MonoBehaviour {
 	
 	protected void LoadAudioTweaksFile() {
 		string filepath = Application.streamingAssetsPath + "/" + TweaksFilename;
-		FileStream fs = new FileStream(filepath, FileMode.Open, FileAccess.Read);
-		StreamReader reader = new StreamReader(fs);
+		FileStream fs = File.Exists(filepath) ? new FileStream(filepath, FileMode.Open, FileAccess.Read) : null;
+		StreamReader reader = fs != null ? new StreamReader(fs) : null;
 		if (reader == null) {
 			DebugConsole.LogError("Error - Audio Tweaks file '" + filepath + "' doesn't exist.");
 			return;
@@ -463,30 +464,28 @@ public class SoundManager : MonoBehaviour {
 					
 					XmlElement elem = childElement["volume_min"];
 					if (elem != null) {
-						// float.Parse uses the current culture, so a decimal point may be misread
-						// on machines that use a comma separator.
-						newSetting.volMin = float.Parse(elem.InnerText);
+						newSetting.volMin = float.Parse(elem.InnerText, CultureInfo.InvariantCulture);
 					}
 					
 					elem = childElement["volume_max"];
 					if (elem != null) {
-						newSetting.volMax = float.Parse(elem.InnerText);
+						newSetting.volMax = float.Parse(elem.InnerText, CultureInfo.InvariantCulture);
 					}
 					
 					elem = childElement["pitch_min"];
 					if (elem != null) {
-						newSetting.pitchMin = float.Parse(elem.InnerText);
+						newSetting.pitchMin = float.Parse(elem.InnerText, CultureInfo.InvariantCulture);
 					}
 					
 					elem = childElement["pitch_max"];
 					if (elem != null) {
-						newSetting.pitchMax = float.Parse(elem.InnerText);
+						newSetting.pitchMax = float.Parse(elem.InnerText, CultureInfo.InvariantCulture);
 					}
 					
 					
 					elem = childElement["distance_min"];
 					if (elem != null) {
-						newSetting.disMin = float.Parse(elem.InnerText);
+						newSetting.disMin = float.Parse(elem.InnerText, CultureInfo.InvariantCulture);
 						// Setting a minimum distance resets the cutoff to the current maximum; a
 						// distance_cutoff element, read last, still wins.
 						newSetting.disCutoff = newSetting.disMax;
@@ -494,7 +493,7 @@ public class SoundManager : MonoBehaviour {
 					
 					elem = childElement["distance_max"];
 					if (elem != null) {
-						newSetting.disMax = float.Parse(elem.InnerText);
+						newSetting.disMax = float.Parse(elem.InnerText, CultureInfo.InvariantCulture);
 						// Cutoff follows the new maximum unless distance_cutoff is given, e.g.
 						// distance_max 300 alone gives cutoff 300 instead of the default 750.
 						newSetting.disCutoff = newSetting.disMax;
@@ -502,7 +501,7 @@ public class SoundManager : MonoBehaviour {
 					
 					elem = childElement["distance_cutoff"];
 					if (elem != null) {
-						newSetting.disCutoff = float.Parse(elem.InnerText);
+						newSetting.disCutoff = float.Parse(elem.InnerText, CultureInfo.InvariantCulture);
 					}
 					
 					soundTweakSettings[childElement.Name] = newSetting;

@@ -78,8 +78,8 @@ public class SteamManager : MonoBehaviour {
 			singleton = this;
 		}
 		
-		// Re-registers the hook when the component is enabled before Awake set it.
-		if (steamAPIWarningMessageHook == null) {
+		// Registers the hook only on a client that Awake initialized, if it has none yet.
+		if (steamInitialized && steamAPIWarningMessageHook == null) {
 			steamAPIWarningMessageHook = new Steamworks.SteamAPIWarningMessageHook_t(SteamAPIDebugTextHook);
 			Steamworks.SteamClient.SetWarningMessageHook(steamAPIWarningMessageHook);
 		}

@@ -85,6 +85,11 @@ public class SteamStatsAndAchievements : MonoBehaviour
 
     private bool hasRegisteredCommands = false;
 
+    // Kept referenced: a collected callback object unregisters itself.
+    private Callback<UserStatsReceived_t> userStatsReceived;
+    private Callback<UserStatsStored_t> userStatsStored;
+    private Callback<UserAchievementStored_t> userAchievementStored;
+
     private Achievement[] trackedAchievements = 
         new Achievement[]
         {
@@ -141,9 +146,9 @@ public class SteamStatsAndAchievements : MonoBehaviour
     {
         if (!isInitialized) return;
 
-        new Callback<UserStatsReceived_t>(OnUserStatsReceived);
-        new Callback<UserStatsStored_t>(OnUserStatsStored);
-        new Callback<UserAchievementStored_t>(OnAchievementStored);
+        userStatsReceived = new Callback<UserStatsReceived_t>(OnUserStatsReceived);
+        userStatsStored = new Callback<UserStatsStored_t>(OnUserStatsStored);
+        userAchievementStored = new Callback<UserAchievementStored_t>(OnAchievementStored);
     }
 
     private void OnLevelWasLoaded()

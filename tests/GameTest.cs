@@ -60,6 +60,24 @@ public abstract class GameTest : IDisposable
 		Frames(1);
 	}
 
+	/// <summary>Runs the action under a locale whose decimal separator is a comma, then restores the locale.</summary>
+	protected static void UnderCommaLocale(Action action)
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try
+		{
+			action();
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
+
 	/// <summary>The pointer moves onto the object, as the UI camera sees it, and clicks.</summary>
 	protected static void Click(GameObject go)
 	{

@@ -185,4 +185,31 @@ public class InteractionTests : GameTest
 		Assert.True(door.IsOpen);
 		Assert.True(door.IsInteractionEnabled());
 	}
+
+	[Fact]
+	public void TriggerLists_ForgetWhatIsDeactivatedInside()
+	{
+		Scene();
+		FlipSwitchInteraction lever = Active(Lever("Pull", 1f));
+		lever.gameObject.SetActive(false);
+		Frames(2);
+		lever.transform.position = new Vector3(30f, 0f, 0f);
+		lever.gameObject.SetActive(true);
+		Frames(2);
+		Press(KeyCode.E);
+		Engine.Run(1f);
+		Assert.False(lever.switchObj.SwitchState);
+
+		DoorInteraction door = Active(Door(null));
+		DoorOpener opener = Region<DoorOpener>("Opener", new Vector3(20f, 1f, 0f), new Vector3(2f, 2f, 2f));
+		opener.targetDoor = door;
+		opener.closeDoorTimeout = 1f;
+		BoxCollider crate = Make<BoxCollider>("Crate", new Vector3(20f, 1f, 0f));
+		crate.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		Frames(2);
+		Assert.True(door.IsOpen);
+		crate.gameObject.SetActive(false);
+		Engine.Run(2f);
+		Assert.False(door.IsOpen);
+	}
 }

@@ -252,4 +252,23 @@ public class SaveTests : GameTest
 		Assert.Equal(ConstantsManager.StartingSceneName, Application.loadedLevelName);
 		Assert.NotSame(before, Player);
 	}
+
+	[Fact]
+	public void Saves_WithAPlainToolInHandAndUnderACommaLocale()
+	{
+		Register(ConstantsManager.StartingSceneName, () => global::StartingScene.Prefab(GameObject.Find("Tools Pool").GetComponent<SpawnPool>(), "Lantern", typeof(BaseTool)));
+		Load(ConstantsManager.StartingSceneName);
+		Player.GetComponent<SideScrollingPlayerAnimation>().WearTool("Lantern");
+		Frames(2);
+		Assert.Equal("saved to slot 1", DebugConsole.Execute("save"));
+		Assert.Empty(Engine.exceptions);
+
+		UnderCommaLocale(() =>
+		{
+			Player.transform.position = new Vector3(1.5f, 0f, 0f);
+			Assert.Equal("saved to slot 1", DebugConsole.Execute("save"));
+			NextRun();
+			Assert.Equal(1.5f, Player.transform.position.x, 2);
+		});
+	}
 }

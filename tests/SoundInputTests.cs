@@ -53,6 +53,15 @@ public class SoundInputTests : GameTest
 	}
 
 	[Fact]
+	public void AudioTweaks_ReadUnderACommaLocale()
+	{
+		UnderCommaLocale(StartingScene);
+		AudioSource shot = AudioSourceEx.PlayClipAtPoint(Clip("example_sound", 0.5f), Vector3.zero, 0.2f);
+		Assert.Equal(0.975f * SoundManager.SoundsVolume, shot.volume, 3);
+		Assert.Equal(500f, shot.maxDistance);
+	}
+
+	[Fact]
 	public void J33_UIHub()
 	{
 		Zone();

@@ -72,6 +72,18 @@ public class WorldLogicTests : GameTest
 	}
 
 	[Fact]
+	public void FloorSwitch_WithoutMeshPressesAndReleases()
+	{
+		FloorSwitch plate = null;
+		Scene(() => (plate = Plate(5f)).switchMeshObj = null);
+		Walk(5f);
+		Assert.True(plate.SwitchState);
+		Walk(0f);
+		Engine.Run(1f);
+		Assert.False(plate.SwitchState);
+	}
+
+	[Fact]
 	public void J28_ConditionalEnabling()
 	{
 		GameObject bridge = null;
@@ -109,6 +121,28 @@ public class WorldLogicTests : GameTest
 		Assert.Same(spawner.transform, spawner.SpawnedObject.transform.parent);
 		Assert.Equal(new Vector3(6f, 0f, 0f), spawner.SpawnedObject.transform.position);
 		Assert.Equal(30f, spawner.SpawnedObject.transform.rotation.eulerAngles.z, 1);
+	}
+
+	[Fact]
+	public void PlatformSpawner_SpawnsOnTheSelectedMobilePlatform()
+	{
+		PlatformSpecificSpawner onAndroid = null, onIPhone = null;
+		Application.SetPlatformForTest(RuntimePlatform.Android);
+		Scene(() =>
+		{
+			global::StartingScene.Prefab(global::StartingScene.Pool("Props"), "Crate");
+			onAndroid = Make<PlatformSpecificSpawner>("Android Spawner");
+			onIPhone = Make<PlatformSpecificSpawner>("iPhone Spawner");
+			foreach (PlatformSpecificSpawner spawner in new[] { onAndroid, onIPhone })
+			{
+				spawner.spawnPool = "Props";
+				spawner.spawnedObjectType = "Crate";
+				spawner.gameObject.AddComponent<FakeSpawnEvent>();
+			}
+			onAndroid.spawnOnAndroid = onIPhone.spawnOnIPhone = true;
+		});
+		Assert.NotNull(onAndroid.SpawnedObject);
+		Assert.Null(onIPhone.SpawnedObject);
 	}
 
 	[Fact]
@@ -175,6 +209,24 @@ public class WorldLogicTests : GameTest
 		Engine.Run(1.1f);
 		Assert.False(pool.IsSpawned(puff));
 		Assert.False(puff.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void SpawnedHelpers_MissingPoolAndReusedSound()
+	{
+		StartingScene();
+		ChildParticleSpawner sparks = Make<ChildParticleSpawner>("Sparks Spawner");
+		sparks.spawnPoolName = "Nowhere";
+		sparks.childEffect = "Sparks";
+		sparks.gameObject.AddComponent<FakeSpawnEvent>();
+		SoundFlicker buzz = Make<SoundFlicker>("Buzz");
+		buzz.soundsToEmit = new[] { AudioClip.Create("buzz", 200, 1, 1000, false) };
+		buzz.timeBetweenSoundsMin = buzz.timeBetweenSoundsMax = 5f;
+		Engine.Run(0.5f);
+		AudioSource chime = AudioSourceEx.PlayClipAtPoint(AudioClip.Create("chime", 2000, 1, 1000, false), Vector3.zero, 0.2f);
+		Frames(3);
+		Assert.Equal(0.2f * SoundManager.SoundsVolume, chime.volume, 4);
+		Assert.Empty(Engine.exceptions);
 	}
 
 	[Fact]

@@ -130,14 +130,13 @@ namespace UnityMock
 			UnityEngine.Debug.LogWarning (message, context);
 		}
 		/// <summary>
-		/// Not conditional, so this reports true in every build, unlike
-		/// UnityEngine.Debug.isDebugBuild.
+		/// Not conditional; reports what UnityEngine.Debug.isDebugBuild reports.
 		/// </summary>
 		public static bool isDebugBuild 
 		{ 
 			get 
 			{ 
-				return true; 
+				return UnityEngine.Debug.isDebugBuild; 
 			} 
 		}
 	}

@@ -19,16 +19,23 @@ public class DialogueTests : GameTest
 		Frames(Mathf.RoundToInt(seconds * 60f));
 	}
 
+	/// <summary>Jones, beside Emma, talks the given dialogue to whoever enters his trigger box of that width.</summary>
+	static DialogInteraction Jones(DialoguerDialogues dialogue, float reach)
+	{
+		DialogInteraction jones = Make<DialogInteraction>("Jones", new Vector3(4f, 0f, 0f));
+		jones.dialogID = dialogue;
+		BoxCollider box = jones.gameObject.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(reach, 4f, 4f);
+		return jones;
+	}
+
 	[Fact]
 	public void J22_Conversations()
 	{
 		StartingScene();
 		Dialoguer.LoadDialogues(Talk);
-		DialogInteraction jones = Make<DialogInteraction>("Jones", new Vector3(4f, 0f, 0f));
-		jones.dialogID = (DialoguerDialogues)7;
-		BoxCollider box = jones.gameObject.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(8f, 4f, 4f);
+		Jones((DialoguerDialogues)7, 8f);
 		Run(2f / 60f);
 		Press(KeyCode.E);
 		Assert.True(DialogManager.IsDialogActive());
@@ -54,11 +61,7 @@ public class DialogueTests : GameTest
 			+ "0|text|Jones||SILENT START||a->1|b->2\n"
 			+ "1|text|Jones||First.||end\n"
 			+ "2|text|Jones||Second.||end\n");
-		DialogInteraction jones = Make<DialogInteraction>("Jones", new Vector3(4f, 0f, 0f));
-		jones.dialogID = (DialoguerDialogues)8;
-		BoxCollider box = jones.gameObject.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(16f, 4f, 4f);
+		Jones((DialoguerDialogues)8, 16f);
 		Run(2f / 60f);
 		foreach (string line in new[] { "First.", "Second.", "First." })
 		{

@@ -74,6 +74,14 @@ public class SoundInputTests : GameTest
 		Frames(1);
 		Assert.True(bubble.activeInHierarchy);
 		Assert.Equal(GUIManager.WorldToUIPos(new Vector3(4f, 12f, 0f)), bubble.transform.localPosition);
+		GameObject arrow = GUIManager.ShowUpDownArrow(sign, Vector3.up);
+		Frames(1);
+		SpawnPool ui = PoolManager.Pools["UI"];
+		Assert.True(ui.IsSpawned(bubble.transform) && ui.IsSpawned(arrow.transform));
+		Object.Destroy(sign);
+		Frames(2);
+		Assert.False(ui.IsSpawned(bubble.transform));
+		Assert.False(ui.IsSpawned(arrow.transform));
 
 		BlurEffect blur = GUIManager.MainWorldCamera.GetComponent<BlurEffect>();
 		Assert.False(blur.enabled);
@@ -125,24 +133,6 @@ public class SoundInputTests : GameTest
 		stairs.transform.position = new Vector3(-500f, 0f, 0f);
 		Frames(2);
 		Assert.True(ui.IsSpawned(arrow));
-	}
-
-	[Fact]
-	public void ChatBubbleAndArrow_GoWhenTheirObjectIsDestroyed()
-	{
-		Zone();
-		Engine.Run(2f);
-		GameObject sign = new GameObject("Sign");
-		sign.transform.position = new Vector3(2f, 3f, 0f);
-		GameObject bubble = GUIManager.ShowChatBubble(sign, Vector3.up, "hello there");
-		GameObject arrow = GUIManager.ShowUpDownArrow(sign, Vector3.up);
-		Frames(1);
-		SpawnPool ui = PoolManager.Pools["UI"];
-		Assert.True(ui.IsSpawned(bubble.transform) && ui.IsSpawned(arrow.transform));
-		Object.Destroy(sign);
-		Frames(2);
-		Assert.False(ui.IsSpawned(bubble.transform));
-		Assert.False(ui.IsSpawned(arrow.transform));
 	}
 
 	[Fact]

@@ -59,57 +59,57 @@ public class FrankyInteractionListener : MonoBehaviour
 	{
 		// Inactive items are gathered first and removed after, since a list cannot change while
 		// being walked.
-		List<GameObject> list = new List<GameObject>();
+		List<GameObject> toRemove = new List<GameObject>();
 		foreach (GameObject nearbyCatnip in nearbyCatnips)
 		{
 			if (!nearbyCatnip.activeInHierarchy)
 			{
-				list.Add(nearbyCatnip);
+				toRemove.Add(nearbyCatnip);
 			}
 		}
-		foreach (GameObject item in list)
+		foreach (GameObject catnipObj in toRemove)
 		{
-			nearbyCatnips.Remove(item);
+			nearbyCatnips.Remove(catnipObj);
 		}
-		list.Clear();
+		toRemove.Clear();
 		foreach (GameObject nearbyBubble in nearbyBubbles)
 		{
 			if (!nearbyBubble.activeInHierarchy)
 			{
-				list.Add(nearbyBubble);
+				toRemove.Add(nearbyBubble);
 			}
-			else if (nearbyBubble.transform.position.y - base.gameObject.transform.position.y >= 10f)
+			else if (nearbyBubble.transform.position.y - gameObject.transform.position.y >= BubbleHeightLoseInterest)
 			{
-				list.Add(nearbyBubble);
+				toRemove.Add(nearbyBubble);
 			}
 		}
-		foreach (GameObject item2 in list)
+		foreach (GameObject bubbleObj in toRemove)
 		{
-			nearbyBubbles.Remove(item2);
+			nearbyBubbles.Remove(bubbleObj);
 		}
-		list.Clear();
-		float num = 0f;
-		BaseInteraction baseInteraction = null;
+		toRemove.Clear();
+		float nearestDistance = 0f;
+		BaseInteraction nearestInteraction = null;
 		// Unlike InteractionListener, inactive interactions are not skipped here.
-		foreach (BaseInteraction item3 in nearbyInteractions)
+		foreach (BaseInteraction interaction in nearbyInteractions)
 		{
-			if (baseInteraction == null)
+			if (nearestInteraction == null)
 			{
-				baseInteraction = item3;
-				num = (base.gameObject.transform.position - item3.gameObject.transform.position).magnitude;
+				nearestInteraction = interaction;
+				nearestDistance = (gameObject.transform.position - interaction.gameObject.transform.position).magnitude;
 				continue;
 			}
-			float magnitude = (base.gameObject.transform.position - item3.gameObject.transform.position).magnitude;
-			if (magnitude < num)
+			float distance = (gameObject.transform.position - interaction.gameObject.transform.position).magnitude;
+			if (distance < nearestDistance)
 			{
-				baseInteraction = item3;
-				num = magnitude;
+				nearestInteraction = interaction;
+				nearestDistance = distance;
 			}
 		}
-		if (baseInteraction != null)
+		if (nearestInteraction != null)
 		{
-			nearbyInteractions.Remove(baseInteraction);
-			nearbyInteractions.AddFirst(baseInteraction);
+			nearbyInteractions.Remove(nearestInteraction);
+			nearbyInteractions.AddFirst(nearestInteraction);
 		}
 	}
 
@@ -120,20 +120,20 @@ public class FrankyInteractionListener : MonoBehaviour
 	{
 		if (other.gameObject.activeInHierarchy)
 		{
-			BaseInteraction component = other.GetComponent<BaseInteraction>();
-			if ((bool)component && component.animalUsable && !nearbyInteractions.Contains(component))
+			BaseInteraction interaction = other.GetComponent<BaseInteraction>();
+			if (interaction && interaction.animalUsable && !nearbyInteractions.Contains(interaction))
 			{
-				nearbyInteractions.AddLast(component);
+				nearbyInteractions.AddLast(interaction);
 			}
 		}
 	}
 
 	private void OnTriggerExit(Collider other)
 	{
-		BaseInteraction component = other.GetComponent<BaseInteraction>();
-		if ((bool)component && component.animalUsable && nearbyInteractions.Contains(component))
+		BaseInteraction interaction = other.GetComponent<BaseInteraction>();
+		if (interaction && interaction.animalUsable && nearbyInteractions.Contains(interaction))
 		{
-			nearbyInteractions.Remove(component);
+			nearbyInteractions.Remove(interaction);
 		}
 	}
 

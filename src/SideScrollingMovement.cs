@@ -504,7 +504,7 @@ public class SideScrollingMovement : MonoBehaviour
 
         // Check for adjustment forces
         Vector3 correctiveForce = Vector3.zero;
-        if ((bool)curRegion)
+        if (curRegion)
         {
             Vector3 distSpot = transform.position - curRegion.GetSideScrollingPlaneCenter();
 

@@ -57,9 +57,7 @@ public class BaseTool : MonoBehaviour
 	{
 		get
 		{
-			Vector2 xxx = new Vector2(1, 0);
-			
-			return xxx;
+			return new Vector2(1, 0);
 		}
 	}
 	

@@ -45,7 +45,7 @@ public class SideScrollingFlyAI : SideScrollingAI
     // Only the bullet's direction is kept, so every hit knocks the fly back at the same speed of
     // 60 whatever the bullet speed.
     bulletVelocity.Normalize();
-    movementComp.Set3DVelocity(bulletVelocity * 60f);
+    movementComp.Set3DVelocity(bulletVelocity * BounceWhenShotForce);
     // Knockback ammo pushes without costing health.
     if (shotByAmmoType != BulletManager.AmmoType.Knockback)
       flySoulComp.CurHealth = flySoulComp.CurHealth - 1;

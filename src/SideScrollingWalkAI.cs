@@ -75,7 +75,7 @@ public class SideScrollingWalkAI : SideScrollingAI
 		
 		bounceDir.y += 1f;
 		bounceDir.Normalize();
-		movementComp.Set3DVelocity(bounceDir * 60f);
+		movementComp.Set3DVelocity(bounceDir * BounceWhenShotForce);
 		
 		return true;
 	}

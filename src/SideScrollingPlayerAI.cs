@@ -301,9 +301,9 @@ public class SideScrollingPlayerAI : SideScrollingWalkAI
 				SetMovement(axisInput.x);
 	
 				//Check for up/down teleports.
-				if (axisInput.y < -0.5f)
+				if (axisInput.y < -DeadZoneForUpDownTeleports)
 					movementComp.ActivateCurDownTeleport();
-				else if (axisInput.y > 0.5f)
+				else if (axisInput.y > DeadZoneForUpDownTeleports)
 					movementComp.ActivateCurUpTeleport();
 				
 				Vector2 axisAiming = InputManager.Aim;

@@ -171,10 +171,10 @@ public class PlayerSoul : WalkSoul
 				numHealthPieces++;
 				numPiecesFound++;
 				
-				if(numHealthPieces >= 4)
+				if(numHealthPieces >= MaxHealthPieces)
 				{
 					MaxHealth++;
-					numHealthPieces -= 4;
+					numHealthPieces -= MaxHealthPieces;
 					
 					// Flags a new threshold only when the maximum rises above its value before
 					// this call.

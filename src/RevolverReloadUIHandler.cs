@@ -162,23 +162,23 @@ public class RevolverReloadUIHandler : MonoBehaviour
 
 		// Work out which type NextBulletInHand would pick next, stepping past locked types and
 		// wrapping at FiredTypes to Thud.
-		BulletManager.AmmoType prevType = bulletInHandType + 1;
-		if (prevType == BulletManager.AmmoType.FiredTypes)
+		BulletManager.AmmoType nextType = bulletInHandType + 1;
+		if (nextType == BulletManager.AmmoType.FiredTypes)
 		{
-			prevType = BulletManager.AmmoType.Thud;
+			nextType = BulletManager.AmmoType.Thud;
 		}
-		while (!BulletManager.IsAmmoTypeUnlocked(prevType) && prevType != BulletManager.AmmoType.Thud)
+		while (!BulletManager.IsAmmoTypeUnlocked(nextType) && nextType != BulletManager.AmmoType.Thud)
 		{
-			prevType++;
-			if (prevType == BulletManager.AmmoType.FiredTypes)
+			nextType++;
+			if (nextType == BulletManager.AmmoType.FiredTypes)
 			{
-				prevType = BulletManager.AmmoType.Thud;
+				nextType = BulletManager.AmmoType.Thud;
 			}
 		}
 
 		// If cycling would come back to the same type, there is nothing else to choose, so hide
 		// the arrows.
-		if (prevType == bulletInHandType)
+		if (nextType == bulletInHandType)
 		{
 			bulletToLoadArrows.SetActive(false);
 		}

@@ -359,7 +359,7 @@ public class RevolverReloadUIHandler : MonoBehaviour
 		revolverFlickTween.eventReceiver = null;
 		// Removing the receiver stops the reversed flick from calling ShowFinished_CylinderOpened
 		// again.
-		revolverFlickTween.delay = 0;
+		revolverFlickTween.delay = revolverFlickClosedDelay;
 		revolverFlickTween.duration = revolverDisappearTime;
 		revolverFlickTween.PlayReverse();
 		revolverFlickTween.ResetToBeginning();

@@ -78,13 +78,13 @@ public class BubbleBulletAI : BaseBulletAI
 			hitSomething = true;
 		}
 		if (hitSomething) {
-			// hitNorm holds the hit point. Effects face back along the direction of travel.
-			Vector3 hitNorm = hitPos;
+			// Effects spawn at the hit point and face back along the direction of travel.
+			Vector3 spawnPos = hitPos;
 			Vector3 forward = (gameObject.transform.position - lastPos);
 			forward.Normalize(); 
 			Quaternion hitRot = Quaternion.LookRotation(-forward);
-			BulletManager.SpawnRicochetEffect(OurAmmoType,hitNorm,hitRot);
-			BulletManager.PlayImpactSound(OurAmmoType,hitNorm);
+			BulletManager.SpawnRicochetEffect(OurAmmoType,spawnPos,hitRot);
+			BulletManager.PlayImpactSound(OurAmmoType,spawnPos);
 			DespawnBullet();
 			return true;
 		}

@@ -146,7 +146,7 @@ public class RevolverTool : BaseTool {
 			// The reload prompt shows only when every chamber is spent. One live round hides it.
 			for (int i = 0; i < chamberContents.Length; i++)
 			{
-				if ((int)GetChamberContents(i) < 8)
+				if (GetChamberContents(i) < BulletManager.AmmoType.FiredTypes)
 				{
 					showRevolverReloadInteract = false;
 					break;
@@ -277,9 +277,9 @@ public class RevolverTool : BaseTool {
 		// Consume one ammo if desired.
 		int ammoType = (int)chamberContents[curFunction];
 		if (PersistenceManager.GetGlobalFlag("unlimitedammo") == 0
-			&& ammoType < 8)
+			&& ammoType < (int)BulletManager.AmmoType.FiredTypes)
 		{
-			ammoType += 8;
+			ammoType += (int)BulletManager.AmmoType.FiredTypes;
 			chamberContents[curFunction] = (BulletManager.AmmoType)ammoType;
 		}
 
@@ -325,11 +325,11 @@ public class RevolverTool : BaseTool {
 			// Convert empty ammo to non-empty-ammo.
 			int ammoType = (int)chamberContents[i];
 			// Values 9 through 15 drop back by 8, e.g. 11 becomes 3 again.
-			if (ammoType > 8
-				&& ammoType < 16)
+			if (ammoType > (int)BulletManager.AmmoType.FiredTypes
+				&& ammoType < (int)BulletManager.AmmoType.Empty)
 			{
 				// Reload!
-				ammoType -= 8;
+				ammoType -= (int)BulletManager.AmmoType.FiredTypes;
 				chamberContents[i] = (BulletManager.AmmoType)ammoType;
 			}
 		}

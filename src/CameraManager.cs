@@ -409,7 +409,7 @@ public class CameraManager : MonoBehaviour {
 		
 		// The tagged camera is taken as the current one, so a camera tagged MainCamera elsewhere
 		// takes part in the swap.
-		var oldMainCamera = GameObject.FindGameObjectWithTag("MainCamera");
+		var oldMainCamera = GameObject.FindGameObjectWithTag(MainCameraTag);
 		if (oldMainCamera == newMainCamera) {
 			return;
 		}

@@ -7,7 +7,7 @@ public class CinematicCameraLogic : OnAndOffLogic {
 	public float initialDelay;
 	public float cameraLifetime = 2;
 	
-	private string cameraType = "Reveal Cinematic Camera";
+	private string cameraType = CameraManager.RevealCinematicCameraName;
 	
 	public override void Start () {
 		base.Start();

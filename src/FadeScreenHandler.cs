@@ -1,10 +1,7 @@
 using UnityEngine;
 
-// Token: 0x020000E3 RID: 227
 public class FadeScreenHandler : MonoBehaviour
 {
-	// Token: 0x1700001F RID: 31
-	// (get) Token: 0x060004BB RID: 1211 RVA: 0x000172DF File Offset: 0x000154DF
 	public bool HasBeenShown
 	{
 		get
@@ -13,14 +10,12 @@ public class FadeScreenHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x060004BC RID: 1212 RVA: 0x0000E9E1 File Offset: 0x0000CBE1
 	public void OnSpawned()
 	{
 		// Cleared on spawn so a reused fade never loads the zone of an earlier use.
 		this.postFadeZone = null;
 	}
 
-	// Token: 0x060004BD RID: 1213 RVA: 0x00017308 File Offset: 0x00015508
 	public void OnDespawned()
 	{
 		if (this.fadeTweens == null)
@@ -36,7 +31,6 @@ public class FadeScreenHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x060004BE RID: 1214 RVA: 0x0001734E File Offset: 0x0001554E
 	public void SetText(int index, string newText)
 	{
 		// Only the upper bound is checked; a negative index is not guarded.
@@ -46,7 +40,6 @@ public class FadeScreenHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x060004BF RID: 1215 RVA: 0x00017368 File Offset: 0x00015568
 	public void ClearText()
 	{
 		for (int i = 0; i < this.fadeTexts.Length; i++)
@@ -55,7 +48,6 @@ public class FadeScreenHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x060004C0 RID: 1216 RVA: 0x0001739C File Offset: 0x0001559C
 	public void ShowUI(GameObject notifyWhenFinished = null, string messageWhenFinished = "ShowFinished")
 	{
 		if (this.fadeTweens == null)
@@ -85,12 +77,10 @@ public class FadeScreenHandler : MonoBehaviour
 		this.hasBeenShown = true;
 	}
 
-	// Token: 0x060004C1 RID: 1217 RVA: 0x00001559 File Offset: 0x0000EB59
 	public void ShowFinished()
 	{
 	}
 
-	// Token: 0x060004C2 RID: 1218 RVA: 0x0001745C File Offset: 0x0001565C
 	public void ShowUI(string zoneToLoad)
 	{
 		if (this.fadeTweens == null)
@@ -112,7 +102,6 @@ public class FadeScreenHandler : MonoBehaviour
 		this.hasBeenShown = true;
 	}
 
-	// Token: 0x060004C3 RID: 1219 RVA: 0x000174F3 File Offset: 0x000156F3
 	public void LoadZone()
 	{
 		// The game is saved before the new zone starts loading.
@@ -120,7 +109,6 @@ public class FadeScreenHandler : MonoBehaviour
 		Application.LoadLevelAsync(this.postFadeZone);
 	}
 
-	// Token: 0x060004C4 RID: 1220 RVA: 0x00017508 File Offset: 0x00015708
 	public void ShowUI(int saveSlot)
 	{
 		if (this.fadeTweens == null)
@@ -146,7 +134,6 @@ public class FadeScreenHandler : MonoBehaviour
 		this.hasBeenShown = true;
 	}
 
-	// Token: 0x060004C5 RID: 1221 RVA: 0x000175DC File Offset: 0x000157DC
 	public void LoadSave()
 	{
 		try
@@ -159,18 +146,13 @@ public class FadeScreenHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x04000517 RID: 1303
 	public UITweener[] fadeTweens;
 
-	// Token: 0x04000518 RID: 1304
 	public int primaryTweenIndex;
 
-	// Token: 0x04000519 RID: 1305
 	public UILabel[] fadeTexts;
 
-	// Token: 0x0400051A RID: 1306
 	private string postFadeZone;
 
-	// Token: 0x0400051B RID: 1307
 	private bool hasBeenShown;
 }

@@ -17,7 +17,7 @@ public class DoorOpener : MonoBehaviour
 
 	private void Update()
 	{
-		float num = Time.deltaTime * ConstantsManager.WorldTimeScale;
+		float deltaTime = Time.deltaTime * ConstantsManager.WorldTimeScale;
 		// Colliders deactivated or destroyed inside the trigger send no exit, so they leave the list here.
 		foreach (Collider gone in nearbyStuff.Where(c => c == null || !c.gameObject.activeInHierarchy).ToList())
 		{
@@ -32,7 +32,7 @@ public class DoorOpener : MonoBehaviour
 			}
 			else if (timeUntilCloseDoor > 0f && nearbyStuff.Count == 0)
 			{
-				timeUntilCloseDoor -= num;
+				timeUntilCloseDoor -= deltaTime;
 				if (timeUntilCloseDoor <= 0f)
 				{
 					timeUntilCloseDoor = 0f;

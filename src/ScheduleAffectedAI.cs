@@ -18,8 +18,8 @@ public class ScheduleAffectedAI : MonoBehaviour {
 		curScheduledState = ScheduleManager.GetScheduledState(scheduleName);
 		
 		if (curScheduledState != null) {
-			string vincentScene = curScheduledState.scene;
-			if (vincentScene != Application.loadedLevelName) {
+			string scheduledScene = curScheduledState.scene;
+			if (scheduledScene != Application.loadedLevelName) {
 				// Once the object is deactivated, Update stops, so it is not placed again in this
 				// scene.
 				this.gameObject.SetActive(false);

@@ -35,8 +35,7 @@ public class EnableIf : MonoBehaviour
 		// for good.
 		if(targetObj != null && timeToUpdate > 0.0f)
 		{
-			float curTime = Time.deltaTime;
-			timeToUpdate -= curTime;
+			timeToUpdate -= Time.deltaTime;
 			
 			if(timeToUpdate <= 0.0f)
 			{

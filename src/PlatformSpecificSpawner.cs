@@ -84,8 +84,8 @@ public class PlatformSpecificSpawner : MonoBehaviour
 					
 					// Lets the spawned object report back to this spawner and pool; receivers are
 					// optional.
-					spawnedObject.SendMessage("SetParentSpawner", (object)gameObject, SendMessageOptions.DontRequireReceiver);
-					spawnedObject.SendMessage("SetParentSpawnPool", (object)spawnPool, SendMessageOptions.DontRequireReceiver);
+					spawnedObject.SendMessage("SetParentSpawner", gameObject, SendMessageOptions.DontRequireReceiver);
+					spawnedObject.SendMessage("SetParentSpawnPool", spawnPool, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 		}

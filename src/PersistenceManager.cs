@@ -18,8 +18,8 @@ public class PersistenceManager : MonoBehaviour {
 	private const string QuickSaveFooter											= "_Quick";
 	private const int NumSaveSlots													= 3;
 	/// <summary>
-	/// Written as the first field of every save string. LoadSlot rejects anything above 3, so raise
-	/// that check together with this value.
+	/// Written as the first field of every save string. LoadSlot rejects anything above this
+	/// value.
 	/// </summary>
 	private const int SaveDataVersion												= 3;
 	
@@ -446,7 +446,7 @@ public class PersistenceManager : MonoBehaviour {
 				int dataVersion = System.Convert.ToInt32(dataStrings[dataStringsIndex++]);
 				// Data written by a newer format version is refused outright rather than partly
 				// read.
-				if (dataVersion > 3) {
+				if (dataVersion > SaveDataVersion) {
 					DebugConsole.LogError("Error: Save Slot " + saveSlot + " appears to contain save data from the future. Find Marty McFly.");
 					return null;
 				}

@@ -75,7 +75,7 @@ public class DialogueTests : GameTest
 	}
 
 	[Fact]
-	public void J22_DeactivatedSpeakerTakesItsDotBubble()
+	public void DeactivatedSpeakerTakesItsDotBubble()
 	{
 		StartingScene();
 		DialogInteraction jones = Make<DialogInteraction>("Jones", new Vector3(4f, 0f, 0f));
@@ -156,7 +156,7 @@ public class DialogueTests : GameTest
 	}
 
 	[Fact]
-	public void J24_EscapeOpensClosesAndReopensTheNotebook()
+	public void EscapeOpensClosesAndReopensTheNotebook()
 	{
 		StartingScene();
 		Press(KeyCode.Escape);

@@ -157,7 +157,7 @@ public class SaveTests : GameTest
 	}
 
 	[Fact]
-	public void J04_SavesAreFoundFromAnotherStartFolder()
+	public void SavesAreFoundFromAnotherStartFolder()
 	{
 		string cwd = Directory.GetCurrentDirectory();
 		System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(prefsDir, "not yet made"));

@@ -1,9 +1,7 @@
 using UnityEngine;
 
-// Token: 0x02000007 RID: 7
 public class ChatBubbleHandler : MonoBehaviour
 {
-	// Token: 0x0600001C RID: 28 RVA: 0x000034B0 File Offset: 0x000016B0
 	public void OnSpawned()
 	{
 		// The tween is cleared of any despawn callback left by ScaleToDespawn, so a reused bubble
@@ -20,24 +18,20 @@ public class ChatBubbleHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x0600001D RID: 29 RVA: 0x000014DB File Offset: 0x0000EADB
 	public void OnDespawned()
 	{
 	}
 
-	// Token: 0x0600001E RID: 30 RVA: 0x00002DEC File Offset: 0x00000FEC
 	private void Start()
 	{
 		this.FitBubbleToText();
 	}
 
-	// Token: 0x0600001F RID: 31 RVA: 0x000014E2 File Offset: 0x0000EAE2
 	private void Update()
 	{
 		this.KeepBubbleOnScreen();
 	}
 
-	// Token: 0x06000020 RID: 32 RVA: 0x000035F0 File Offset: 0x000017F0
 	private void OnApplicationQuit()
 	{
 		// Once the application is quitting, ScaleToDespawn skips the shrink tween and despawns at
@@ -45,7 +39,6 @@ public class ChatBubbleHandler : MonoBehaviour
 		this.isUnityQuitting = true;
 	}
 
-	// Token: 0x06000021 RID: 33 RVA: 0x000014EA File Offset: 0x0000EAEA
 	public void OnHover(bool isOver)
 	{
 		if (!this.useSideArrow)
@@ -62,7 +55,6 @@ public class ChatBubbleHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000022 RID: 34 RVA: 0x00001515 File Offset: 0x0000EB15
 	public void OnSelect(bool isSelected)
 	{
 		// Selection shows the arrow only under the controller scheme, while deselection always
@@ -73,7 +65,6 @@ public class ChatBubbleHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000023 RID: 35 RVA: 0x00001531 File Offset: 0x0000EB31
 	public void OnPress(bool isPressed)
 	{
 		if (base.enabled)
@@ -108,7 +99,6 @@ public class ChatBubbleHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000025 RID: 37 RVA: 0x00001559 File Offset: 0x0000EB59
 	private void FitBubbleToText()
 	{
 		// Any missing reference or empty text leaves the bubble at its current size and position.
@@ -230,7 +220,6 @@ public class ChatBubbleHandler : MonoBehaviour
 		this.arrowObj.transform.localPosition = pos;
 	}
 
-	// Token: 0x06000026 RID: 38 RVA: 0x00001559 File Offset: 0x0000EB59
 	public void ScaleToDespawn()
 	{
 		if (this.bubbleScaleTween != null && !this.isUnityQuitting)
@@ -247,69 +236,47 @@ public class ChatBubbleHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000027 RID: 39 RVA: 0x00001559 File Offset: 0x0000EB59
 	public void DespawnChatBubble()
 	{
 		GUIManager.DespawnCameraAttached(base.gameObject);
 	}
 
-	// Token: 0x04000028 RID: 40
 	private bool useSideArrow;
 
-	// Token: 0x04000029 RID: 41
 	public UILabel textLabel;
 
-	// Token: 0x0400002A RID: 42
 	public GameObject textPanelObj;
 
-	// Token: 0x0400002B RID: 43
 	public GameObject bubbleObj;
 
-	// Token: 0x0400002C RID: 44
 	public TweenScale bubbleScaleTween;
 
-	// Token: 0x0400002D RID: 45
 	public GameObject arrowObj;
 
-	// Token: 0x0400002E RID: 46
 	public Transform leftSidePos;
 
-	// Token: 0x0400002F RID: 47
 	public Transform rightSidePos;
 
-	// Token: 0x04000030 RID: 48
 	private ChatBubbleHandler.BubbleFacing curFacing = ChatBubbleHandler.BubbleFacing.UpperLeft;
 
-	// Token: 0x04000031 RID: 49
 	private bool isUnityQuitting;
 
-	// Token: 0x04000032 RID: 50
 	private Vector2 BubbleScalePadding = new Vector2(30f, 15f);
 
-	// Token: 0x04000033 RID: 51
 	private Vector2 BubbleMinSize = new Vector2(50f, 25f);
 
-	// Token: 0x04000034 RID: 52
 	private Vector2 BubblePosShift = new Vector2(-30f, 0f);
 
-	// Token: 0x04000035 RID: 53
 	private float ArrowVerticalShift = 28f;
 
-	// Token: 0x04000036 RID: 54
 	private int MaxLettersPerRow = 30;
 
-	// Token: 0x02000008 RID: 8
 	public enum BubbleFacing
 	{
-		// Token: 0x04000038 RID: 56
 		UpperRight,
-		// Token: 0x04000039 RID: 57
 		UpperLeft,
-		// Token: 0x0400003A RID: 58
 		LowerRight,
-		// Token: 0x0400003B RID: 59
 		LowerLeft,
-		// Token: 0x0400003C RID: 60
 		Invalid
 	}
 }

@@ -1,9 +1,7 @@
 using UnityEngine;
 
-// Token: 0x02000054 RID: 84
 public class ConfirmUIHandler : MonoBehaviour
 {
-	// Token: 0x0600019F RID: 415 RVA: 0x00007FD1 File Offset: 0x000061D1
 	public void OnSpawned()
 	{
 		// Reset on every spawn because pooled dialogs keep state from their last use; leaving the
@@ -14,22 +12,18 @@ public class ConfirmUIHandler : MonoBehaviour
 		this.messageOnCancel = null;
 	}
 
-	// Token: 0x060001A0 RID: 416 RVA: 0x000014DB File Offset: 0x0000EADB
 	public void OnDespawned()
 	{
 	}
 
-	// Token: 0x060001A1 RID: 417 RVA: 0x000014EA File Offset: 0x0000EAEA
 	private void Awake()
 	{
 	}
 
-	// Token: 0x060001A2 RID: 418 RVA: 0x000014EA File Offset: 0x0000EAEA
 	private void Start()
 	{
 	}
 
-	// Token: 0x060001A3 RID: 419 RVA: 0x00007FF0 File Offset: 0x000061F0
 	public void ShowUI(GameObject notifyWhenFinished = null, string messageWhenFinished = "ShowFinished")
 	{
 		if (this.showTween == null)
@@ -50,12 +44,10 @@ public class ConfirmUIHandler : MonoBehaviour
 		UICamera.selectedObject = this.cancelButton;
 	}
 
-	// Token: 0x060001A4 RID: 420 RVA: 0x00001559 File Offset: 0x0000EB59
 	public void ShowFinished()
 	{
 	}
 
-	// Token: 0x060001A5 RID: 421 RVA: 0x00008054 File Offset: 0x00006254
 	public void HideUI(GameObject notifyWhenFinished = null, string messageWhenFinished = "HideFinished")
 	{
 		if (this.showTween == null)
@@ -74,7 +66,6 @@ public class ConfirmUIHandler : MonoBehaviour
 		this.showTween.PlayReverse();
 	}
 
-	// Token: 0x060001A6 RID: 422 RVA: 0x000080A4 File Offset: 0x000062A4
 	public void HideFinished()
 	{
 		// The cancel message goes to the confirm target only when a cancel message was given in
@@ -85,7 +76,6 @@ public class ConfirmUIHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x060001A7 RID: 423 RVA: 0x000080D8 File Offset: 0x000062D8
 	public void SetConfirmEvent(GameObject target, string message, string desc, string cancelMessage = null)
 	{
 		this.targetOnConfirm = target;
@@ -94,7 +84,6 @@ public class ConfirmUIHandler : MonoBehaviour
 		this.confirmLabel.text = desc;
 	}
 
-	// Token: 0x060001A8 RID: 424 RVA: 0x000080F9 File Offset: 0x000062F9
 	public void Confirm()
 	{
 		if (!this.waitingForInput)
@@ -111,7 +100,6 @@ public class ConfirmUIHandler : MonoBehaviour
 		GUIManager.HideConfirmUI();
 	}
 
-	// Token: 0x060001A9 RID: 425 RVA: 0x0000813A File Offset: 0x0000633A
 	public void Cancel()
 	{
 		if (!this.waitingForInput)
@@ -122,27 +110,19 @@ public class ConfirmUIHandler : MonoBehaviour
 		GUIManager.HideConfirmUI();
 	}
 
-	// Token: 0x0400022E RID: 558
 	public UITweener showTween;
 
-	// Token: 0x0400022F RID: 559
 	public UILabel confirmLabel;
 
-	// Token: 0x04000230 RID: 560
 	public GameObject cancelButton;
 
-	// Token: 0x04000231 RID: 561
 	public GameObject confirmButton;
 
-	// Token: 0x04000232 RID: 562
 	private GameObject targetOnConfirm;
 
-	// Token: 0x04000233 RID: 563
 	private string messageOnConfirm;
 
-	// Token: 0x04000234 RID: 564
 	private string messageOnCancel;
 
-	// Token: 0x04000235 RID: 565
 	private bool waitingForInput = true;
 }

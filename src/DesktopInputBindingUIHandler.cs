@@ -1,11 +1,8 @@
 using System;
 using UnityEngine;
 
-// Token: 0x0200007F RID: 127
 public class DesktopInputBindingUIHandler : MonoBehaviour
 {
-	// Token: 0x1700000D RID: 13
-	// (get) Token: 0x060002C5 RID: 709 RVA: 0x0000E9F2 File Offset: 0x0000CBF2
 	public bool IsGamepad
 	{
 		get
@@ -14,8 +11,6 @@ public class DesktopInputBindingUIHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x1700000E RID: 14
-	// (get) Token: 0x060002C6 RID: 710 RVA: 0x0000E9FD File Offset: 0x0000CBFD
 	public bool IsKBM
 	{
 		get
@@ -24,7 +19,6 @@ public class DesktopInputBindingUIHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x060002C7 RID: 711 RVA: 0x0000EA05 File Offset: 0x0000CC05
 	public void ClearInput()
 	{
 		// Both flags are reset so a binding that shows nothing leaves neither IsGamepad nor IsKBM
@@ -35,7 +29,6 @@ public class DesktopInputBindingUIHandler : MonoBehaviour
 		this.isKBM = false;
 	}
 
-	// Token: 0x060002C8 RID: 712 RVA: 0x0000EA30 File Offset: 0x0000CC30
 	public void SetInput(string inputBinding)
 	{
 		if (this.buttonLabel == null || this.buttonSprite == null)
@@ -169,7 +162,6 @@ public class DesktopInputBindingUIHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x060002C9 RID: 713 RVA: 0x0000ED98 File Offset: 0x0000CF98
 	public void SetSpecificButtonInput(InputManager.InputBindingButtonTypes buttonType)
 	{
 		if (this.buttonLabel == null || this.buttonSprite == null)
@@ -390,15 +382,11 @@ public class DesktopInputBindingUIHandler : MonoBehaviour
 		}
 	}
 
-	// Token: 0x040003C6 RID: 966
 	public UILabel buttonLabel;
 
-	// Token: 0x040003C7 RID: 967
 	public UISprite buttonSprite;
 
-	// Token: 0x040003C8 RID: 968
 	private bool isGamepad;
 
-	// Token: 0x040003C9 RID: 969
 	private bool isKBM;
 }

@@ -1,9 +1,7 @@
 using UnityEngine;
 
-// Token: 0x02000082 RID: 130
 public class DesktopInputSpecificButton : MonoBehaviour
 {
-	// Token: 0x060002CF RID: 719 RVA: 0x0000F170 File Offset: 0x0000D370
 	private void Start()
 	{
 		// A general button name takes priority over a gamepad button when both are set.
@@ -19,7 +17,6 @@ public class DesktopInputSpecificButton : MonoBehaviour
 		}
 	}
 
-	// Token: 0x060002D0 RID: 720 RVA: 0x0000F1E4 File Offset: 0x0000D3E4
 	private void Update()
 	{
 		// Once a general button is set, the gamepad path below is skipped every frame.
@@ -42,24 +39,17 @@ public class DesktopInputSpecificButton : MonoBehaviour
 		}
 	}
 
-	// Token: 0x040003D9 RID: 985
 	public DesktopInputBindingUIHandler buttonVisRef;
 
-	// Token: 0x040003DA RID: 986
 	public string generalButton;
 
-	// Token: 0x040003DB RID: 987
 	private string curGeneralButton;
 
-	// Token: 0x040003DC RID: 988
 	public InputManager.InputBindingButtonTypes gamepadButton;
 
-	// Token: 0x040003DD RID: 989
 	private InputManager.InputBindingButtonTypes curGamepadButton;
 
-	// Token: 0x040003DE RID: 990
 	private InputManager.GamepadTypes curGamepadType;
 
-	// Token: 0x040003DF RID: 991
 	public bool updateConstantly;
 }

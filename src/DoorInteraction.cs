@@ -83,95 +83,95 @@ public class DoorInteraction : BaseInteraction
 		{
 			// The open sound is muted for the starting open and restored afterwards, so scenes
 			// load silently.
-			AudioClip audioClip = doorOpenSound;
+			AudioClip openSound = doorOpenSound;
 			doorOpenSound = null;
 			OpenDoor(base.gameObject);
-			doorOpenSound = audioClip;
+			doorOpenSound = openSound;
 		}
 	}
 
 	public override void Update()
 	{
 		base.Update();
-		float num = Time.deltaTime * ConstantsManager.WorldTimeScale;
+		float deltaTime = Time.deltaTime * ConstantsManager.WorldTimeScale;
 		// doorLerpTime counts down the swing; while it is above zero the door ignores open and
 		// close requests.
 		if (doorLerpTime > 0f && doorMeshObj != null)
 		{
-			float num2 = doorLerpTime;
-			doorLerpTime -= num;
+			float prevLerpTime = doorLerpTime;
+			doorLerpTime -= deltaTime;
 			if (doorLerpTime < 0f)
 			{
 				doorLerpTime = 0f;
 			}
 			// The door swings 90 degrees, negated when opening away from the activator.
-			float num3 = 90f;
+			float doorAngle = OpenAngleForDoor;
 			if (flipOpenDirection)
 			{
-				num3 = 0f - num3;
+				doorAngle = -doorAngle;
 			}
-			float num4 = doorLerpTime;
+			float tVal = doorLerpTime;
 			// Bounce close over 0.9s: with t = remaining/0.9, the first half eases the door most
 			// of the way shut and the rest adds two small rebounds peaking at 25% and 5% of the
 			// swing.
 			if (bounceShut && !isOpen)
 			{
-				num4 /= 0.9f;
-				if (num4 >= 0.5f)
+				tVal /= TimeToCloseDoorWithBounce;
+				if (tVal >= 0.5f)
 				{
-					num4 -= 0.5f;
-					num4 /= 0.5f;
-					num4 = 1f - num4;
-					num4 *= num4;
-					num4 = 1f - num4;
+					tVal -= 0.5f;
+					tVal /= 0.5f;
+					tVal = 1f - tVal;
+					tVal *= tVal;
+					tVal = 1f - tVal;
 				}
 				else
 				{
-					float num5 = 0.25f;
-					if (num4 >= 0.2f)
+					float bounceHeight = 0.25f;
+					if (tVal >= 0.2f)
 					{
-						num4 -= 0.2f;
-						num4 /= 0.3f;
+						tVal -= 0.2f;
+						tVal /= 0.3f;
 					}
 					else
 					{
-						num5 = 0.05f;
-						num4 /= 0.2f;
+						bounceHeight = 0.05f;
+						tVal /= 0.2f;
 					}
-					if (num4 >= 0.5f)
+					if (tVal >= 0.5f)
 					{
-						num4 -= 0.5f;
-						num4 /= 0.5f;
-						num4 *= num4;
-						num4 = 1f - num4;
+						tVal -= 0.5f;
+						tVal /= 0.5f;
+						tVal *= tVal;
+						tVal = 1f - tVal;
 					}
 					else
 					{
-						num4 /= 0.5f;
-						num4 = 1f - num4;
-						num4 *= num4;
-						num4 = 1f - num4;
+						tVal /= 0.5f;
+						tVal = 1f - tVal;
+						tVal *= tVal;
+						tVal = 1f - tVal;
 					}
-					num4 *= num5;
+					tVal *= bounceHeight;
 				}
-				num4 = 1f - num4;
+				tVal = 1f - tVal;
 				// Thud plays as progress crosses 50%, 80% and 100%, so each bounce lands audibly.
-				float num6 = 1f - doorLerpTime / 0.9f;
-				float num7 = 1f - num2 / 0.9f;
-				bool flag = false;
-				if (num7 < 0.5f && num6 >= 0.5f)
+				float curProgress = 1f - doorLerpTime / TimeToCloseDoorWithBounce;
+				float prevProgress = 1f - prevLerpTime / TimeToCloseDoorWithBounce;
+				bool playThud = false;
+				if (prevProgress < 0.5f && curProgress >= 0.5f)
 				{
-					flag = true;
+					playThud = true;
 				}
-				else if (num7 < 0.8f && num6 >= 0.8f)
+				else if (prevProgress < 0.8f && curProgress >= 0.8f)
 				{
-					flag = true;
+					playThud = true;
 				}
-				else if (num7 < 1f && num6 == 1f)
+				else if (prevProgress < 1f && curProgress == 1f)
 				{
-					flag = true;
+					playThud = true;
 				}
-				if (flag && doorThudSound != null)
+				if (playThud && doorThudSound != null)
 				{
 					AudioSourceEx.PlayClipAtPointModulated(doorThudSound, base.gameObject.transform.position);
 				}
@@ -182,41 +182,41 @@ public class DoorInteraction : BaseInteraction
 				// way.
 				if (isOpen)
 				{
-					num4 /= 0.5f;
+					tVal /= TimeToOpenDoor;
 				}
 				else
 				{
-					num4 /= 0.4f;
+					tVal /= TimeToCloseDoor;
 				}
-				num4 *= num4;
-				num4 = 1f - num4;
-				float num8 = 1f - doorLerpTime / 0.4f;
-				float num9 = 1f - num2 / 0.4f;
+				tVal *= tVal;
+				tVal = 1f - tVal;
+				float curProgress = 1f - doorLerpTime / TimeToCloseDoor;
+				float prevProgress = 1f - prevLerpTime / TimeToCloseDoor;
 				// The thud fires only on the frame the plain close reaches fully shut.
-				if (!isOpen && num9 < 1f && num8 == 1f && doorThudSound != null)
+				if (!isOpen && prevProgress < 1f && curProgress == 1f && doorThudSound != null)
 				{
 					AudioSourceEx.PlayClipAtPointModulated(doorThudSound, base.gameObject.transform.position);
 				}
 			}
 			if (isOpen)
 			{
-				num3 = Mathf.Lerp(0f, num3, num4);
+				doorAngle = Mathf.Lerp(0f, doorAngle, tVal);
 			}
 			else
 			{
-				num3 = Mathf.Lerp(num3, 0f, num4);
+				doorAngle = Mathf.Lerp(doorAngle, 0f, tVal);
 			}
 			Quaternion localRotation = Quaternion.identity;
 			switch (doorRotationType)
 			{
 			case DoorRotationTypes.X_Axis:
-				localRotation = Quaternion.Euler(num3, 0f, 0f);
+				localRotation = Quaternion.Euler(doorAngle, 0f, 0f);
 				break;
 			case DoorRotationTypes.Y_Axis:
-				localRotation = Quaternion.Euler(0f, num3, 0f);
+				localRotation = Quaternion.Euler(0f, doorAngle, 0f);
 				break;
 			case DoorRotationTypes.Z_Axis:
-				localRotation = Quaternion.Euler(0f, 0f, num3);
+				localRotation = Quaternion.Euler(0f, 0f, doorAngle);
 				break;
 			}
 			doorMeshObj.transform.localRotation = localRotation;
@@ -275,10 +275,10 @@ public class DoorInteraction : BaseInteraction
 		// forward) flips the angle.
 		if (alwaysOpenAway)
 		{
-			Vector3 vector = activatorObj.transform.position - base.gameObject.transform.position;
-			vector.y = 0f;
-			vector.Normalize();
-			if (Vector3.Dot(vector, base.gameObject.transform.forward) > 0f)
+			Vector3 toActivator = activatorObj.transform.position - base.gameObject.transform.position;
+			toActivator.y = 0f;
+			toActivator.Normalize();
+			if (Vector3.Dot(toActivator, base.gameObject.transform.forward) > 0f)
 			{
 				flipOpenDirection = true;
 			}
@@ -300,7 +300,7 @@ public class DoorInteraction : BaseInteraction
 			doorBlockerObj.SetActive(false);
 		}
 		isOpen = true;
-		doorLerpTime = 0.5f;
+		doorLerpTime = TimeToOpenDoor;
 	}
 
 	public void CloseDoor()
@@ -329,11 +329,11 @@ public class DoorInteraction : BaseInteraction
 		isOpen = false;
 		if (bounceShut)
 		{
-			doorLerpTime = 0.9f;
+			doorLerpTime = TimeToCloseDoorWithBounce;
 		}
 		else
 		{
-			doorLerpTime = 0.4f;
+			doorLerpTime = TimeToCloseDoor;
 		}
 	}
 

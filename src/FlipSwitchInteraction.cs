@@ -50,10 +50,10 @@ public class FlipSwitchInteraction : BaseInteraction
 	public override void Update()
 	{
 		base.Update();
-		float num = Time.deltaTime * ConstantsManager.WorldTimeScale;
+		float deltaTime = Time.deltaTime * ConstantsManager.WorldTimeScale;
 		if (switchLerpTime > 0f && switchMeshObj != null)
 		{
-			switchLerpTime -= num;
+			switchLerpTime -= deltaTime;
 			if (switchLerpTime < 0f)
 			{
 				switchLerpTime = 0f;
@@ -80,11 +80,11 @@ public class FlipSwitchInteraction : BaseInteraction
 				}
 			}
 			// Eased progress: with 0.25 of the 1.0 remaining, 1 - 0.0625 = 0.94.
-			float num2 = switchLerpTime / switchLerpTargetTime;
-			num2 *= num2;
-			num2 = 1f - num2;
+			float tVal = switchLerpTime / switchLerpTargetTime;
+			tVal *= tVal;
+			tVal = 1f - tVal;
 			// Past 75% of the countdown the tick switches once to the fast clip.
-			if (num2 > 0.75f && timerAudioSource != null && timerAudioSource.clip == timerSound)
+			if (tVal > FastTickTockTVal && timerAudioSource != null && timerAudioSource.clip == timerSound)
 			{
 				timerAudioSource.Stop();
 				timerAudioSource.clip = fastTimerSound;
@@ -93,11 +93,11 @@ public class FlipSwitchInteraction : BaseInteraction
 			float z = 0f - switchRotationAmount;
 			if (switchLerpToState)
 			{
-				z = Mathf.Lerp(0f - switchRotationAmount, switchRotationAmount, num2);
+				z = Mathf.Lerp(0f - switchRotationAmount, switchRotationAmount, tVal);
 			}
 			else
 			{
-				z = Mathf.Lerp(switchRotationAmount, 0f - switchRotationAmount, num2);
+				z = Mathf.Lerp(switchRotationAmount, 0f - switchRotationAmount, tVal);
 			}
 			Quaternion localRotation = Quaternion.Euler(0f, 0f, z);
 			switchMeshObj.transform.localRotation = localRotation;
@@ -115,19 +115,19 @@ public class FlipSwitchInteraction : BaseInteraction
 	protected override void DoInteraction(GameObject activatorObj)
 	{
 		base.DoInteraction(activatorObj);
-		if ((bool)switchObj)
+		if (switchObj)
 		{
 			if (!switchObj.SwitchState)
 			{
 				switchLerpToState = true;
-				switchLerpTime = 0.5f;
-				switchLerpTargetTime = 0.5f;
+				switchLerpTime = TimeToFlipSwitch;
+				switchLerpTargetTime = TimeToFlipSwitch;
 			}
 			else
 			{
 				switchLerpToState = false;
-				switchLerpTime = 0.5f;
-				switchLerpTargetTime = 0.5f;
+				switchLerpTime = TimeToFlipSwitch;
+				switchLerpTargetTime = TimeToFlipSwitch;
 			}
 			if (interactionSound != null)
 			{

@@ -72,23 +72,23 @@ public class DialogInteraction : BaseInteraction
 	public override void Update()
 	{
 		base.Update();
-		float num = Time.deltaTime * ConstantsManager.WorldTimeScale;
+		float deltaTime = Time.deltaTime * ConstantsManager.WorldTimeScale;
 		if (!DialogManager.IsDialogActive())
 		{
 			// Dot bubbles are skipped while the first participant is over 50 units from the
 			// camera.
-			bool flag = showDotBubbles;
-			if (flag && dialogParticipants.Length >= 1 && GUIManager.MainWorldCamera != null)
+			bool showDots = showDotBubbles;
+			if (showDots && dialogParticipants.Length >= 1 && GUIManager.MainWorldCamera != null)
 			{
-				Vector3 vector = dialogParticipants[0].transform.position - GUIManager.MainWorldCamera.gameObject.transform.position;
-				if (vector.magnitude > 50f)
+				Vector3 camToParticipant = dialogParticipants[0].transform.position - GUIManager.MainWorldCamera.gameObject.transform.position;
+				if (camToParticipant.magnitude > MaxCamDistanceForDotBubbles)
 				{
-					flag = false;
+					showDots = false;
 				}
 			}
-			if (flag)
+			if (showDots)
 			{
-				timeToNextDotBubble -= num;
+				timeToNextDotBubble -= deltaTime;
 				// One random participant shows "..." at a time, then waits a random 1.5 to 2.5
 				// seconds.
 				if (timeToNextDotBubble <= 0f)
@@ -98,9 +98,9 @@ public class DialogInteraction : BaseInteraction
 						GUIManager.HideChatBubble(curDotBubble);
 						curDotBubble = null;
 					}
-					int num2 = UnityEngine.Random.Range(0, dialogParticipants.Length);
-					curDotBubble = GUIManager.ShowChatBubble(dialogParticipants[num2], dialogBubbleOffsets[num2], "...");
-					timeToNextDotBubble = UnityEngine.Random.Range(1.5f, 2.5f);
+					int participantIndex = UnityEngine.Random.Range(0, dialogParticipants.Length);
+					curDotBubble = GUIManager.ShowChatBubble(dialogParticipants[participantIndex], dialogBubbleOffsets[participantIndex], "...");
+					timeToNextDotBubble = UnityEngine.Random.Range(MinTimeBetweenDotBubbles, MaxTimeBetweenDotBubbles);
 				}
 			}
 		}
@@ -152,8 +152,8 @@ public class DialogInteraction : BaseInteraction
 			}
 			if (dialogParticipants[0] != null)
 			{
-				ClueDialogSet component = dialogParticipants[0].GetComponent<ClueDialogSet>();
-				if (component != null)
+				ClueDialogSet clueDialogSet = dialogParticipants[0].GetComponent<ClueDialogSet>();
+				if (clueDialogSet != null)
 				{
 					cantGetGift = true;
 				}

@@ -24,36 +24,36 @@ public class InteractionListener : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		float num = 0f;
-		BaseInteraction baseInteraction = null;
+		float nearestDistance = 0f;
+		BaseInteraction nearestInteraction = null;
 		// Interactions deactivated or destroyed inside the trigger send no exit, so they leave the list here.
 		foreach (BaseInteraction gone in nearbyInteractions.Where(i => i == null || !i.gameObject.activeInHierarchy).ToList())
 		{
 			nearbyInteractions.Remove(gone);
 		}
-		foreach (BaseInteraction item in nearbyInteractions)
+		foreach (BaseInteraction interaction in nearbyInteractions)
 		{
-			if (!item.gameObject.activeInHierarchy)
+			if (!interaction.gameObject.activeInHierarchy)
 			{
 				continue;
 			}
-			if (baseInteraction == null)
+			if (nearestInteraction == null)
 			{
-				baseInteraction = item;
-				num = (base.gameObject.transform.position - item.gameObject.transform.position).magnitude;
+				nearestInteraction = interaction;
+				nearestDistance = (base.gameObject.transform.position - interaction.gameObject.transform.position).magnitude;
 				continue;
 			}
-			float magnitude = (base.gameObject.transform.position - item.gameObject.transform.position).magnitude;
-			if (magnitude < num)
+			float distance = (base.gameObject.transform.position - interaction.gameObject.transform.position).magnitude;
+			if (distance < nearestDistance)
 			{
-				baseInteraction = item;
-				num = magnitude;
+				nearestInteraction = interaction;
+				nearestDistance = distance;
 			}
 		}
-		if (baseInteraction != null)
+		if (nearestInteraction != null)
 		{
-			nearbyInteractions.Remove(baseInteraction);
-			nearbyInteractions.AddFirst(baseInteraction);
+			nearbyInteractions.Remove(nearestInteraction);
+			nearbyInteractions.AddFirst(nearestInteraction);
 		}
 	}
 
@@ -61,11 +61,11 @@ public class InteractionListener : MonoBehaviour
 	{
 		if (other.gameObject.activeInHierarchy)
 		{
-			BaseInteraction component = other.GetComponent<BaseInteraction>();
+			BaseInteraction interaction = other.GetComponent<BaseInteraction>();
 			// Only boxianUsable interactions are tracked, once each.
-			if ((bool)component && component.boxianUsable && !nearbyInteractions.Contains(component))
+			if (interaction && interaction.boxianUsable && !nearbyInteractions.Contains(interaction))
 			{
-				nearbyInteractions.AddLast(component);
+				nearbyInteractions.AddLast(interaction);
 			}
 		}
 	}
@@ -75,10 +75,10 @@ public class InteractionListener : MonoBehaviour
 		// An interaction deactivated before leaving is removed by Update instead.
 		if (other.gameObject.activeInHierarchy)
 		{
-			BaseInteraction component = other.GetComponent<BaseInteraction>();
-			if ((bool)component && component.boxianUsable && nearbyInteractions.Contains(component))
+			BaseInteraction interaction = other.GetComponent<BaseInteraction>();
+			if (interaction && interaction.boxianUsable && nearbyInteractions.Contains(interaction))
 			{
-				nearbyInteractions.Remove(component);
+				nearbyInteractions.Remove(interaction);
 			}
 		}
 	}

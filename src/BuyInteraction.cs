@@ -55,8 +55,8 @@ public class BuyInteraction : PickupInteraction
 		// with no timeout.
 		if (merchantChatBubbleTime > 0f)
 		{
-			float num = Time.deltaTime * ConstantsManager.WorldTimeScale;
-			merchantChatBubbleTime -= num;
+			float deltaTime = Time.deltaTime * ConstantsManager.WorldTimeScale;
+			merchantChatBubbleTime -= deltaTime;
 			if (merchantChatBubbleTime <= 0f)
 			{
 				merchantChatBubbleTime = 0f;
@@ -68,8 +68,7 @@ public class BuyInteraction : PickupInteraction
 
 	public override string GetInteractionName()
 	{
-		string text = "(" + costToBuy + "bt) Buy";
-		return text;
+		return "(" + costToBuy + "bt) Buy";
 	}
 
 	public override void ActivateInteraction(GameObject activatorObj)
@@ -81,13 +80,13 @@ public class BuyInteraction : PickupInteraction
 			// (0.667s) on a refusal.
 			if (ConstantsManager.NumOwnedBits >= costToBuy)
 			{
-				secondTeleportTarget.uniqueTeleportType = "Interact";
-				secondTeleportTarget.teleportTime = 0.3f;
+				secondTeleportTarget.uniqueTeleportType = SucceededPurchaseAnim;
+				secondTeleportTarget.teleportTime = SucceededPurchaseAnimLength;
 			}
 			else
 			{
-				secondTeleportTarget.uniqueTeleportType = "Surprised";
-				secondTeleportTarget.teleportTime = 0.667f;
+				secondTeleportTarget.uniqueTeleportType = FailedPurchaseAnim;
+				secondTeleportTarget.teleportTime = FailedPurchaseAnimLength;
 			}
 		}
 		base.ActivateInteraction(activatorObj);
@@ -121,7 +120,7 @@ public class BuyInteraction : PickupInteraction
 		base.NearestInterationToPlayer(currentlyNearest);
 		if (currentlyNearest)
 		{
-			MerchantDialog(merchantDesc, 10f);
+			MerchantDialog(merchantDesc, MerchantDescBubbleTimeout);
 		}
 		else
 		{
@@ -135,7 +134,7 @@ public class BuyInteraction : PickupInteraction
 
 	private void BuyFailed()
 	{
-		MerchantDialog(failedPurchaseResponses[UnityEngine.Random.Range(0, failedPurchaseResponses.Length)], 2f);
+		MerchantDialog(failedPurchaseResponses[UnityEngine.Random.Range(0, failedPurchaseResponses.Length)], MerchantChatBubbleTimeout);
 	}
 
 	/// <summary>

@@ -9,7 +9,7 @@ public class BuyUpgradeInteraction : BuyInteraction
 	{
 		base.Start();
 		// Value 0 means no upgrade; an already unlocked upgrade counts as picked up at start.
-		if (upgradeType != 0 && ConstantsManager.IsUpgradeUnlocked(upgradeType))
+		if (upgradeType != ConstantsManager.UpgradeTypes.Invalid && ConstantsManager.IsUpgradeUnlocked(upgradeType))
 		{
 			hasBeenPickedUp = true;
 		}
@@ -20,18 +20,18 @@ public class BuyUpgradeInteraction : BuyInteraction
 	/// </summary>
 	public override string GetInteractionName()
 	{
-		string text = base.GetInteractionName() + " ";
-		if (upgradeType != 0)
+		string interactionName = base.GetInteractionName() + " ";
+		if (upgradeType != ConstantsManager.UpgradeTypes.Invalid)
 		{
-			text += ConstantsManager.GetUpgradeTypeName(upgradeType);
+			interactionName += ConstantsManager.GetUpgradeTypeName(upgradeType);
 		}
-		return text;
+		return interactionName;
 	}
 
 	protected override void DoBuy(GameObject activatorObj)
 	{
 		base.DoBuy(activatorObj);
-		if (upgradeType != 0)
+		if (upgradeType != ConstantsManager.UpgradeTypes.Invalid)
 		{
 			ConstantsManager.UnlockUpgrade(upgradeType);
 		}

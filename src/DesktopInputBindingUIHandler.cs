@@ -67,8 +67,7 @@ public class DesktopInputBindingUIHandler : MonoBehaviour
 		// this handler sets no label text for gamepad bindings.
 		if (inputBinding.IndexOf("Joystick") == 0 || inputBinding.IndexOf("Joy") == 0)
 		{
-			InputManager.InputBindingButtonTypes buttonTypeForInputBinding = InputManager.GetButtonTypeForInputBinding(inputBinding);
-			this.SetSpecificButtonInput(buttonTypeForInputBinding);
+			this.SetSpecificButtonInput(InputManager.GetButtonTypeForInputBinding(inputBinding));
 			this.isGamepad = true;
 			return;
 		}
@@ -76,8 +75,7 @@ public class DesktopInputBindingUIHandler : MonoBehaviour
 		{
 			// Number-row keys drop the five-letter "Alpha" prefix, so "Alpha1" shows as "1" on a
 			// normal-width key.
-			string text = inputBinding.Substring(5);
-			inputBinding = text;
+			inputBinding = inputBinding.Substring(5);
 		}
 		if (inputBinding == "None")
 		{

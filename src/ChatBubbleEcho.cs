@@ -23,7 +23,7 @@ public class ChatBubbleEcho : MonoBehaviour
 
 		if (isOver)
 		{
-			DialogManager.SetCurrentKeyboard(keywordIndex);
+			DialogManager.SetCurrentKeyword(keywordIndex);
 		}
 	}
 
@@ -40,7 +40,7 @@ public class ChatBubbleEcho : MonoBehaviour
 		{
 			if (isSelected)
 			{
-				DialogManager.SetCurrentKeyboard(keywordIndex);
+				DialogManager.SetCurrentKeyword(keywordIndex);
 			}
 		}
 	}
@@ -56,7 +56,7 @@ public class ChatBubbleEcho : MonoBehaviour
 		// Otherwise, if this is highlighted, act!
 		if (UICamera.IsHighlighted(bubbleHandler.gameObject))
 		{
-			DialogManager.SetCurrentKeyboard(keywordIndex);
+			DialogManager.SetCurrentKeyword(keywordIndex);
 		}
 	}
 

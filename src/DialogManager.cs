@@ -37,7 +37,7 @@ public class DialogManager : MonoBehaviour
 	private ChatBubbleHandler[] curKeywordBubbles = null;
 	private ChatBubbleHandler curRespondentBubble = null;
 	private DialoguerTextData curDialogData = null; // message received from the Dialoguer
-	private int curKeywordIndex = 0; // current keyboard index
+	private int curKeywordIndex = 0; // current keyword index
 	private bool curDialogAllowsClues = false; // indicate the current dialog allows for clues
 
 	// -----------------------------
@@ -582,7 +582,7 @@ public class DialogManager : MonoBehaviour
 		return true;
 	}
 	
-	public static void SetCurrentKeyboard(int newKeywordIndex)
+	public static void SetCurrentKeyword(int newKeywordIndex)
 	{
 		if(singleton == null)
 			return;

@@ -635,9 +635,9 @@ public class NotebookUIHandler : MonoBehaviour {
 			// label tells the two cases apart.
 			if( curClueQuestionTarget == null ){
 				isFrankyQuestioning = true;
-				FrankySoul playerSoul = GameObject.FindObjectOfType<FrankySoul>();
-				if( playerSoul != null ) {
-					clueSet = playerSoul.gameObject.GetComponent<ClueDialogSet>();
+				FrankySoul frankySoul = GameObject.FindObjectOfType<FrankySoul>();
+				if( frankySoul != null ) {
+					clueSet = frankySoul.gameObject.GetComponent<ClueDialogSet>();
 				}
 			}
 			else {
@@ -719,11 +719,11 @@ public class NotebookUIHandler : MonoBehaviour {
 		if( curActiveClue != null ){
 			ClueDialogSet clueSet = null;
 			if( curClueQuestionTarget == null ){
-				FrankySoul playerSoul = GameObject.FindObjectOfType<FrankySoul>();
-				if( playerSoul == null ) {
+				FrankySoul frankySoul = GameObject.FindObjectOfType<FrankySoul>();
+				if( frankySoul == null ) {
 					return;
 				}
-				clueSet = playerSoul.gameObject.GetComponent<ClueDialogSet>();
+				clueSet = frankySoul.gameObject.GetComponent<ClueDialogSet>();
 				if( clueSet == null ) {
 					return;
 				}

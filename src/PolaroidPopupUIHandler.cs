@@ -134,8 +134,7 @@ public class PolaroidPopupUIHandler : MonoBehaviour
 	{
 		posTween.from = new Vector3(0, MidYPos, 0);
 		posTween.to = new Vector3(0, EndYPos, 0);
-		// Literal 3 matches WaitTime.
-		posTween.delay = 3;
+		posTween.delay = WaitTime;
 		posTween.duration = MoveTime;
 		posTween.ResetToBeginning();
 		posTween.PlayForward();

@@ -35,7 +35,7 @@ public class InputBindingDebugViz : MonoBehaviour
 			}
 
 			// Restarting the scan each time one finishes keeps detection running, so every press
-			// overwrites slot 2 of this binding, and line 955 then reads it back.
+			// overwrites slot 2 of this binding, and the GetText call above then reads it back.
 			cInput.ChangeKey("EmptyKeybindtest", 2, false, allowMouseInputs, allowGamepadInputs, allowGamepadInputs, allowKeyboardInputs);
 		}
 	}

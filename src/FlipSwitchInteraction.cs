@@ -42,8 +42,7 @@ public class FlipSwitchInteraction : BaseInteraction
 			{
 				z = switchRotationAmount;
 			}
-			Quaternion localRotation = Quaternion.Euler(0f, 0f, z);
-			switchMeshObj.transform.localRotation = localRotation;
+			switchMeshObj.transform.localRotation = Quaternion.Euler(0f, 0f, z);
 		}
 	}
 
@@ -99,8 +98,7 @@ public class FlipSwitchInteraction : BaseInteraction
 			{
 				z = Mathf.Lerp(switchRotationAmount, 0f - switchRotationAmount, tVal);
 			}
-			Quaternion localRotation = Quaternion.Euler(0f, 0f, z);
-			switchMeshObj.transform.localRotation = localRotation;
+			switchMeshObj.transform.localRotation = Quaternion.Euler(0f, 0f, z);
 		}
 	}
 

@@ -85,7 +85,7 @@ public class DebugConsoleCommands : MonoBehaviour
 			int pieceIndex = int.Parse(args[2]);
 			if( pieceIndex > 0 )
 			{
-				// The piece number is 1-based: "heartpiece 3" gives HealthUpgrade1 + 2. Values at
+				// The piece number is 1-based: "heartpiece 3" gives PetalPiece1 + 2. Values at
 				// or below zero leave newUpgrade Invalid and fall through to the unknown item
 				// reply.
 				--pieceIndex;
@@ -335,8 +335,8 @@ public class DebugConsoleCommands : MonoBehaviour
 			string strVal = "syntax: " + args[0] + " <debug_flag>\nValid Flags:";
 			strVal = strVal + "\nreset";
 			strVal = strVal + "\nsound";
-			// Enum.GetValues returns values in ascending order, so stopping at MaxStates lists
-			// only the real states, assuming MaxStates sorts after them.
+			// Enum.GetValues returns values in ascending order, so stopping at NumStates lists
+			// only the real states, assuming NumStates sorts after them.
 			foreach( PersistenceManager.DebugState enumVal in Enum.GetValues(typeof(PersistenceManager.DebugState)) )
 			{
 				if( enumVal >= PersistenceManager.DebugState.NumStates )
@@ -351,8 +351,8 @@ public class DebugConsoleCommands : MonoBehaviour
 		if( args[1] == "reset" )
 		{
 			string strVal = "resetting all flags to false";
-			// Unlike the listing and lookup loops, this one does not stop at MaxStates. Every enum
-			// value, including Invalid and MaxStates, is passed to SetDebugState.
+			// Unlike the listing and lookup loops, this one does not stop at NumStates. Every enum
+			// value, including Invalid and NumStates, is passed to SetDebugState.
 			foreach( PersistenceManager.DebugState enumVal in Enum.GetValues(typeof(PersistenceManager.DebugState)) )
 			{
 				PersistenceManager.SetDebugState(enumVal, false);
